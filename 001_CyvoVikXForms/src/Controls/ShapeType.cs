@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+using NControl.Controls;
+using NGraphics;
+
+namespace CyvoVik.XForms.Controls {
+    /// <summary>
+    /// Shapes the shapes control can draw; Box is the zero value and so the default.
+    /// </summary>
+    public enum ShapeType {
+        Box,
+        Circle,
+        CircleIndicator
+    }
+}

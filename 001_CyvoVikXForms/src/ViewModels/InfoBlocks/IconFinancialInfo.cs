@@ -1,0 +1,13 @@
+using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
+using static CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
+
+namespace CyvoVik.XForms.ViewModels.InfoBlocks
+{
+    /// <summary>
+    /// IconInfo with a subtitle line.
+    /// </summary>
+    public class IconFinancialInfo : IconInfo
+    {
+        public string Subtitle { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CyvoVik.XForms.Data
+{
+    public class iOSDummyDependencyServiceFixClass
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace CyvoVik.XForms.Droid.Links
+{
+    public enum UrlLinks {COMPANY, LOGIN}
+}
