@@ -1,6 +1,5 @@
 using System;
 using CyvoVik.XForms.Data.Factory;
-using CyvoVik.XForms.Data.HttpClient;
 using CyvoVik.XForms.Data.Interfaces.Admin;
 using CyvoVik.XForms.Data.Interfaces.Advertising;
 using CyvoVik.XForms.Data.Interfaces.Analytics;

@@ -1,10 +1,9 @@
-using CyvoVik.XForms.Data.Cache;
 using CyvoVik.XForms.Data.Interfaces.Admin;
 using CyvoVik.XForms.Data.Interfaces.Admin.Model;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;

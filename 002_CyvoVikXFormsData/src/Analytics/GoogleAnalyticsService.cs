@@ -1,6 +1,6 @@
 using CyvoVik.XForms.Data.Exceptions;
 using CyvoVik.XForms.Data.Interfaces.Analytics;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Newtonsoft.Json;
 using System;
 using System.Net;
@@ -43,18 +43,18 @@ namespace CyvoVik.XForms.Data.Analytics
 
         public async Task TrackScreen(EAnalyticsScreenTrack screen)
         {
-            // With GenericPage this passes a null url straight to TrackScreenView.
+            // With Web this passes a null url straight to TrackScreenView.
             await TrackScreen(screen, null);
         }
 
         public async Task TrackScreen(string url)
         {
-            await TrackScreen(EAnalyticsScreenTrack.GenericPage, url);
+            await TrackScreen(EAnalyticsScreenTrack.Web, url);
         }
 
         /// <summary>
-        /// Only GenericPage uses url. Every other listed member maps to a fixed path and ignores
-        /// url. Members not listed fall back to their enum name, for example "AdminCard" would be
+        /// Only Web uses url. Every other listed member maps to a fixed path and ignores
+        /// url. Members not listed fall back to their enum name, for example "AdministratorCard" would be
         /// sent if its case were removed.
         /// </summary>
         private async Task TrackScreen(EAnalyticsScreenTrack screen, string url)
@@ -64,15 +64,15 @@ namespace CyvoVik.XForms.Data.Analytics
                 //PArsea el Enum a vista analítica
                 switch (screen)
                 {
-                    case EAnalyticsScreenTrack.GenericPage:
+                    case EAnalyticsScreenTrack.Web:
                         mAnalyticsService.TrackScreenView(url); break;
-                    case EAnalyticsScreenTrack.AdminCard:
+                    case EAnalyticsScreenTrack.AdministratorCard:
                         mAnalyticsService.TrackScreenView("administrador/ficha"); break;
-                    case EAnalyticsScreenTrack.AdminReport:
+                    case EAnalyticsScreenTrack.AdministratorReport:
                         mAnalyticsService.TrackScreenView("administrador/informe"); break;
-                    case EAnalyticsScreenTrack.AdminReportCheckout:
+                    case EAnalyticsScreenTrack.AdministratorReportPurchase:
                         mAnalyticsService.TrackScreenView("administrador/informe/compra"); break;
-                    case EAnalyticsScreenTrack.AdminSearch:
+                    case EAnalyticsScreenTrack.AdministratorSearch:
                         mAnalyticsService.TrackScreenView("administrador/busqueda"); break;
                     case EAnalyticsScreenTrack.ChangePassword:
                         mAnalyticsService.TrackScreenView("usuario/cambioClave"); break;
@@ -80,41 +80,41 @@ namespace CyvoVik.XForms.Data.Analytics
                         mAnalyticsService.TrackScreenView("empresa/ficha"); break;
                     case EAnalyticsScreenTrack.CompanyReport:
                         mAnalyticsService.TrackScreenView("empresa/informe"); break;
-                    case EAnalyticsScreenTrack.CompanyReportCheckout:
+                    case EAnalyticsScreenTrack.CompanyReportPurchase:
                         mAnalyticsService.TrackScreenView("empresa/informe/compra"); break;
                     case EAnalyticsScreenTrack.CompanySearch:
                         mAnalyticsService.TrackScreenView("empresa/busqueda"); break;
                     case EAnalyticsScreenTrack.Login:
                         mAnalyticsService.TrackScreenView("usuario/login"); break;
-                    case EAnalyticsScreenTrack.ProfileData:
+                    case EAnalyticsScreenTrack.UserData:
                         mAnalyticsService.TrackScreenView("usuario/datos"); break;
-                    case EAnalyticsScreenTrack.AboutPopup:
+                    case EAnalyticsScreenTrack.About:
                         mAnalyticsService.TrackScreenView("acercade"); break;
-                    case EAnalyticsScreenTrack.ProfileBillingData:
+                    case EAnalyticsScreenTrack.BillingInfo:
                         mAnalyticsService.TrackScreenView("usuario/informacionFacturacion"); break;
-                    case EAnalyticsScreenTrack.ProfileFavourite:
+                    case EAnalyticsScreenTrack.Bookmark:
                         mAnalyticsService.TrackScreenView("usuario/favoritos"); break;
-                    case EAnalyticsScreenTrack.CompanySisters:
+                    case EAnalyticsScreenTrack.LookingForTwins:
                         mAnalyticsService.TrackScreenView("empresa/gemelas"); break;
-                    case EAnalyticsScreenTrack.RegistrationForm:
+                    case EAnalyticsScreenTrack.Register:
                         mAnalyticsService.TrackScreenView("usuario/registro"); break;
-                    case EAnalyticsScreenTrack.ForgottenPassword:
+                    case EAnalyticsScreenTrack.ResetPassword:
                         mAnalyticsService.TrackScreenView("usuario/restablecerContraseña"); break;
-                    case EAnalyticsScreenTrack.BuyVigilancia:
+                    case EAnalyticsScreenTrack.Surveillance:
                         mAnalyticsService.TrackScreenView("usuario/vigilancia"); break;
-                    case EAnalyticsScreenTrack.SegmentadorSearch:
+                    case EAnalyticsScreenTrack.LocationList:
                         mAnalyticsService.TrackScreenView("empresa/listaSegmentador"); break;
-                    case EAnalyticsScreenTrack.SegmentadorMap:
+                    case EAnalyticsScreenTrack.LocationMap:
                         mAnalyticsService.TrackScreenView("empresa/mapaSegmentador"); break;
-                    case EAnalyticsScreenTrack.Segmentador:
+                    case EAnalyticsScreenTrack.LocationSearch:
                         mAnalyticsService.TrackScreenView("empresa/segmentador"); break;
                     case EAnalyticsScreenTrack.Welcome:
                         mAnalyticsService.TrackScreenView("usuario/welcome"); break;
-                    case EAnalyticsScreenTrack.DLP_MicroBD:
+                    case EAnalyticsScreenTrack.MicroBD:
                         mAnalyticsService.TrackScreenView("usuario/microbd"); break;
-                    case EAnalyticsScreenTrack.DLP_MicroBD_Checkout:
+                    case EAnalyticsScreenTrack.MicroBDPurchase:
                         mAnalyticsService.TrackScreenView("usuario/microbd/compra"); break;
-                    case EAnalyticsScreenTrack.CompanyOrganigram:
+                    case EAnalyticsScreenTrack.Twins:
                         mAnalyticsService.TrackScreenView("empresa/gemelas"); break;
                     default:
                         mAnalyticsService.TrackScreenView(screen.ToString()); break;

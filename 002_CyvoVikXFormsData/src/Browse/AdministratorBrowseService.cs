@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Net.Http;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
 using CyvoVik.XForms.Data.Interfaces.Browser.AdministratorBrowse;
 using CyvoVik.XForms.Data.Interfaces.Browser.AdministratorBrowse.Model;

@@ -6,7 +6,7 @@ using Akavache;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Newtonsoft.Json;
 using System.Reactive.Linq;
 using System.Globalization;

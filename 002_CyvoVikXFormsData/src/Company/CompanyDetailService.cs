@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Interfaces.Company;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Data.Company
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Threading;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Browser.Company;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Exceptions;
 using CyvoVik.XForms.Data.Interfaces.Countries;
 using CyvoVik.XForms.Data.Interfaces.Countries.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Data.Countries
 {

@@ -1,5 +1,4 @@
 using System;
-using CyvoVik.XForms.Data.Extensions;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
 using CyvoVik.XForms.Data.Interfaces.Platform;
 

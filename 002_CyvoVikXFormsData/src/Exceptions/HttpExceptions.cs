@@ -30,7 +30,7 @@ namespace CyvoVik.XForms.Data.Exceptions
     {
         public HttpAlreadyReportedException(ControlData control) : base(control)
         {
-            HttpCode = HttpStatusCode.AlreadyReported;
+            HttpCode = (HttpStatusCode)208;
         }
     }
 

@@ -40,7 +40,7 @@ namespace CyvoVik.XForms.Data.Factory
                     return null;
                 case HttpStatusCode.NoContent:     // 204
                     return new HttpNoContentException(await GetControlData(responseMessage));
-                case HttpStatusCode.AlreadyReported:// 208
+                case (HttpStatusCode)208:// 208
                     return new HttpAlreadyReportedException(await GetControlData(responseMessage));
                 case HttpStatusCode.BadRequest:    // 400
                     return new HttpBadRequestException(await GetControlData(responseMessage));

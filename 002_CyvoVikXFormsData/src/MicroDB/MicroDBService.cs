@@ -6,9 +6,7 @@ using CyvoVik.XForms.Data.Interfaces.MicroDB;
 using CyvoVik.XForms.Data.Interfaces.MicroDB.Model;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
 using CyvoVik.XForms.Data.Interfaces.Platform;
-using CyvoVik.XForms.Data.Interfaces.Reports;
-using CyvoVik.XForms.Data.Interfaces.Reports.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Xamarin.Forms;
 using PurchaseType = CyvoVik.XForms.Data.Interfaces.Payment.PurchaseType;
 

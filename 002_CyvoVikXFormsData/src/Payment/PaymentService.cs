@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Interfaces.Payment;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Data.Payment
 {
@@ -163,13 +163,13 @@ namespace CyvoVik.XForms.Data.Payment
             // MicroDBKey set, as GetMicroDBPurchaseInfoAsync does.
             switch (item.PurchaseType)
             {
-                case PurchaseType.ADMINISTRATOR_REPORT:
+                case PurchaseType.Administrator:
                     parameters.Add("admin0", item.Key);
                     break;
-                case PurchaseType.COMPANY_REPORT:
+                case PurchaseType.Company:
                     parameters.Add("q", item.Key);
                     break;
-                case PurchaseType.MICRODB:
+                case PurchaseType.MicroBD:
                     parameters.Add("DLLon", item.MicroDBKey.DLLon.ToString(CultureInfo.InvariantCulture));
                     parameters.Add("DLLat", item.MicroDBKey.DLLat.ToString(CultureInfo.InvariantCulture));
                     parameters.Add("URLon", item.MicroDBKey.URLon.ToString(CultureInfo.InvariantCulture));
@@ -206,11 +206,11 @@ namespace CyvoVik.XForms.Data.Payment
 
                 return await DynamicPaymentService.DoPaymentAsync(item, PaymentMethod.PayPal, cancellationToken);
 
-                case PaymentMethod.TARJETA:
+                case PaymentMethod.Card:
 
-                return await DynamicPaymentService.DoPaymentAsync(item, PaymentMethod.TARJETA, cancellationToken);
+                return await DynamicPaymentService.DoPaymentAsync(item, PaymentMethod.Card, cancellationToken);
 
-                case PaymentMethod.FACTURA:
+                case PaymentMethod.Domi:
 
 
                 return PaymentResult.PaymentSuccess(item);

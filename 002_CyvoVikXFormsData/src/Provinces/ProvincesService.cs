@@ -6,7 +6,7 @@ using Akavache;
 using CyvoVik.XForms.Data.Exceptions;
 using CyvoVik.XForms.Data.Interfaces.Provinces;
 using CyvoVik.XForms.Data.Interfaces.Provinces.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
 
 

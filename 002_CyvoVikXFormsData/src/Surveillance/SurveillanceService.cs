@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Data.Extensions;
 using CyvoVik.XForms.Data.Interfaces;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
 using CyvoVik.XForms.Data.Interfaces.Surveillance;

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Data.Extensions;
 using CyvoVik.XForms.Data.Utils;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
@@ -145,7 +144,7 @@ namespace CyvoVik.XForms.Data.User
 		{
 			
 			Error validationError = validateEditUserData (action);
-			if (Error.validation_ok == validationError) 
+			if (Error.NO_ERROR == validationError) 
 			{
 				UrlParameters parameters = new UrlParameters();
 				parameters.Add ("s", Services.SessionService.Session);
@@ -157,7 +156,7 @@ namespace CyvoVik.XForms.Data.User
 				parameters.Add ("uid", await Services.SessionService.GetDeviceUid());
 
 				await PostAsync<UserDataResult> (DATA_URI, parameters, cancellationToken);
-				validationError = Error.network_error;
+				validationError = Error.UNKNOWN;
 			}
 			return validationError;
 		}
@@ -173,64 +172,64 @@ namespace CyvoVik.XForms.Data.User
 				case "EMAIL":
 					if (string.IsNullOrEmpty(param.VALOR))
 					{
-						return Error.email_empty;
+						return Error.REQUIRED_EMAIL;
 					}
 					else if(!mailRegex.Match (param.VALOR).Success)
 					{
-						return Error.invalid_email_format;
+						return Error.WRONG_EMAIL;
 					}
 					break;
 				case "NOMBRE":
 					if (string.IsNullOrEmpty(param.VALOR))
 					{
-						return Error.name_empty;
+						return Error.REQUIRED_NAME;
 					}
 					else if (param.VALOR.Length < 3 || param.VALOR.Length > 15)
 					{
-						return Error.name_length;
+						return Error.WRONG_NAME;
 					}
 					break;
 				case "APELL":
 					if (string.IsNullOrEmpty(param.VALOR))
 					{
-						return Error.last_name_empty;
+						return Error.REQUIRED_SURNAME;
 					}
 					else if (param.VALOR.Length < 3 || param.VALOR.Length > 30)
 					{
-						return Error.last_name_length;
+						return Error.WRONG_SURNAME;
 					}
 					break;
 				case "TEL":
 					if (string.IsNullOrEmpty(param.VALOR))
 					{
-						return Error.phone_empty;
+						return Error.REQUIRED_TELEPHONE;
 					} 
 					else if (param.VALOR.Length < 9 || param.VALOR.Length > 12)
 					{
-						return Error.phone_number_error;
+						return Error.WRONG_TELEPHONE;
 					}
 					break;
 				case "CIF":
 					if (string.IsNullOrEmpty(param.VALOR))
 					{
-						return Error.id_number_empty;
+						return Error.REQUIRED_NIF;
 					}
 					else if (param.VALOR.Length < 9 || param.VALOR.Length > 18)
 					{
-						return Error.invalid_dni_format;
+						return Error.WRONG_NIF;
 					}
 					break;
 				case "PASS_NEW":
 					if (string.IsNullOrEmpty(param.VALOR)){
-						return Error.new_password_empty;
+						return Error.REQUIRED_NEW_PASSWORD;
 					}
 					else if( !new Regex("^(?=.*[A-Za-z])(?=.*\\d)[A-Za-z\\d]{8,}$").Match( param.VALOR).Success ){
-						return Error.new_password_invalid;
+						return Error.WRONG_NEW_PASSWORD;
 					}
 					break;
 				}
 			}
-			return Error.validation_ok;
+			return Error.NO_ERROR;
 		}       
 
 		public async Task<SetBillingInfoResult> SetBillingInfoAsync(BillingInfo billingInfo, CancellationToken? cancellationToken)

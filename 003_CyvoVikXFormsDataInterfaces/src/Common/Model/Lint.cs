@@ -24,6 +24,10 @@ namespace CyvoVik.XForms.Data.Interfaces.Common.Model
         TO_TPV_DOMI = 9,
         TO_FICHA_EMP = 10,
         TO_FICHA_ADM = 11,
-        TO_MAP_ADDR = 12
+        TO_MAP_ADDR = 12,
+        INFORME_ESENCIAL = 13,
+        INFORME_ESENCIAL_ADMIN = 14,
+        OtherCountries = 15,
+        FranceBasic = 16
     }
 }
