@@ -28,6 +28,7 @@ namespace CyvoVik.XForms.Data.Interfaces.Common.Model
         INFORME_ESENCIAL = 13,
         INFORME_ESENCIAL_ADMIN = 14,
         OtherCountries = 15,
-        FranceBasic = 16
+        FranceBasic = 16,
+        NuevoUsuario = 17
     }
 }
