@@ -1,0 +1,17 @@
+// Stand-in for Xamarin.Forms.Maps' Pin and PinType (package not served here): a pin is the
+// label, address, position and type it is given.
+namespace Xamarin.Forms.Maps
+{
+    public enum PinType
+    {
+        Place
+    }
+
+    public class Pin
+    {
+        public string Label { get; set; }
+        public string Address { get; set; }
+        public Position Position { get; set; }
+        public PinType Type { get; set; }
+    }
+}
