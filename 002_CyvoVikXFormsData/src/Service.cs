@@ -31,7 +31,7 @@ namespace CyvoVik.XForms.Data
         {
             sGenericMessageConfiguration = cfg;
         }
-        protected const string BASE_URL = "https://api.service.example/api/app/v1/";
+        protected static string BASE_URL => Environment.GetEnvironmentVariable("CYVOVIK_API_URL") ?? "https://api.service.example/api/app/v1/";
 
         const int MAX_ATTEMPS = 5;
         const string WEBSERVICE_RESPONSE_ENCODING = "windows-1252";
