@@ -424,7 +424,7 @@ namespace CyvoVik.XForms
             {
                 // Only the NIF is filled in on the company item handed to the linker. No other
                 // company data is loaded here.
-                await Linker.FollowLink(Lint.Companies, new LinkCompanyResultViewModel(nif), null);
+                await Linker.FollowLink(Lint.TO_FICHA_EMP, new LinkCompanyResultViewModel(nif), null);
             }
             catch
             {

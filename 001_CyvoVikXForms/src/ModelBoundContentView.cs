@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using CyvoVik.XForms.LayoutBehaviors;
 using CyvoVik.XForms.Utils;
 using CyvoVik.XForms.ViewModels.Base;
 using Xamarin.Forms;

@@ -49,10 +49,10 @@ namespace CyvoVik.XForms.Controls {
 			mCurrentValue = "Provincia";
             // On iOS the text uses size 12. Every other platform keeps 14.
             Device.OnPlatform(
-                    OniOS: (() => fontSize = 12),
-                    OnAndroid: (() => { }),
-                    OnWindowsPhone: (() => { }),
-                    OnWinRT: (() => { }));
+                    iOS: (() => fontSize = 12),
+                    Android: (() => { }),
+                    WinPhone: (() => { }),
+                    Default: (() => { }));
 			// Column 1 has a fixed width of 95. Both the separator and the arrow area sit in it.
 			ColumnDefinitions = new ColumnDefinitionCollection {
 				new ColumnDefinition { Width = new GridLength (1, GridUnitType.Star) },

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 
-using NControl.Controls;
 
 namespace CyvoVik.XForms.Controls {
     /// <summary>

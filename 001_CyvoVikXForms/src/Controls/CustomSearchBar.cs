@@ -101,7 +101,7 @@ namespace CyvoVik.XForms.Controls
 				},
 				Android :() => {
 				},
-				Windows :() =>{
+				WinPhone :() =>{
 				}
 			);
 

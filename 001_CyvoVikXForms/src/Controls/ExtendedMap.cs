@@ -3,7 +3,6 @@ using CyvoVik.XForms.ViewModels.Browser;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using System;
-using CyvoVik.XForms.Utils.Extensions;
 
 namespace CyvoVik.XForms.Controls
 {

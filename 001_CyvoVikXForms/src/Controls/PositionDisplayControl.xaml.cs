@@ -74,7 +74,7 @@ namespace CyvoVik.XForms.Controls
             if (e.SelectedItem != null)
             {
                 var position = ((AdminReportViewModel.PositionDetail)e.SelectedItem);
-                await Linker.FollowLink(Lint._10_ApiRequestTestCompanyMatchApi, new CompanyItemResult(position));
+                await Linker.FollowLink(Lint.TO_FICHA_EMP, new CompanyItemResult(position));
 
                 // Clearing the selection lets the same row be tapped again, and the resulting null
                 // selection is ignored by the check above.

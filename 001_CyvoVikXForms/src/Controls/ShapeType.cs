@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 
-using NControl.Controls;
 using NGraphics;
 
 namespace CyvoVik.XForms.Controls {

@@ -3,6 +3,7 @@ using NControl.Abstractions;
 using NGraphics;
 using Xamarin.Forms;
 using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
 
 namespace CyvoVik.XForms.Controls
 {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Resources;
 
 using CyvoVik.XForms.Data.Interfaces.Localization;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Localization
 {

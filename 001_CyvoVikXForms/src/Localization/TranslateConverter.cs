@@ -1,5 +1,5 @@
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using System.Globalization;
 using System;
 

@@ -2,7 +2,7 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Localization
 {

@@ -1,7 +1,7 @@
 using System;
 using xf.popups;
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Popups

@@ -1,4 +1,4 @@
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using xf.popups;
 using Xamarin.Forms;
 

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using xf.popups;
 using CyvoVik.XForms.Statics;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Popups
 {

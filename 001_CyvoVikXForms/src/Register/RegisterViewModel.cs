@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using CyvoVik.XForms.ViewModels.Base;
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces;
 using System.Text.RegularExpressions;
 using CyvoVik.XForms.Data.Exceptions;

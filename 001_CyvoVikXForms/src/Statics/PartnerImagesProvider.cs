@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 
 namespace CyvoVik.XForms.Statics

@@ -1,6 +1,6 @@
 using CyvoVik.XForms.Data.Exceptions;
 using CyvoVik.XForms.Data.Interfaces.User.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 using Xamarin.Forms;
 

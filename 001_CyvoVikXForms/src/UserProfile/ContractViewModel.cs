@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CyvoVik.XForms.Data.Exceptions;
 using CyvoVik.XForms.Data.Interfaces.User.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 using Xamarin.Forms;
 

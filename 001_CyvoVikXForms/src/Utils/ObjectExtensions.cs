@@ -65,7 +65,7 @@ namespace CyvoVik.XForms.Utils
         /// Form for lambdas with no parameter, such as () =&gt; Name; null throws
         /// ArgumentNullException.
         /// </summary>
-        public static string GetPropertyName<TProperty>(Expression<Func<TProperty>> propertyExpr)
+        public static string GetPropertyName<TProperty>(this Expression<Func<TProperty>> propertyExpr)
         {
             if (propertyExpr != null)
             {

@@ -44,7 +44,7 @@ namespace CyvoVik.XForms.Controls.Admin
                         {
                             Command = new Command(() =>
                             {
-                                (Lint.CompanyResult).FollowLink(new App.LinkCompanyResultViewModel(movement.CifCompany));
+                                Linker.FollowLink(Lint.TO_FICHA_EMP, new App.LinkCompanyResultViewModel(movement.CifCompany));
                             })
                         };
                         var template = new PositionListItemTemplate

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 
 using NGraphics;
-using NControl.Controls;
 
 namespace CyvoVik.XForms.Controls.Carousel {
     /// <summary>

@@ -39,9 +39,9 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 
 		private TextInfoControl AddBlockTextControlToView(TBlockTypeInfo textBlock, string imageUrl)
 		{
-			// showIfEmpty keeps the row visible even when the text is empty, so it still has a tap
+			// The control stays in the row even when the text is empty, so the row still has a tap
 			// target.
-			var content = new TextInfoControl(textBlock, imageUrl, padding: 20, imageSize: 15, showIfEmpty: true)
+			var content = new TextInfoControl(textBlock, imageUrl)
 			{
 				Padding = new Thickness(20, 5)
 			};

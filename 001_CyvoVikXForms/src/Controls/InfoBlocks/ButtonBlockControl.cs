@@ -61,53 +61,53 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 
             switch (result)
             {
-                case Data.Utils.Error.NameMissing:
+                case Data.Utils.Error.REQUIRED_NAME:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.Nombre);
                     break;
-                case Data.Utils.Error.LastNameMissing:
+                case Data.Utils.Error.REQUIRED_SURNAME:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.Apellidos);
                     break;
-                case Data.Utils.Error.PhoneNumberMissing:
+                case Data.Utils.Error.REQUIRED_TELEPHONE:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.Telefono);
                     break;
-                case Data.Utils.Error.NifMissing:
+                case Data.Utils.Error.REQUIRED_NIF:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.NIF);
                     break;
-                case Data.Utils.Error.EmailMissing:
+                case Data.Utils.Error.REQUIRED_EMAIL:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.Email);
                     break;
-                case Data.Utils.Error.CurrentPasswordMissing:
+                case Data.Utils.Error.REQUIRED_CURRENT_PASSWORD:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.OldPassword);
                     break;
-                case Data.Utils.Error.PasswordMissing:
+                case Data.Utils.Error.REQUIRED_NEW_PASSWORD:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.Password);
                     break;
-                case Data.Utils.Error.EmailWrongFormat:
+                case Data.Utils.Error.WRONG_EMAIL:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Nombre);
                     break;
-                case Data.Utils.Error.LastNameInvalid:
+                case Data.Utils.Error.WRONG_SURNAME:
                     error =  string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Apellidos);
                     break;
-                case Data.Utils.Error.PhoneNumberInvalid:
+                case Data.Utils.Error.WRONG_TELEPHONE:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Telefono);
                     break;
-                case Data.Utils.Error.NifInvalid:
+                case Data.Utils.Error.WRONG_NIF:
                     error =  string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.NIF);
                     break;
-                case Data.Utils.Error.PasswordInvalid:
+                case Data.Utils.Error.WRONG_NEW_PASSWORD:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Email);
                     break;
-                case Data.Utils.Error.CurrentPasswordNotValid:
+                case Data.Utils.Error.WRONG_CURRENT_PASSWORD:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.OldPassword);
                     break;
-                case Data.Utils.Error.PasswordDontMatch:
+                case Data.Utils.Error.PASSWORD_DONT_MATCH:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.NewPasswordShort);
                     break;
-                // Cancel and ServerNotValid produce no message on purpose, so no popup appears for
+                // CANCEL and SERVER_NOT_VALID produce no message on purpose, so no popup appears for
                 // them.
-                case Data.Utils.Error.Cancel:
+                case Data.Utils.Error.CANCEL:
                     break;
-                case Data.Utils.Error.ServerNotValid:
+                case Data.Utils.Error.SERVER_NOT_VALID:
                     break;
             }
 

@@ -1,8 +1,6 @@
-using CyvoVik.XForms.ViewModels.Blocks.Components;
 using Xamarin.Forms;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Statics;
-using CyvoVik.XForms.Views.InfoBlocks;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 
 namespace CyvoVik.XForms.Controls.InfoBlocks

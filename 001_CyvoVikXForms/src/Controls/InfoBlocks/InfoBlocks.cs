@@ -1,9 +1,7 @@
 using System;
 using Xamarin.Forms;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
-using CyvoVik.XForms.Models;
 using CarouselView.FormsPlugin.Abstractions;
-using CyvoVik.XForms.Controls.Cells;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Utils.Enum;
 

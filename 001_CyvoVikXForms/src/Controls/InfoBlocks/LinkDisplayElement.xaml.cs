@@ -6,8 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 using CyvoVik.XForms.ViewModels.Admin;
-using CyvoVik.XForms.Services.Navigation;
-using CyvoVik.XForms.Common.PageViewModelMapping;
 using CyvoVik.XForms.ViewModels.Base;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
@@ -36,8 +34,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
             // IsCompany stays false and no icon is added.
             switch (personInfo.RedirectTo)
             {
-                case Lint.Administrator:
-                case Lint.AdministratorLink:
+                case Lint.TO_FICHA_ADM:
                     if (!string.IsNullOrEmpty(personInfo.RedirectKey))
                     {
                         lintIconContainer.Children.Add(new Image
@@ -51,8 +48,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
                     }
                     IsCompany = false;
                     break;
-                case Lint.Company:
-                case Lint.CompanyLink:
+                case Lint.TO_FICHA_EMP:
                     if (!string.IsNullOrEmpty(personInfo.RedirectKey))
                     {
                         lintIconContainer.Children.Add(new Image

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 using CyvoVik.XForms.Utils.Enum;
 
@@ -44,7 +44,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 					// it.
 					if(!string.IsNullOrEmpty(Info.Toast))
 						await Toast.ShowPopUp(Info.Toast, "", "Aceptar");			
-					Linker.FollowLink(Info.RedirectTo, new CyvoVik.XForms.ViewModels.App.LinkCompanyResultViewModel(Info.RedirectKey), null);
+					Linker.FollowLink(Info.RedirectTo, new CyvoVik.XForms.App.LinkCompanyResultViewModel(Info.RedirectKey), null);
 				})
 			});
 			stack.Children.Add (label);

@@ -55,26 +55,26 @@ namespace CyvoVik.XForms.Data.Payment
                     {
                         try
                         {
-                            PaymentVerifyResponseResult paymentVerifyResponse = await Services.PaymentService.VerifyPaymentAsync(paymentReference.ReferenciaPago.IdPago);
+                            VerifyPaymentResult paymentVerifyResponse = await Services.PaymentService.VerifyPaymentAsync(paymentReference.ReferenciaPago.IdPago);
 
                             // Any state other than 1, or any exception while checking, counts as
                             // failure.
                             if (paymentVerifyResponse.VerificaPago.EstadoPago == 1)
                             {
-                                paymentStatus = PaymentStatus.Success;
+                                paymentStatus = PaymentStatus.Successful;
                             }
                             else
                             {
-                                paymentStatus = PaymentStatus.Failure;
+                                paymentStatus = PaymentStatus.Failed;
                             }
                         }
                         catch
                         {
-                            paymentStatus = PaymentStatus.Failure;
+                            paymentStatus = PaymentStatus.Failed;
                         }
                     }
 
-                    if(paymentStatus == PaymentStatus.Success)
+                    if(paymentStatus == PaymentStatus.Successful)
                     {
                         navigation.RemovePage(webPage);
                         slim.Set();
@@ -114,7 +114,7 @@ namespace CyvoVik.XForms.Data.Payment
             }
             catch
             {
-                paymentStatus = PaymentStatus.Failure;
+                paymentStatus = PaymentStatus.Failed;
                 slim.Set();
             }
 
@@ -127,7 +127,7 @@ namespace CyvoVik.XForms.Data.Payment
 
             switch (paymentStatus)
             {
-                case PaymentStatus.Success:
+                case PaymentStatus.Successful:
                     return PaymentResult.PaymentSuccess(item);
                 case PaymentStatus.Cancelled:
                     return PaymentResult.PaymentCancelled();

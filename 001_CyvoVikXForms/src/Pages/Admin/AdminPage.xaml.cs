@@ -15,19 +15,16 @@ using CyvoVik.XForms.Pages.Base;
 
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
-using CyvoVik.XForms.App.BusinessLogic;
 
 using xf.popups;
 using CyvoVik.XForms.Pages.Payment;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
 using CyvoVik.XForms.ViewModels.Payment;
 using CyvoVik.XForms.Data.Interfaces.Payment;
-using CyvoVik.XForms.Exceptions;
 using CyvoVik.XForms.Pages.Menu;
 
 namespace CyvoVik.XForms.Pages.Admin
 {
-	[XamlFilePath("Pages/Admin/AdminPage.xaml")]
 	public partial class AdminPage : AdminPageXaml, INavigationEventReceiver
     {
         /// <summary>
@@ -107,7 +104,7 @@ namespace CyvoVik.XForms.Pages.Admin
 
                     switch (lint)
                     {
-                        case Data.Interfaces.Common.Model.Lint.card:
+                        case Data.Interfaces.Common.Model.Lint.TO_FICHA_ADM:
                             {
                                 // The tab change is marshalled to the main thread because link
                                 // events can arrive off it, and Handled is set at once so no other
@@ -119,7 +116,7 @@ namespace CyvoVik.XForms.Pages.Admin
                                 args.Handled = true;
                                 break;
                             }
-                        case Data.Interfaces.Common.Model.Lint.dir_notarial_report:
+                        case Data.Interfaces.Common.Model.Lint.TO_INF_ADM:
                             {
                                 Device.BeginInvokeOnMainThread(delegate ()
                                 {
@@ -186,7 +183,7 @@ namespace CyvoVik.XForms.Pages.Admin
                                 else if (purchaseInfoViewModel.MustPerformPurchase)
                                 {
                                     var purchaseItemPage = new PurchaseItemPage(new PurchaseItemData(ViewModel.Name, ViewModel.Name,
-                                                                                                     PurchaseType.PRODUCTS,
+                                                                                                     PurchaseType.Administrator,
                                                                                                      purchaseInfoViewModel));
                                     Navigation.PushAsync(purchaseItemPage);
                                     // Waits until the purchase page reports a result, so the
@@ -233,8 +230,8 @@ namespace CyvoVik.XForms.Pages.Admin
                             // arguments, so the session check and purchase flow repeat for the now
                             // logged-in user.
                             App.Current.GoToLogin(false,
-                                onLoginSucceeded: async () => { SegmentedControl_ValueChanged(sender, e); },
-                                onLoginFailed: async () => { Device.BeginInvokeOnMainThread(async () => { segmentedControl.SelectedValue = SEGMENTEDCONTROL_TAB_CARD_ID; await DrawCard(); RenderTopOptions(); }); });
+                                successAction: async () => { SegmentedControl_ValueChanged(sender, e); },
+                                failAction: async () => { Device.BeginInvokeOnMainThread(async () => { segmentedControl.SelectedValue = SEGMENTEDCONTROL_TAB_CARD_ID; await DrawCard(); RenderTopOptions(); }); });
                         }
                     }
                 }
@@ -336,8 +333,8 @@ namespace CyvoVik.XForms.Pages.Admin
                 // After logging in from the prompt, the header is rebuilt for the new level before
                 // the card is redrawn. A failed login changes nothing.
                 App.Current.GoToLogin(false,
-                                      onLoginSucceeded: async () => { Device.BeginInvokeOnMainThread(async () => { RenderTopOptions(); await DrawCard(); RenderToolbar(); }); },
-                                      onLoginFailed: null);
+                                      successAction: async () => { Device.BeginInvokeOnMainThread(async () => { RenderTopOptions(); await DrawCard(); RenderToolbar(); }); },
+                                      failAction: null);
             });
         }
 

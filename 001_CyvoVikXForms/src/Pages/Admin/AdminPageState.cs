@@ -5,7 +5,6 @@ using CyvoVik.XForms.Popups;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.Pages.Base;
-using CyvoVik.XForms.Business.Common;
 using CyvoVik.XForms.Markup;
 using CyvoVik.XForms.Pages.Login;
 using CyvoVik.XForms.Utils;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.ViewModels.Bookmark;
-using CyvoVik.XForms.ViewModels.SearchHistory;
 
 namespace CyvoVik.XForms.Pages.Bookmark
 {

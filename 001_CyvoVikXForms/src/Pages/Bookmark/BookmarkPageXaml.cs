@@ -1,9 +1,5 @@
 using CyvoVik.XForms.Data.Interfaces;
-using CyvoVik.XForms.Models;
-using CyvoVik.XForms.Services;
-using CyvoVik.XForms.Services.Interfaces;
 using CyvoVik.XForms.ViewModels.Bookmark;
-using CyvoVik.XForms.Web.Headers;
 using SlideOverKit;
 using Xamarin.Forms;
 

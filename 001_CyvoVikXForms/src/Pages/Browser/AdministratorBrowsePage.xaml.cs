@@ -1,4 +1,3 @@
-using CyvoVik.XForms.Constants;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Data.Exceptions;
 using CyvoVik.XForms.Statics;
@@ -97,9 +96,8 @@ namespace CyvoVik.XForms.Pages.Browser
             {
                 SearchHistoryListView.SelectedItem = null;
             }
-            // Cancelling releases all result memory, whereas an empty-result error keeps it
-            // (releaseAllMemory false).
-            ViewModel.ClearSearchResults(releaseAllMemory: true);
+            // Cancelling also clears the search term, whereas an empty-result error keeps it.
+            ViewModel.ClearSearchResults(clearSearchTerm: true);
         }
 
         private async void OnSearchHistoryItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -374,7 +372,7 @@ namespace CyvoVik.XForms.Pages.Browser
                 OnCancelButtonClicked();
                 SearchHistoryListView.SelectedItem = null;
             }
-            else if (UserInfo.Type == UserType.Anonymous)
+            else if (UserInfo.Type == UserInfo.UserType.GUEST)
             {
                 App.Current.GoToWelcome();
             }
@@ -391,14 +389,14 @@ namespace CyvoVik.XForms.Pages.Browser
         private void ProcessException(Exception exception)
         {
             // An empty list is reported as a no-results dialog and the stale results are cleared,
-            // but without releasing all memory.
+            // but the search term is kept.
             if (exception is ListEmptyException)
             {
                 this.DisplayOkDialog("BrowsePage_NoResultsTitle",
                                      "AdministratorBrowsePage_NoResultsMessage",
                                      "Global_Ok_Caps");
 
-                ViewModel.ClearSearchResults(releaseAllMemory: false);
+                ViewModel.ClearSearchResults(clearSearchTerm: false);
             }
             else if (exception is HttpInternalServerErrorException)
             {

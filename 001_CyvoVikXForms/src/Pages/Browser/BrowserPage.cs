@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Pages.Browser
 {
-    [XamlFilePath("Pages/Browser/BrowserPage.xaml")]
     public partial class BrowserPage : BrowserPageXaml, INavigationEventReceiver
     {
         public BrowserPage()

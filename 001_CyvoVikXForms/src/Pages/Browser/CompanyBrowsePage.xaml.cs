@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Utils;
@@ -70,7 +70,7 @@ namespace CyvoVik.XForms.Pages.Browser
             {
                 // Anonymous users are sent to the welcome page and the back press is consumed;
                 // other users get the default back navigation.
-                if (Statics.UserInfo.Type == UserType.Anonymous)
+                if (Statics.UserInfo.Type == UserInfo.UserType.GUEST)
                 {
                     App.Current.GoToWelcome();
                 }
@@ -475,7 +475,7 @@ namespace CyvoVik.XForms.Pages.Browser
             {
                 Toast.ShowPopUp(TextResources.CompanyBrowsePage_NoResultsMessage, true);
                 ViewModel.ClearSearchResults(false);
-                ViewModel.SetSearchResults(null, businessErrorCodes: null);
+                ViewModel.SetSearchResults(null, null);
             }
         }
 

@@ -7,7 +7,6 @@ using CyvoVik.XForms.ViewModels;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Share;
 using CyvoVik.XForms.Statics;
-using CyvoVik.XForms.Styles;
 using CyvoVik.XForms.Utils;
 using Xamarin;
 using Xamarin.Forms.Internals;

@@ -10,7 +10,6 @@ using CyvoVik.XForms.ViewModels.Browser;
 using xf.popups;
 using System.Threading;
 using CyvoVik.XForms.Pages.Browser;
-using CyvoVik.XForms.Pages.Common;
 
 namespace CyvoVik.XForms.Pages.Browser
 {
@@ -181,14 +180,14 @@ namespace CyvoVik.XForms.Pages.Browser
 			}
 		}
         /// <summary>
-        /// Public users go to the welcome screen and the back press is consumed by returning true;
+        /// Guest users go to the welcome screen and the back press is consumed by returning true;
         /// other user types get the default back handling.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
             switch (Statics.UserInfo.Type)
             {
-                case Data.Enumerations.Access.UserType.Public:
+                case UserInfo.UserType.GUEST:
                     //Back to welcome
                     App.Current.GoToWelcome();
                     break;

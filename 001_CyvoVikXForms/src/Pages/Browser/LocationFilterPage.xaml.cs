@@ -1,5 +1,4 @@
 using System;
-using CyvoVik.XForms.Models;
 using SlideOverKit;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

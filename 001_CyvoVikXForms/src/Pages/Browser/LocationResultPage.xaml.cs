@@ -16,7 +16,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Pages.Browser
 {
-    [XamlFilePath("Pages/Browser/LocationResultPage.xaml")]
     public partial class LocationResultPage : LocationResultPageXaml
     {
         public LocationResultPage()
@@ -35,7 +34,7 @@ namespace CyvoVik.XForms.Pages.Browser
             {
                 var item = (LocationBrowserResultViewModel)e.SelectedItem;
 
-                await Linker.FollowLink(Lint.Mini_company, new App.LinkCompanyResultViewModel(item.NIF), null);
+                await Linker.FollowLink(Lint.TO_FICHA_EMP, new App.LinkCompanyResultViewModel(item.NIF), null);
             }
             catch (Exception)
             { }
@@ -82,7 +81,7 @@ namespace CyvoVik.XForms.Pages.Browser
 
                 if (item.MustPerformPurchase)
                 {
-                    var it = new PurchaseItemData(item.MicroDBKey.Id, TextResources.MicroDB_ProductName, PurchaseType.DownloadMicroDB, item);
+                    var it = new PurchaseItemData(item.MicroDBKey.Id, TextResources.MicroDB_ProductName, PurchaseType.MicroBD, item);
                     var purchasePage = new PurchaseItemPage(it);
                     // The push is deliberately not awaited: GetResult completes only when the
                     // purchase page reports an outcome, which happens after the page is shown.

@@ -17,7 +17,6 @@ using CyvoVik.XForms.Pages.Browser;
 
 namespace CyvoVik.XForms.Pages.Browser
 {
-	[XamlFilePath("Pages/Browser/MapPage.xaml")]
 	public partial class MapPage : MapPageXaml
 	{
 		/// <summary>
@@ -167,7 +166,7 @@ namespace CyvoVik.XForms.Pages.Browser
                 }
                 else
                 {
-                    SearchResultsMap.MoveToRegion(MapSpan.FromCenterAndRadius(ExtendedMap.MapDefaultPosition, this.GetZoomDistance(ZoomType.Country)));
+                    SearchResultsMap.MoveToRegion(MapSpan.FromCenterAndRadius(ExtendedMap.MapDefaultPosition, this.GetZoomDistance(ZoomType.NONE)));
                 }
             }
 
@@ -210,21 +209,19 @@ namespace CyvoVik.XForms.Pages.Browser
         /// <returns></returns>
         private Distance GetZoomDistance(ZoomType zoom)
         {
-            // Subregion, Region, Country and any unknown value share the widest radius of 13 km.
+            // NONE and any unknown value share the widest radius of 13 km.
             switch (zoom)
             {
-                case ZoomType.Location:
+                case ZoomType.DOOR:
                     return Distance.FromMeters(100);
 
-                case ZoomType.Neighbourhood:
+                case ZoomType.STREET:
                     return Distance.FromMeters(300);
 
-                case ZoomType.Town:
+                case ZoomType.CITY:
                     return Distance.FromKilometers(1);
 
-                case ZoomType.Subregion:
-                case ZoomType.Region:
-                case ZoomType.Country:
+                case ZoomType.NONE:
                     return Distance.FromKilometers(13);
 
                 default:

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Pages.Browser
 {
-    [XamlFilePath("Pages/Browser/TwinsFilterPage.xaml")]
     public partial class TwinsFilterPage : TwinsFilterPageXaml
 	{
         public event EventHandler<EventArgs> ApplyClicked;

@@ -1,6 +1,4 @@
 using CarouselView.FormsPlugin.Abstractions;
-using CyvoVik.XForms.Data.Model;
-using CyvoVik.XForms.Extensions;
 using CyvoVik.XForms.Localization;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;

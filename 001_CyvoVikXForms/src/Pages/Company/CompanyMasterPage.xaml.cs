@@ -166,7 +166,7 @@ namespace CyvoVik.XForms.Pages.Company
 
             switch (lint)
             {
-                case Data.Interfaces.Common.Model.Lint.LOGIN:
+                case Data.Interfaces.Common.Model.Lint.TO_LOGIN:
                     // After a successful login, the card data is refreshed and the header is
                     // rebuilt, because the user type decides which options appear. If the user
                     // cancels, or the login happens on the report tab, the page falls back to the
@@ -220,7 +220,7 @@ namespace CyvoVik.XForms.Pages.Company
 
                     args.Handled = true;
                     break;
-                case Data.Interfaces.Common.Model.Lint.COMPANY:
+                case Data.Interfaces.Common.Model.Lint.TO_FICHA_EMP:
                     item = args.Parameter as ICompanyResultViewModel;
 
                     // If the parameter is missing or is not a company result, the method returns
@@ -244,7 +244,7 @@ namespace CyvoVik.XForms.Pages.Company
                     }
 
                     break;
-                case Data.Interfaces.Common.Model.Lint.REPORT_INVENTORED:
+                case Data.Interfaces.Common.Model.Lint.TO_INF_EMP:
                     item = args.Parameter as ICompanyResultViewModel;
 
                     if (item == null)
@@ -338,7 +338,7 @@ namespace CyvoVik.XForms.Pages.Company
                         {
                             // The purchase page is pushed without awaiting the navigation.
                             // GetResult is what waits until the user finishes or leaves that page.
-                            var page = new PurchaseItemPage(new PurchaseItemData(ViewModel.NIF, ViewModel.Name, PurchaseType.REPORT_COMPANY, result));
+                            var page = new PurchaseItemPage(new PurchaseItemData(ViewModel.NIF, ViewModel.Name, PurchaseType.Company, result));
 
                             Navigation.PushAsync(page);
 
@@ -468,7 +468,7 @@ namespace CyvoVik.XForms.Pages.Company
             {
                 var dialog = new TwinsDialog(result);
 
-                await this.ShowPopup(dialog);
+                await XfPopups.ShowPopup(this, dialog);
 
                 // Result is null when the dialog is closed without picking a company. In that case
                 // no navigation happens.
@@ -480,7 +480,7 @@ namespace CyvoVik.XForms.Pages.Company
                     {
                         // The chosen company is opened through the same link mechanism that OnLink
                         // listens to on the target page.
-                        Linker.FollowLink(Data.Interfaces.Common.Model.Lint.COMPANY, dialog.Result, token);
+                        Linker.FollowLink(Data.Interfaces.Common.Model.Lint.TO_FICHA_EMP, dialog.Result, token);
                     }
                     finally
                     {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Pages.Company
 {
-    [XamlFilePath("Pages/Company/CompanyOptionsView.xaml")]
     public partial class CompanyOptionsView : CompanyOptionsViewXaml
     {
         private const int TOP_MARGIN = 40;
@@ -38,7 +37,7 @@ namespace CyvoVik.XForms.Pages.Company
             HeightRequest = 210;
             // Guests lose the second row, so the panel shrinks to the first row plus the close
             // arrow. On iOS the heights become 250 for other users and 160 for guests.
-            if (UserInfo.Type == UserType.Guest)
+            if (UserInfo.Type == UserInfo.UserType.GUEST)
             {
                 secondRow.IsVisible = false;
                 HeightRequest = 120;

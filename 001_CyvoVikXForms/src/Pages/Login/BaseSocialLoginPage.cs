@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Utils.Enum;

@@ -4,11 +4,9 @@ using Xamarin.Forms;
 
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Markup;
-using CyvoVik.XForms.Touch;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.ViewModels.Login;
-using CyvoVik.XForms.ViewModels.Search;
 using CyvoVik.XForms.Pages.Utils;
 using CyvoVik.XForms.Utils;
 

@@ -13,7 +13,6 @@ using Entry = CyvoVik.XForms.Controls.CustomEntryControl;
 
 namespace CyvoVik.XForms.Pages.Login
 {
-	[XamlFilePath("Pages/Login/LoginPage.xaml")]
 	public partial class LoginPage : LoginPageXaml, INavigationEventReceiver
 	{
 		#region Control Flags

@@ -1,6 +1,5 @@
 using System;
 using CyvoVik.XForms.Data.Interfaces;
-using CyvoVik.XForms.XData.Contracts;
 using Xamarin.Forms;
 using CyvoVik.XForms.Controls;
 using SlideOverKit;

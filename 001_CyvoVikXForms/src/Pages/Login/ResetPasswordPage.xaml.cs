@@ -1,5 +1,4 @@
 using CyvoVik.XForms.Pages.Utils;
-using CyvoVik.XForms.Services;
 using CyvoVik.XForms.ViewModels.Login;
 using System;
 using Xamarin.Forms;

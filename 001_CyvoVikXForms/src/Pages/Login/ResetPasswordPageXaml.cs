@@ -1,4 +1,3 @@
-using CyvoVik.XForms.Services;
 using CyvoVik.XForms.ViewModels.Login;
 
 namespace CyvoVik.XForms.Pages.Login

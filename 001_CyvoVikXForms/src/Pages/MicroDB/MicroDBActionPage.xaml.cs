@@ -5,7 +5,6 @@ using xf.popups;
 
 namespace CyvoVik.XForms.Pages.MicroDB
 {
-    [XamlFilePath("Pages/MicroDB/MicroDBActionPage.xaml")]
     public partial class MicroDBActionPage : MicroDBActionPageXaml
     {
         public MicroDBActionPage()

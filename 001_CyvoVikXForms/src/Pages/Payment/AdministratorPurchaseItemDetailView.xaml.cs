@@ -4,7 +4,6 @@ using CyvoVik.XForms.ViewModels.Payment;
 
 namespace CyvoVik.XForms.Pages.Payment
 {
-	[XamlFilePath("Pages/Payment/AdministratorPurchaseItemDetailView.xaml")]
 	public partial class AdministratorPurchaseItemDetailView : AdministratorPurchaseItemDetailViewXaml
 	{
 		public AdministratorPurchaseItemDetailView(

@@ -7,7 +7,7 @@ using CyvoVik.XForms.Localization;
 using System.Threading;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Pages.Payment
 {
@@ -58,18 +58,18 @@ namespace CyvoVik.XForms.Pages.Payment
                         // The token is cancelled when the page is popped or Back is pressed, so
                         // leaving aborts the payment.
                         var paymentResult = await PaymentService.DoPaymentAsync(item, paymentMethod, mCancellationSource.Token);
-                        // Statuses other than OK and Error, such as a cancelled payment, fall
+                        // Statuses other than Successful and Failed, such as a cancelled payment, fall
                         // through with no message and keep the page open.
                         switch (paymentResult.Status)
                         {
-                            case PaymentStatus.OK:
+                            case PaymentStatus.Successful:
                                 mResult.PurchaseSucceeded(paymentResult.Item);
                                 // Not awaited; the result is recorded before the pop so the opener
                                 // can read it.
                                 Navigation.PopAsync(false);
                                 break;
-                            case PaymentStatus.Error:
-                                Toast.ShowPopUp(LocalizationService.Translate("PaymentError"), true);
+                            case PaymentStatus.Failed:
+                                Toast.ShowPopUp(Data.Services.LocalizationService.Translate("PaymentError"), true);
                                 break;
                         }
                     }

@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Plugin.Share;
 
-using CyvoVik.XForms.ViewModels.Authentication;
 using CyvoVik.XForms.Data.Interfaces.Payment;
-using CyvoVik.XForms.Data.Interfaces.Authentication;
 using CyvoVik.XForms.ViewModels.Payment;
 
 namespace CyvoVik.XForms.Pages.Payment {

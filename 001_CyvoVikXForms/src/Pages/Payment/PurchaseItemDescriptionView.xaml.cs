@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Pages.Payment
 {
-	[XamlFilePath( "Pages/Payment/PurchaseItemDescriptionView.xaml" )]
 	public partial class PurchaseItemDescriptionView
 	{
 		public PurchaseItemDescriptionView( string itemName, CyvoVik.XForms.ViewModels.Payment.PurchaseInfoViewModel purchaseInfo )

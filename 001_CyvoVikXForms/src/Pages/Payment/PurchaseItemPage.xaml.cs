@@ -7,11 +7,7 @@ using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Payment;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
 using CyvoVik.XForms.Data;
-using CyvoVik.XForms.Data.Interfaces.Payment.Responses;
-using CyvoVik.XForms.Data.DTO.Model;
-using CyvoVik.XForms.Data.Interfaces.Model;
 using CyvoVik.XForms.Data.Interfaces.Localization;
-using CyvoVik.XForms.Pages.Payment.Bundles;
 
 namespace CyvoVik.XForms.Pages.Payment
 {
@@ -75,19 +71,19 @@ namespace CyvoVik.XForms.Pages.Payment
             // outside these cases gets no title or description, but its options are still listed.
             switch (itemData.Type)
             {
-                case PurchaseType.CompanyPurchase:
+                case PurchaseType.Company:
                     Title = localization.Translate("PurchaseItemPage_Company_Title");
                     var companyDetail = new PurchaseItemDescriptionView(itemData.Name, itemData.ViewModel);
                     companyDetail.OnLinkTapped += (link) => Navigation.PushAsync(new Pages.Utils.WebPage(link, () => Navigation.PopAsync()));
                     mainStack.Children.Add(companyDetail);
                     break;
-                case PurchaseType.AdministratorPurchase:
+                case PurchaseType.Administrator:
                     Title = localization.Translate("PurchaseItemPage_Administrator_Title");
                     var administratorDetail = new PurchaseItemDescriptionView(itemData.Name, itemData.ViewModel);
                     administratorDetail.OnLinkTapped += (link) => Navigation.PushAsync(new Pages.Utils.WebPage(link, () => Navigation.PopAsync()));
                     mainStack.Children.Add(administratorDetail);
                     break;
-                case PurchaseType.MicroDB:
+                case PurchaseType.MicroBD:
                     Title = localization.Translate("PurchaseItemPage_MicroDB_Title");
                     var microdbDetail = new PurchaseItemDescriptionView(itemData.Name, itemData.ViewModel);
                     microdbDetail.OnLinkTapped += (link) => Navigation.PushAsync(new Pages.Utils.WebPage(link, () => Navigation.PopAsync()));
@@ -116,22 +112,20 @@ namespace CyvoVik.XForms.Pages.Payment
             IAwaitablePage<PurchaseItemResultViewModel> awaitablePage = null;
             switch (purchaseOption.Lint)
             {
-                case Lint.PurchasingRegisteredCustomerAdminModule:
+                case Lint.TO_CLI:
                     var registeredCustomerCheckPage = new RegisteredCustomerPersonalDataPage(new RegisteredCustomerBillingDataViewModel(itemData, purchaseOption));
                     awaitablePage = registeredCustomerCheckPage;
                     purchasePage = registeredCustomerCheckPage;
                     break;
-                case Lint.PurchasingUnregisteredCustomerAdminModule:
-                case Lint.PurchasingUnregisteredCustomerMicroDB:
+                case Lint.TO_TPV:
+                case Lint.TO_BDD_MKT:
                     var anonymousCustomerPurchasePage = new CardCustomerPaymentPage(itemData, purchaseOption);
                     awaitablePage = anonymousCustomerPurchasePage;
                     purchasePage = anonymousCustomerPurchasePage;
                     break;
-                case Lint.PurchasingUnregisteredCustomerTrial:
-                case Lint.PurchasingUnregisteredProductTrial:
                 // Free, trial and four-hour options finish at once with no payment page. They
                 // record success and close this page without animation.
-                case Lint.PurchasingUnregisteredCustomer4Hours:
+                case Lint.TO_CONTINUE:
                     mResult.PurchaseSucceeded(new PurchaseItem()
                     {
                         Key = itemData.Id,
@@ -140,12 +134,12 @@ namespace CyvoVik.XForms.Pages.Payment
                         Price = purchaseOption.Price,
                         ContractType = purchaseOption.ContractType,
                         PurchaseType = itemData.Type,
-                        PaymentMethod = PaymentMethod.dbCurso,
+                        PaymentMethod = PaymentMethod.None,
                         Lint = purchaseOption.Lint
                     });
                     Navigation.PopAsync(false);
                     break;
-                case Lint.PurchasingUnregisteredCustomerloginPrivateCompany:
+                case Lint.TO_LOGIN:
                     mResult.PurchaseSucceeded(new PurchaseItem()
                     {
                         Key = itemData.Id,
@@ -154,7 +148,7 @@ namespace CyvoVik.XForms.Pages.Payment
                         Price = purchaseOption.Price,
                         ContractType = purchaseOption.ContractType,
                         PurchaseType = itemData.Type,
-                        PaymentMethod = PaymentMethod.Paypal,
+                        PaymentMethod = PaymentMethod.PayPal,
                         Lint = purchaseOption.Lint
                     });
                     Navigation.PopAsync(false);

@@ -4,7 +4,6 @@ using CyvoVik.XForms.Statics;
 
 namespace CyvoVik.XForms.Pages.Payment
 {
-	[XamlFilePath("Pages/Payment/PurchaseProcessHeaderView.xaml")]
 	public partial class PurchaseProcessHeaderView : PurchaseProcessHeaderViewXaml
 	{
 		public PurchaseProcessHeaderView()

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoVik.XForms.Pages.Payment
 {
-	[XamlFilePath("Pages/Payment/RegisteredCustomerBillingDataPage.xaml")]
 	public partial class RegisteredCustomerBillingDataPage : RegisteredCustomerBillingDataPageXaml, IAwaitablePage<PurchaseItemResultViewModel>, INavigationEventReceiver
     {
         /// <summary>

@@ -3,10 +3,9 @@ using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Utils;
 using CyvoVik.XForms.Localization;
-using CyvoVik.XForms.Controls.SwipeContentView;
+using static CyvoVik.XForms.Controls.SwipeContentView;
 using System;
 using CyvoVik.XForms.ViewModels.Surveillance;
-using CyvoVik.XForms.Pages.Menu.NavigationDetail;
 
 namespace CyvoVik.XForms.Pages.Surveillance
 {

@@ -8,7 +8,6 @@ using CyvoVik.XForms.Localization;
 
 namespace CyvoVik.XForms.Pages.Utils
 {    
-    [XamlFilePath ("Pages/Utils/AboutPage.xaml")]
     public partial class AboutPage : AboutPageXaml, INavigationEventReceiver
     {
         public AboutPage ()

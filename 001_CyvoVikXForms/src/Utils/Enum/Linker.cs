@@ -4,7 +4,6 @@ using CyvoVik.XForms.Pages.Login;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using CyvoVik.XForms.ViewModels.Admin;
-using CyvoVik.XForms.ViewModels.AdvancedSearch;
 using CyvoVik.XForms.ViewModels.Base;
 using CyvoVik.XForms.ViewModels.Browser;
 using CyvoVik.XForms.ViewModels.Company;
@@ -17,7 +16,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using CyvoVik.XForms.Data.Interfaces.Platform;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Data.Exceptions;
 
@@ -64,18 +63,19 @@ namespace CyvoVik.XForms.Utils.Enum
                     }
                     switch (lint)
                     {
-                        case Lint.RegistrarUsuario:
-                            await App.Current.Navigation.PushAsync(new LoginPage(forceToCreateUser: true) { BindingContext = new LoginViewModel() });
+                        case Lint.TO_LOGIN:
+                            await App.Current.Navigation.PushAsync(new LoginPage(true) { BindingContext = new LoginViewModel() });
                             break;
                         case Lint.NuevoUsuario:
                             {
-                                // True only on iOS, passed as changeUserMode to the welcome page.
+                                // True only on iOS, where the welcome page then shows its
+                                // navigation bar to go back.
                                 var goBackToLoginOnBack = Device.OnPlatform(iOS: true, Android: false, WinPhone: false);
 
-                                await App.Current.Navigation.PushAsync(new WelcomePage(changeUserMode: goBackToLoginOnBack, fromContextMenu: true) { BindingContext = new WelcomeViewModel() });
+                                await App.Current.Navigation.PushAsync(new WelcomePage(hasNavigation: goBackToLoginOnBack, trackEvent: true) { BindingContext = new WelcomeViewModel() });
                             }
                             break;
-                        case Lint.FichaAdm:
+                        case Lint.TO_FICHA_ADM:
                             {
                                 var adminPage = await AdminPageBuilder.Build(Data.Services.AdminService, (IAdminResultViewModel)args, cancellationToken);
                                 await App.Current.Navigation.PushAsync(adminPage);
@@ -83,14 +83,14 @@ namespace CyvoVik.XForms.Utils.Enum
                             break;
                         // Pushes the officer card first, then switches it to the report view, so
                         // the page exists in the stack before the switch.
-                        case Lint.ReporteAdm:
+                        case Lint.TO_INF_ADM:
                             {
                                 var adminPage = await AdminPageBuilder.Build(Data.Services.AdminService, (IAdminResultViewModel)args, cancellationToken);
                                 await App.Current.Navigation.PushAsync(adminPage);
                                 adminPage.SwitchToReport();
                             }
                             break;
-                        case Lint.FicheEntSoc:
+                        case Lint.TO_FICHA_EMP:
                             {
                                 var companyPage = await CompanyDetailPageBuilder.Build(Data.Services.CompanyDetailService, (ICompanyResultViewModel)args, cancellationToken);
                                 await App.Current.Navigation.PushAsync(companyPage);
@@ -98,14 +98,14 @@ namespace CyvoVik.XForms.Utils.Enum
                             break;
                         // Same order as the officer report: push the company card, then switch to
                         // its report.
-                        case Lint.ReporteSoc:
+                        case Lint.TO_INF_EMP:
                             {
                                 var companyPage = await CompanyDetailPageBuilder.Build(Data.Services.CompanyDetailService, (ICompanyResultViewModel)args, cancellationToken);
                                 await App.Current.Navigation.PushAsync(companyPage);
                                 companyPage.SwitchToReport();
                             }
                             break;
-                        case Lint.Localizacion:
+                        case Lint.TO_MAP_ADDR:
                             {
                                 // args must be a string here; another type throws
                                 // InvalidCastException, which ends in the generic error toast.

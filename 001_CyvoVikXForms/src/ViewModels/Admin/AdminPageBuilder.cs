@@ -1,10 +1,8 @@
 using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.Pages.Admin;
-using CyvoVik.XForms.ViewModels.Command;
-using CyvoVik.XForms.ViewModels.ExecutivesSurvey;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 using CyvoVik.XForms.ViewModels.Payment;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using CyvoVik.XForms.Localization;

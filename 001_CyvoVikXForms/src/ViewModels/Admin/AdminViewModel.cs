@@ -4,16 +4,12 @@ using CyvoVik.XForms.Data.Interfaces.Browser.AdministratorBrowse.Model;
 using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
 using CyvoVik.XForms.Data.Interfaces.Surveillance;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Pages.Admin;
 using CyvoVik.XForms.Statics;
-using CyvoVik.XForms.Themes;
-using CyvoVik.XForms.Themes.Colors;
-using CyvoVik.XForms.Themes.Fonts;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.ViewModels.Base;
-using CyvoVik.XForms.ViewModels.Command;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 using CyvoVik.XForms.ViewModels.Payment;
 using System;
@@ -129,7 +125,7 @@ namespace CyvoVik.XForms.ViewModels.Admin
         {
             try
             {
-                var result = await SurveillanceService.AddAsync(Name, SurveillanceTypeEnum.ADMIN);
+                var result = await SurveillanceService.AddAsync(Name, SurveillanceTypeEnum.Administrator);
                 if (result.Control.Resultado == 1)
                     IsInSurveillance = true;
             }
@@ -148,7 +144,7 @@ namespace CyvoVik.XForms.ViewModels.Admin
         {
             try
             {
-                var result = await SurveillanceService.DeleteAsync(Name, SurveillanceTypeEnum.ADMIN);
+                var result = await SurveillanceService.DeleteAsync(Name, SurveillanceTypeEnum.Administrator);
                 if (result.Control.Resultado == 1)
                     IsInSurveillance = false;
             }
@@ -208,13 +204,13 @@ namespace CyvoVik.XForms.ViewModels.Admin
         {
             switch (result.FICHA_ADMINISTRADORES.Interno.Publi)
             {
-                case AdType.NONE:
+                case AdType.No_Publi:
                     IsBannerVisible = false;
                     break;
-                case AdType.BANNER:
+                case AdType.Banner:
                     IsBannerVisible = true;
                     break;
-                case AdType.INTERSTICIAL:
+                case AdType.Inters:
                     IsBannerVisible = false;
                     AdService.ShowIntersticial();
                     break;

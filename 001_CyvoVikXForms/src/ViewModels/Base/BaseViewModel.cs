@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.ComponentModel;
 
-using CyvoVik.XForms.Data.Interfaces.Cache;
-using CyvoVik.XForms.Data.Interfaces.OfferAndPayments;
 
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Utils;
 
 namespace CyvoVik.XForms.ViewModels.Base

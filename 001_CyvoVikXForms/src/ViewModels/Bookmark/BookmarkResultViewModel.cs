@@ -4,7 +4,7 @@ using CyvoVik.XForms.ViewModels.Browser;
 using CyvoVik.XForms.ViewModels.Company;
 using System;
 using Xamarin.Forms;
-using static CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
+using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 
 namespace CyvoVik.XForms.ViewModels.Bookmark
 {

@@ -5,13 +5,13 @@ using System.Collections.ObjectModel;
 using CyvoVik.XForms.ViewModels.Base;
 using CyvoVik.XForms.Utils;
 using CyvoVik.XForms.Utils.Enum;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Bookmark;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
 using System.Linq;
 using System.Threading.Tasks;
-using static CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
-using CyvoVik.XForms.App;
+using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
+using static CyvoVik.XForms.App;
 
 namespace CyvoVik.XForms.ViewModels.Bookmark
 {
@@ -205,7 +205,7 @@ namespace CyvoVik.XForms.ViewModels.Bookmark
         {
             try
             {
-                await Linker.FollowLink(Lint.COMPANY_DETAIL, new LinkCompanyResultViewModel(selectedItem.CIF));
+                await Linker.FollowLink(Lint.TO_FICHA_EMP, new LinkCompanyResultViewModel(selectedItem.CIF));
             }
             catch (Exception)
             {

@@ -1,10 +1,10 @@
 namespace CyvoVik.XForms.ViewModels.Browser
 {
-    using App;
+    using static App;
     using Components;
     using Data.Exceptions;
     using Data.Interfaces.Browser.AdministratorBrowse.Model;
-    using Data.Services;
+    using static Data.Services;
     using Localization;
     using Pages.Admin;
     using Pages.Base;
@@ -176,13 +176,13 @@ namespace CyvoVik.XForms.ViewModels.Browser
             // Any ad type not listed leaves banner visibility as it was.
             switch (results.Interno.Publi)
             {
-                case Data.Interfaces.Advertising.AdType.NORMAL:
+                case Data.Interfaces.Advertising.AdType.No_Publi:
                     IsBannerVisible = false;
                     break;
-                case Data.Interfaces.Advertising.AdType.CONPIUBLI:
+                case Data.Interfaces.Advertising.AdType.Banner:
                     IsBannerVisible = true;
                     break;
-                case Data.Interfaces.Advertising.AdType.CONPUALEMAIL:
+                case Data.Interfaces.Advertising.AdType.Inters:
                     IsBannerVisible = false;
                     AdService.ShowIntersticial();
                     break;

@@ -6,7 +6,7 @@ using System.Linq;
 using CyvoVik.XForms.Data.Interfaces.Advertising;
 using CyvoVik.XForms.Data.Interfaces.Provinces.Model;
 using CyvoVik.XForms.Localization;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Utils.Enum;
 

@@ -1,10 +1,10 @@
 namespace CyvoVik.XForms.ViewModels.Browser
 {
-    using App;
+    using static App;
     using Components;
     using Data.Exceptions;
     using Data.Interfaces.Browser.CompanyBrowse.Model;
-    using Data.Services;
+    using static Data.Services;
     using Localization;
     using Pages.Base;
     using Statics;
@@ -192,7 +192,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
                 var searchResult = await CompanyBrowseService.SearchAsync(SearchTerm, SelectedProvince?.Codigo, (int)GetSelectedCompanyType(), 0, cancellationToken);
                 // This reply bypasses the list and follows the link for the single company it
                 // names. Results, ads and filters are left untouched.
-                if (searchResult.Control.Lint == Data.Interfaces.Common.Model.Lint.SUCCESS_PARAMI)
+                if (searchResult.Control.Lint == Data.Interfaces.Common.Model.Lint.TO_FICHA_EMP)
                 {
                     Linker.FollowLink(searchResult.Control.Lint, new App.LinkCompanyResultViewModel(searchResult.Control.CIF));
                     
@@ -234,7 +234,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
                     // A tap during an ongoing navigation is dropped.
                     if (SemaforIn.Wait(0))
                     {
-                        await Linker.FollowLink(Data.Interfaces.Common.Model.Lint.Success, selectedItem);
+                        await Linker.FollowLink(Data.Interfaces.Common.Model.Lint.TO_FICHA_EMP, selectedItem);
                     }
                 }
                 catch
@@ -283,13 +283,13 @@ namespace CyvoVik.XForms.ViewModels.Browser
         {
             switch (results.Interno.Publi)
             {
-                case Data.Interfaces.Advertising.AdType.NORMAL:
+                case Data.Interfaces.Advertising.AdType.No_Publi:
                     IsBannerVisible = false;
                     break;
-                case Data.Interfaces.Advertising.AdType.CONPIUBLI:
+                case Data.Interfaces.Advertising.AdType.Banner:
                     IsBannerVisible = true;
                     break;
-                case Data.Interfaces.Advertising.AdType.CONPUALEMAIL:
+                case Data.Interfaces.Advertising.AdType.Inters:
                     IsBannerVisible = false;
                     AdService.ShowIntersticial();
                     break;

@@ -1,23 +1,19 @@
-using CyvoVik.XForms.Common;
 using CyvoVik.XForms.Components;
 using CyvoVik.XForms.ViewModels.Base;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Pages.Browser;
-using CyvoVik.XForms.Utils.Converters;
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Controls.ExtendedMap;
+using static CyvoVik.XForms.Controls.ExtendedMap;
 using CyvoVik.XForms.Data.Interfaces.Platform;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.Pages;
-using CyvoVik.XForms.Data.Persistence;
-using CyvoVik.XForms.Data.Interfaces.Announcement;
 using CyvoVik.XForms.ViewModels.Payment;
 using CyvoVik.XForms.ViewModels.Company;
 using CyvoVik.XForms.Data.Interfaces.Company;
@@ -169,7 +165,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
                     }
                     // Location must be set before the tabbed view model is built, because that
                     // constructor copies Location from this instance.
-                    aLocationFromService.Zoom = ZoomType.Street;
+                    aLocationFromService.Zoom = ZoomType.STREET;
                     Location = aLocationFromService;
                     
                     // The page is reused across searches, but it gets a new binding context each

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 
 namespace CyvoVik.XForms.ViewModels.Browser

@@ -11,14 +11,13 @@ using CyvoVik.XForms.Components;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;
 using CyvoVik.XForms.Data.Interfaces.Company;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using System.Linq;
 using CyvoVik.XForms.Data.Exceptions;
 using System.Threading;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Pages;
 using CyvoVik.XForms.ViewModels.Payment;
-using CyvoVik.XForms.ViewModels.SearchTabbed;
 using CyvoVik.XForms.ViewModels.Company;
 
 namespace CyvoVik.XForms.ViewModels.Browser
@@ -613,7 +612,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
         /// <returns></returns>
         public async Task ShowCompanyDetailAsync(Browser.CompanyBrowserResultViewModel selectedItem, CancellationToken? cancellationToken = null)
         {
-            await Linker.FollowLink(Data.Interfaces.Common.Model.Lint.COMPANY_LOCATION_TABBED_PAGE, selectedItem, cancellationToken);
+            await Linker.FollowLink(Data.Interfaces.Common.Model.Lint.TO_FICHA_EMP, selectedItem, cancellationToken);
         }
 
         /// <summary>

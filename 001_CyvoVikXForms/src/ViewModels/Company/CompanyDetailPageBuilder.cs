@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using CyvoVik.XForms.ViewModels.Browser;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
 
 using CyvoVik.XForms.ViewModels.Company;

@@ -4,7 +4,7 @@ using CyvoVik.XForms.ViewModels.Browser;
 using CyvoVik.XForms.ViewModels.Base;
 using CyvoVik.XForms.Data.Interfaces.Surveillance;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
 using Plugin.Share.Abstractions;
 using Plugin.Share;

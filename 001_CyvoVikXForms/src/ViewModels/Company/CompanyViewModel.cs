@@ -4,8 +4,10 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Threading;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Company.Model;
+using CyvoVik.XForms.Data.Interfaces.Company;
+using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.ViewModels.Browser;
 using CyvoVik.XForms.ViewModels.Company;
@@ -408,7 +410,7 @@ namespace CyvoVik.XForms.ViewModels.Company
             IsBusy = true;
             try
             {
-                var result = await SurveillanceService.AddAsync(this.NIF, SurveillanceTypeEnum.FullSurveillance);
+                var result = await SurveillanceService.AddAsync(this.NIF, SurveillanceTypeEnum.Company);
                 IsInSurveillance = result.Control.Resultado == 1;
                 if (IsInSurveillance)
                     Toast.ShowPopUp(TextResources.AddToSurveillanceMessage);
@@ -430,7 +432,7 @@ namespace CyvoVik.XForms.ViewModels.Company
             IsBusy = true;
             try
             {
-                var result = await SurveillanceService.DeleteAsync(this.NIF, SurveillanceTypeEnum.FullSurveillance);
+                var result = await SurveillanceService.DeleteAsync(this.NIF, SurveillanceTypeEnum.Company);
                 IsInSurveillance = !(result.Control.Resultado == 1);
                 if (!isInSurveillance)
                     Toast.ShowPopUp(TextResources.DeleteFromSurveillanceMessage);
@@ -466,13 +468,13 @@ namespace CyvoVik.XForms.ViewModels.Company
         {
             switch (result.Interno.Publi)
             {
-                case AdType.None:
+                case AdType.No_Publi:
                     this.IsBannerVisible = false;
                     break;
                 case AdType.Banner:
                     this.IsBannerVisible = true;
                     break;
-                case AdType.Interstitial:
+                case AdType.Inters:
                     this.IsBannerVisible = false;
                     // An interstitial hides the banner first so both are never shown together.
                     AdService.ShowIntersticial();

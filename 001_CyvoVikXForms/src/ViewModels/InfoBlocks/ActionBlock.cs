@@ -1,8 +1,6 @@
 using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 using System;
-using static CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
-using CyvoVik.XForms.Utils.Constants;
 using CyvoVik.XForms.ViewModels.Company;
 
 namespace CyvoVik.XForms.ViewModels.InfoBlocks

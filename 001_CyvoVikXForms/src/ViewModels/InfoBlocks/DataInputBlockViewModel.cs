@@ -1,10 +1,5 @@
 using System;
 
-using CyvoVik.XForms.Business.Search;
-using CyvoVik.XForms.Data.Interfaces.Search.Param;
-using CyvoVik.XForms.Data.Interfaces.Common.Helper;
-using CyvoVik.XForms.Data.Interfaces.Company.Browse.Model;
-using CyvoVik.XForms.Data.Interfaces.InfoData.Model.BlockData;
 using CyvoVik.XForms.Data.Interfaces.Common;
 
 namespace CyvoVik.XForms.ViewModels.InfoBlocks {

@@ -1,8 +1,6 @@
 using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
-using CyvoVik.XForms.Utils.Constants;
 using System;
 using System.Collections.Generic;
-using static CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 
 namespace CyvoVik.XForms.ViewModels.InfoBlocks
 {

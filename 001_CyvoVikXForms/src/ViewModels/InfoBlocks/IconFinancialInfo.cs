@@ -1,5 +1,4 @@
 using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
-using static CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 
 namespace CyvoVik.XForms.ViewModels.InfoBlocks
 {

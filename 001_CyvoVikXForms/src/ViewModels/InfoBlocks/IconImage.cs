@@ -1,5 +1,4 @@
 using CyvoVik.XForms.Markup;
-using CyvoVik.XForms.Data.Interfaces.InfoData.Model.ContentData;
 
 namespace CyvoVik.XForms.ViewModels.InfoBlocks {
     /// <summary>

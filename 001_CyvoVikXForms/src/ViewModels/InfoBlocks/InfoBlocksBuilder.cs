@@ -109,9 +109,9 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
 
         public static bool IsTrapezoidFinancial(Value valueTag)
         {
-            // A trapezoid needs an icon TXT value whose FinancialType is FONDOS. No subtitle is
+            // A trapezoid needs an icon TXT value whose FinancialType is ACTIVO_PASIVO. No subtitle is
             // required.
-            return IsIconInfo(valueTag) && valueTag.FinancialType == FinancialEnum.FONDOS;
+            return IsIconInfo(valueTag) && valueTag.FinancialType == FinancialEnum.ACTIVO_PASIVO;
         }
 
         public static bool IsIconFinancial(Value valueTag)
@@ -122,8 +122,8 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
 			    (!string.IsNullOrWhiteSpace(valueTag.Valor2) 
 			     || !string.IsNullOrWhiteSpace(valueTag.Valor_2)))
             {
-                return valueTag.FinancialType == FinancialEnum.SUBTITLE_CONTROL 
-                           || valueTag.FinancialType == FinancialEnum.SUBTITLE;
+                return valueTag.FinancialType == FinancialEnum.VENTAS_RESULTADOS 
+                           || valueTag.FinancialType == FinancialEnum.RATIOS;
             }
             return false;
         }
@@ -400,7 +400,7 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
                         Help = group.Ayuda
                     };
                 }
-                else if (layoutType == LayoutType.SLIDE_UP)
+                else if (layoutType == LayoutType.HORIZONTAL_SCROLL)
                 {
                     infoGroup = new HorizontalSlideInfoGroup()
                     {

@@ -1,6 +1,5 @@
 using CyvoVik.XForms.Controls.InfoBlocks;
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
-using CyvoVik.XForms.Data.Interfaces.InfoBlocks;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.ViewModels.Browser;
@@ -25,7 +24,7 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
                 // Address is opened in the maps link without an empty check.
                 if (infoElement is AddressInfo)
                     return new BlockTextWithActionImageControl<AddressInfo>((AddressInfo)infoElement,
-                        async (address) => { await Linker.FollowLink(Lint.MAPS, address.Address); },
+                        async (address) => { await Linker.FollowLink(Lint.TO_MAP_ADDR, address.Address); },
                         ImageNames.DIRECTION_ICON);
                 else if (infoElement is PhoneInfo && !String.IsNullOrEmpty(((PhoneInfo)infoElement).PhoneNumber))
                     return new BlockTextWithActionImageControl<PhoneInfo>((PhoneInfo)infoElement,

@@ -1,4 +1,3 @@
-using CyvoVik.XForms.Utils.Exceptions;
 
 namespace CyvoVik.XForms.ViewModels.InfoBlocks
 {

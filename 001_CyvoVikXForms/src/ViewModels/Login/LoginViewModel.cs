@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using CyvoVik.XForms.Domain;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Utils;
 using CyvoVik.XForms.Data.Exceptions;

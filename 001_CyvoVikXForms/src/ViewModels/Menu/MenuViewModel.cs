@@ -1,5 +1,5 @@
 using System;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.ViewModels.Base;
@@ -23,8 +23,8 @@ namespace CyvoVik.XForms.ViewModels.Menu
         {
             get
             {
-                // An empty session type means a guest, so no user name is shown.
-                if (UserInfo.Type != SessionTypeEnum.Empty)
+                // A guest has no user name to show.
+                if (UserInfo.Type != UserInfo.UserType.GUEST)
                 {
                     return UserInfo.SessionData.USER;
                 }
@@ -36,7 +36,7 @@ namespace CyvoVik.XForms.ViewModels.Menu
         {
             get
             {
-                if (UserInfo.Type != SessionTypeEnum.Empty)
+                if (UserInfo.Type != UserInfo.UserType.GUEST)
                 {
                     return  string.Format("{0} {1}", UserInfo.SessionData.NOMBRE, UserInfo.SessionData.APELL);
                 }
@@ -49,7 +49,7 @@ namespace CyvoVik.XForms.ViewModels.Menu
         {
             get
             {
-                if (UserInfo.Type != SessionTypeEnum.Empty)
+                if (UserInfo.Type != UserInfo.UserType.GUEST)
                 {
                     // Partner sessions show the partner's description as the subtitle. Other
                     // signed-in users get the generic label.
@@ -73,7 +73,7 @@ namespace CyvoVik.XForms.ViewModels.Menu
         {
             get
             {
-                return UserInfo.Type != SessionTypeEnum.Empty;
+                return UserInfo.Type != UserInfo.UserType.GUEST;
             }
         }
 
@@ -82,7 +82,7 @@ namespace CyvoVik.XForms.ViewModels.Menu
         {
             get
             {
-                return UserInfo.Type != SessionTypeEnum.Empty;
+                return UserInfo.Type != UserInfo.UserType.GUEST;
             }
         }
 
@@ -91,7 +91,7 @@ namespace CyvoVik.XForms.ViewModels.Menu
         {
             get
             {
-                return UserInfo.Type != SessionTypeEnum.Empty;
+                return UserInfo.Type != UserInfo.UserType.GUEST;
             }
         }
 

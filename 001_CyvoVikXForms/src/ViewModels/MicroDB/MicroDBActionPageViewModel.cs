@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Linq.Expressions;
 
-using CyvoVik.XForms.Domain;
 using CyvoVik.XForms.Localization;
 using CyvoVik.XForms.Utils;
 using CyvoVik.XForms.Data.Interfaces.MicroDB.Model;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CyvoVik.XForms.Data.Interfaces.Provinces.Interfaces;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Provinces.Model;
-using CyvoVik.XForms.Data.Interfaces.Countries.Interfaces;
 using CyvoVik.XForms.Data.Interfaces.Countries.Model;
 using CyvoVik.XForms.ViewModels.Base;
 

@@ -132,7 +132,7 @@ namespace CyvoVik.XForms.ViewModels.Payment
         {
             get
             {
-                return Modes.Any(o => o.Lint == Lint.NeedsRegistry);
+                return Modes.Any(o => o.Lint == Lint.TO_LOGIN);
             }
         }
 
@@ -142,7 +142,7 @@ namespace CyvoVik.XForms.ViewModels.Payment
         /// </summary>
         public bool MustPerformPurchase
         {
-            get { return !Modes.Any(o => o.Lint == Lint.IncludedInSubscription); }
+            get { return !Modes.Any(o => o.Lint == Lint.TO_CONTINUE); }
         }
     }
 

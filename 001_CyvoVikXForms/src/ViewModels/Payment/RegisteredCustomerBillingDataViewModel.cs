@@ -13,7 +13,6 @@ using System.Linq;
 using CyvoVik.XForms.Statics;
 using CyvoVik.XForms.Data.Interfaces.Countries.Model;
 using CyvoVik.XForms.Data.Interfaces.User.Model;
-using CyvoVik.XForms.Domain;
 
 namespace CyvoVik.XForms.ViewModels.Payment
 {

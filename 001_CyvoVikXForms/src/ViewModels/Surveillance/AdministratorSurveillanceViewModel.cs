@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 using CyvoVik.XForms.Data.Interfaces.Admin;
 using CyvoVik.XForms.Data.Interfaces.Surveillance;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
@@ -199,7 +199,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
             try
             {
                 // Use the linker to show the detail.
-                await Linker.FollowLink(Lint.ADMINMICROFICHA, selectedItem);
+                await Linker.FollowLink(Lint.TO_FICHA_ADM, selectedItem);
             }
             catch (Exception ex)
             {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 using CyvoVik.XForms.Data.Interfaces.Admin;
 using CyvoVik.XForms.Data.Interfaces.Surveillance;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 
 using CyvoVik.XForms.Data.Interfaces.Common.Model;
@@ -56,7 +56,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
 
             mSearchResults = new ObservableCollection<CompanySurveillanceResultViewModel>();
 
-            Load(SurveillanceTypeEnum.Companies);
+            Load(SurveillanceTypeEnum.Company);
         } // End CompanySurveillanceViewModel constructor
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
                 if (toRemove != null)
                 {
                     // The server delete comes first. If it throws, the local list keeps the entry.
-                    await SurveillanceService.DeleteAsync(SurveillanceCompany.CIF, SurveillanceTypeEnum.Companies);
+                    await SurveillanceService.DeleteAsync(SurveillanceCompany.CIF, SurveillanceTypeEnum.Company);
                     mLoadedResults.Remove(toRemove);
                 }
 
@@ -199,7 +199,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
 
             try
             {
-                await Linker.FollowLink(Lint.EMPRESAMICROFICHA, selectedItem);
+                await Linker.FollowLink(Lint.TO_FICHA_EMP, selectedItem);
             }
             catch (Exception ex)
             {

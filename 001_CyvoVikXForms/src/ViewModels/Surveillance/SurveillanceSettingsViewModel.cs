@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 
 namespace CyvoVik.XForms.ViewModels.Surveillance

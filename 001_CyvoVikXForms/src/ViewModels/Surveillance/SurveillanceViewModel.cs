@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 
 
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 using CyvoVik.XForms.Data.Interfaces.Company;
 using CyvoVik.XForms.Data.Interfaces.Browser.CompanyBrowse;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
 using Xamarin.Forms;
 

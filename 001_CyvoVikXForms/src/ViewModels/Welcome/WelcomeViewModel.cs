@@ -1,5 +1,5 @@
 using CyvoVik.XForms.Data.Exceptions;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces;
 using Xamarin.Forms;
 using CyvoVik.XForms.ViewModels.Base;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Data.Interfaces.Platform;
 
 namespace CyvoVik.XForms.Views.Layout

@@ -91,7 +91,22 @@ namespace CyvoVik.XForms.Data.Utils
         /// <summary>
         /// Success of save operation.
         /// </summary>
-        SAVE_SUCCES = 16
+        SAVE_SUCCES = 16,
+
+        /// <summary>
+        /// The new password and its repetition differ.
+        /// </summary>
+        PASSWORD_DONT_MATCH = 17,
+
+        /// <summary>
+        /// The user cancelled the operation.
+        /// </summary>
+        CANCEL = 18,
+
+        /// <summary>
+        /// The server did not accept the data.
+        /// </summary>
+        SERVER_NOT_VALID = 19
     }
 
     /// <summary>
