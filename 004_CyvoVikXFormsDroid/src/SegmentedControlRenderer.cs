@@ -1,6 +1,7 @@
 using System.Linq;
 using Android.Content;
 using Android.Widget;
+using RadioButton = Android.Widget.RadioButton;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Droid;
 using Xamarin.Forms;

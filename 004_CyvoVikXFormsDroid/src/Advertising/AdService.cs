@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Interfaces.Platform;
 using Xamarin.Forms;
 using CyvoVik.XForms.Data.Interfaces.Analytics;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Android.Content;
 
 namespace CyvoVik.XForms.Droid.Advertising

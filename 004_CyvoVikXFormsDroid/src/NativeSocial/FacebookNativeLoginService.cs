@@ -1,7 +1,7 @@
 using System;
 using CyvoVik.XForms.Data.Interfaces.NativeSocial;
 using CyvoVik.XForms.Data.Interfaces.NativeSocial.Model;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;
 using System.Threading;
@@ -33,7 +33,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
 
         public async Task<NativeLoginResult> Login()
         {
-            var result = NativeLoginResult.Error;
+            var result = NativeLoginResult.Failed;
 
             try
             {
@@ -53,10 +53,10 @@ namespace CyvoVik.XForms.Droid.NativeSocial
                 await Task.Run(() => { evt.Wait(); });
                 result = callback.Result;
                 // si ha ido bien, hacemos login en el servidor
-                if (result == NativeLoginResult.Ok)
+                if (result == NativeLoginResult.Success)
                 {
                     await UserService.LoginRRSSAsync(callback.Token, 2);
-                    result = NativeLoginResult.Ok;
+                    result = NativeLoginResult.Success;
                 }
             }
             catch (BaseWebServiceException ex)
@@ -64,18 +64,18 @@ namespace CyvoVik.XForms.Droid.NativeSocial
                 if (ex.HasToast)
                     throw;
                 else
-                    result = NativeLoginResult.Error;
+                    result = NativeLoginResult.Failed;
             }
             catch
             {
-                result = NativeLoginResult.Error;
+                result = NativeLoginResult.Failed;
             }
             return result;
         }
 
         class FacebookCallBack : Java.Lang.Object, IFacebookCallback
         {
-            public NativeLoginResult Result { get; private set; } = NativeLoginResult.Error;
+            public NativeLoginResult Result { get; private set; } = NativeLoginResult.Failed;
 
             public FacebookCallBack(ManualResetEventSlim evt)
             {
@@ -92,7 +92,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
             {
                 var result = (LoginResult)p0;
                 Token = result.AccessToken.Token;
-                Result = NativeLoginResult.Ok;
+                Result = NativeLoginResult.Success;
                 Event.Set();
             }
 
@@ -106,7 +106,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
             public void OnError(FacebookException p0)
             {
                 Token = null;
-                Result = NativeLoginResult.Error;
+                Result = NativeLoginResult.Failed;
                 Exception = p0;
                 Event.Set();
             }

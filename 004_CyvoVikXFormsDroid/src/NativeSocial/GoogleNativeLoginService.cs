@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using Android.Gms.Auth;
 using Android.Accounts;
 using Android.App;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using Android.Content;
 
 
@@ -85,16 +85,16 @@ namespace CyvoVik.XForms.Droid.NativeSocial
             await Task.Delay(1000);
             var signInIntent = Auth.GoogleSignInApi.GetSignInIntent(mGApiClient);
             MainActivity.CurrentActivity.StartActivityForResult(signInIntent, 9001);
-            mResult = NativeLoginResult.Ok;
+            mResult = NativeLoginResult.Success;
 
             mEvt = new ManualResetEventSlim(false);
             await Task.Run(() => { mEvt.Wait(); });
 
             // si ha ido bien, hacemos login en el servidor
-            if (mResult == NativeLoginResult.Ok)
+            if (mResult == NativeLoginResult.Success)
             {
                 await UserService.LoginRRSSAsync(mToken, 1);
-                mResult = NativeLoginResult.Ok;
+                mResult = NativeLoginResult.Success;
             }
             return mResult;
         }
@@ -108,7 +108,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
                 try
                 {
                     mToken = GetToken(account);
-                    mResult = NativeLoginResult.Ok;
+                    mResult = NativeLoginResult.Success;
                     mEvt.Set();
                 }
                 catch (UserRecoverableAuthException e)
@@ -117,7 +117,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
                 }
                 catch (Exception)
                 {
-                    mResult = NativeLoginResult.Error;
+                    mResult = NativeLoginResult.Failed;
                     mEvt.Set();
                 }
             }
@@ -129,7 +129,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
             Task.Run(
             () =>
             {
-                mResult = NativeLoginResult.Error;
+                mResult = NativeLoginResult.Failed;
                 mEvt.Set();
             }
             );
@@ -171,7 +171,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
                 if (result.ErrorCode == 4)
                     mResult = NativeLoginResult.Cancelled;
                 else
-                    mResult = NativeLoginResult.Error;
+                    mResult = NativeLoginResult.Failed;
                 mEvt.Set();
             }
         }

@@ -48,7 +48,7 @@ namespace CyvoVik.XForms.Droid.Platform
         /// </summary>
         protected Data.Interfaces.Platform.Location mCurrentLocation = null;
 
-        public Data.Interfaces.Platform.LocationRequestStatus RequestStatus { get; private set; } = Data.Interfaces.Platform.LocationRequestStatus.NONE;
+        public Data.Interfaces.Platform.LocationRequestStatus RequestStatus { get; private set; } = Data.Interfaces.Platform.LocationRequestStatus.OK;
 
         /// <summary>
         /// Signalled once a converted location is stored. GetMyLocationAsync resets it before each
@@ -99,12 +99,12 @@ namespace CyvoVik.XForms.Droid.Platform
                         System.Console.WriteLine("User agreed to make required location settings changes.");
                         // Status is cleared before updates start, so a cancel or error from an
                         // earlier attempt is not thrown again.
-                        RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.NONE;
+                        RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.OK;
                         await StartLocationUpdates();
                         break;
                     case Result.Canceled:
                         System.Console.WriteLine("User chose not to make required location settings changes.");
-                        RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.REQUESTED_AND_CANCELLED;
+                        RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.USER_CANCELLED;
                         break;
                 }
                 mUserPopUpEvent.Set();
@@ -157,7 +157,7 @@ namespace CyvoVik.XForms.Droid.Platform
             {
                 case LocationSettingsStatusCodes.Success:
                     System.Console.WriteLine("All location settings are satisfied.");
-                    RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.NONE;
+                    RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.OK;
                     await StartLocationUpdates();
                     break;
                 case LocationSettingsStatusCodes.ResolutionRequired:
@@ -185,12 +185,12 @@ namespace CyvoVik.XForms.Droid.Platform
                     catch (IntentSender.SendIntentException)
                     {
                         System.Console.WriteLine("PendingIntent unable to execute request.");
-                        RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.ERROR;
+                        RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.UNABLE_TO_ACTIVATE_SETTINGS;
                     }
                     break;
                 case LocationSettingsStatusCodes.SettingsChangeUnavailable:
                     System.Console.WriteLine("Location settings are inadequate, and cannot be fixed here. Dialog not created.");
-                    RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.ERROR;
+                    RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.UNABLE_TO_ACTIVATE_SETTINGS;
                     break;
             }
         }
@@ -278,18 +278,18 @@ namespace CyvoVik.XForms.Droid.Platform
         }
 
         /// <summary>
-        /// Maps a failed request status to its exception. NONE and any status not listed return
+        /// Maps a failed request status to its exception. OK and any status not listed return
         /// normally.
         /// </summary>
         private void ThrowLocationExceptionIfNecessary()
         {
             switch(RequestStatus)
             {
-                case Data.Interfaces.Platform.LocationRequestStatus.REQUESTED_AND_NOT_READY_YET:
+                case Data.Interfaces.Platform.LocationRequestStatus.LOCATION_TIMED_OUT:
                     throw new LocationRequestTimedOutException();
-                case Data.Interfaces.Platform.LocationRequestStatus.ERROR:
+                case Data.Interfaces.Platform.LocationRequestStatus.UNABLE_TO_ACTIVATE_SETTINGS:
                     throw new LocationSettingsCantBeShownException();
-                case Data.Interfaces.Platform.LocationRequestStatus.REQUESTED_AND_CANCELLED:
+                case Data.Interfaces.Platform.LocationRequestStatus.USER_CANCELLED:
                     throw new LocationRequestCancelledByUserException();
             }
         }
@@ -307,7 +307,7 @@ namespace CyvoVik.XForms.Droid.Platform
             }
             catch (OperationCanceledException)
             {
-                RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.REQUESTED_AND_NOT_READY_YET;
+                RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.LOCATION_TIMED_OUT;
             }
         }
 
@@ -477,7 +477,7 @@ namespace CyvoVik.XForms.Droid.Platform
 
         /// <summary>
         /// Picks the zoom from how specific the address is: no street gives CITY, a street without
-        /// a number gives STREET, and both give ADDRESS.
+        /// a number gives STREET, and both give DOOR.
         /// </summary>
         private ZoomType getAndroidZoom(Address address)
         {
@@ -491,7 +491,7 @@ namespace CyvoVik.XForms.Droid.Platform
                 return ZoomType.STREET;
             }
 
-            return ZoomType.ADDRESS;
+            return ZoomType.DOOR;
         }
     }
 }

@@ -78,18 +78,18 @@ namespace CyvoVik.XForms.Droid.Renderers
             // Any value other than Search, Go, Next or Send stays Unspecified, which leaves the
             // choice of key to the system.
             var returnValue = ImeAction.Unspecified;
-            if (returnButton == CustomReturnButtonEnum.Search)
+            if (returnButton == CustomReturnButtonEnum.SEARCH)
             {
                 returnValue = ImeAction.Search;
             }
-            else if (returnButton == CustomReturnButtonEnum.Go)
+            else if (returnButton == CustomReturnButtonEnum.GO)
             {
                 returnValue = ImeAction.Go;
-            }else if (returnButton == CustomReturnButtonEnum.Next)
+            }else if (returnButton == CustomReturnButtonEnum.NEXT)
             {
                 returnValue = ImeAction.Next;
             }
-            else if (returnButton == CustomReturnButtonEnum.Send)
+            else if (returnButton == CustomReturnButtonEnum.SEND)
             {
                 returnValue = ImeAction.Send;
             }

@@ -6,6 +6,7 @@ using Android.Support.V4.Content;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
+using ImageButton = Android.Widget.ImageButton;
 using CyvoVik.XForms.Droid.Renderers;
 using CyvoVik.XForms.Pages;
 using CyvoVik.XForms.Pages.Browser;

@@ -2,7 +2,7 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using CyvoVik.XForms.Data.Services;
+using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.Droid.Renderers;
 using CyvoVik.XForms.Pages.Login;
 using CyvoVik.XForms.Utils.Enum;

@@ -1,0 +1,185 @@
+// Stand-in for Xamarin.Forms' Android renderers: the base classes that the app head's renderers
+// derive from. A renderer is an Android view group that is given its Forms element (SetElement),
+// raises OnElementChanged and follows the element's property changes; ViewRenderer holds the
+// native control as its child. Nothing is drawn: the stand-in platform renders no page.
+using System;
+using System.ComponentModel;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+    {
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
+        {
+            OldElement = oldElement;
+            NewElement = newElement;
+        }
+
+        public TElement OldElement { get; }
+        public TElement NewElement { get; }
+    }
+
+    public class VisualElementChangedEventArgs : ElementChangedEventArgs<VisualElement>
+    {
+        public VisualElementChangedEventArgs(VisualElement oldElement, VisualElement newElement) : base(oldElement, newElement)
+        {
+        }
+    }
+
+    public static class ColorExtensions
+    {
+        public static global::Android.Graphics.Color ToAndroid(this Color color)
+        {
+            if (color.IsDefault)
+                return global::Android.Graphics.Color.Transparent;
+            int Byte(double c) => (int)Math.Round(Math.Max(0, Math.Min(1, c)) * 255);
+            return new global::Android.Graphics.Color(Byte(color.R), Byte(color.G), Byte(color.B), Byte(color.A));
+        }
+    }
+
+    public class FormsEditText : EditText
+    {
+        public FormsEditText(Context context) : base(context) { }
+    }
+
+    public abstract class VisualElementRenderer<TElement> : ViewGroup where TElement : VisualElement
+    {
+        protected VisualElementRenderer(Context context) : base(context ?? Forms.Context) { }
+
+        public TElement Element { get; private set; }
+
+        public void SetElement(VisualElement element)
+        {
+            var old = Element;
+            if (old != null)
+                old.PropertyChanged -= OnElementPropertyChanged;
+            Element = (TElement)element;
+            OnElementChanged(new ElementChangedEventArgs<TElement>(old, Element));
+            if (Element != null)
+                Element.PropertyChanged += OnElementPropertyChanged;
+        }
+
+        protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
+
+        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+    }
+
+    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView>
+        where TView : View where TNativeView : global::Android.Views.View
+    {
+        protected ViewRenderer() : base(null) { }
+
+        protected ViewRenderer(Context context) : base(context) { }
+
+        public TNativeView Control { get; private set; }
+
+        protected void SetNativeControl(TNativeView control)
+        {
+            if (Control != null && Control != control)
+                RemoveAllViews();
+            Control = control;
+            if (IndexOfChild(control) < 0)
+                AddView(control);
+        }
+    }
+
+    /// <summary>An entry's native control: an edit text holding the entry's text.</summary>
+    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    {
+        public EntryRenderer() { }
+
+        public EntryRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
+            if (Control == null)
+                SetNativeControl(new FormsEditText(Context));
+            Control.Text = e.NewElement.Text;
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Entry.TextProperty.PropertyName && Control != null)
+                Control.Text = Element.Text;
+        }
+    }
+
+    /// <summary>An editor's native control: an edit text holding the editor's text.</summary>
+    public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
+    {
+        public EditorRenderer() { }
+
+        public EditorRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
+            if (Control == null)
+                SetNativeControl(new FormsEditText(Context));
+            Control.Text = e.NewElement.Text;
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Editor.TextProperty.PropertyName && Control != null)
+                Control.Text = Element.Text;
+        }
+    }
+
+    /// <summary>A scroll view: a view group whose first child holds the content.</summary>
+    public class ScrollViewRenderer : ViewGroup
+    {
+        public ScrollViewRenderer() : base(Forms.Context) { }
+
+        public ScrollViewRenderer(Context context) : base(context) { }
+
+        public VisualElement Element { get; private set; }
+
+        public void SetElement(VisualElement element)
+        {
+            var old = Element;
+            Element = element;
+            if (element != null && ChildCount == 0)
+                AddView(new ViewGroup(Context));
+            OnElementChanged(new VisualElementChangedEventArgs(old, element));
+        }
+
+        protected virtual void OnElementChanged(VisualElementChangedEventArgs e) { }
+    }
+
+    public class PageRenderer : VisualElementRenderer<Page>
+    {
+        public PageRenderer() : base(null) { }
+
+        public PageRenderer(Context context) : base(context) { }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android.AppCompat
+{
+    /// <summary>
+    /// A navigation page: when given its page it adds the navigation bar of
+    /// FormsAppCompatActivity.ToolbarResource (if the app set one) as its child.
+    /// </summary>
+    public class NavigationPageRenderer : VisualElementRenderer<NavigationPage>
+    {
+        public NavigationPageRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<NavigationPage> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null && ChildCount == 0 && FormsAppCompatActivity.ToolbarResource != 0)
+                ((LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService)).Inflate(FormsAppCompatActivity.ToolbarResource, this);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using CyvoVik.XForms.Data;
+using CyvoVik.XForms.Data.Interfaces.Cryptography;
+using CyvoVik.XForms.Droid.Cryptography;
+using Xamarin.Forms;
+using Xunit;
+
+namespace CyvoVik.XForms.Tests.Droid
+{
+    /// <summary>
+    /// The company card's InfoExtra fields, as the API stand-in encodes them, are decoded by 002's
+    /// BaseService.DecodeField through 004's CryptographyService.
+    /// </summary>
+    public class CryptographyServiceTests
+    {
+        class CardService : BaseService
+        {
+            public static string Decode(string value) => DecodeField(value);
+        }
+
+        public CryptographyServiceTests()
+        {
+            AndroidDevice.Start();
+            DependencyService.Register<ICryptographyService, CryptographyService>();
+        }
+
+        [Theory]
+        [InlineData("B12345678")]
+        [InlineData("Calle Núñez de Balboa, 35")]
+        [InlineData("MADRID28")]
+        public void WhatTheServerEncodesIsDecoded(string field)
+        {
+            Assert.Equal(field, CardService.Decode(ApiServer.Formats.Encode(field)));
+        }
+
+        [Fact]
+        public void AFieldThatIsNotEncodedIsKeptAsSent()
+        {
+            Assert.Equal("B-12345678", CardService.Decode("B-12345678"));
+        }
+    }
+}
