@@ -145,6 +145,8 @@ namespace Android.Content
             return this;
         }
 
+        public void RemoveExtra(string name) => extras.Remove(name);
+
         public string GetStringExtra(string name) => extras.TryGet(name, out var v) ? v as string : null;
 
         public override string ToString()

@@ -169,6 +169,24 @@ namespace Java.IO
 
 namespace Java.Util
 {
+    /// <summary>java.util.Locale: the device's locale is a fixed device value, Spanish of Spain.</summary>
+    public sealed class Locale : Java.Lang.Object
+    {
+        public Locale(string language, string country)
+        {
+            Language = language;
+            Country = country;
+        }
+
+        public static Locale Default { get; } = new Locale("es", "ES");
+
+        public string Language { get; }
+
+        public string Country { get; }
+
+        public override string ToString() => Language + "_" + Country;
+    }
+
     /// <summary>java.util.UUID from its two 64-bit halves, printed as Java does (8-4-4-4-12 hex).</summary>
     public sealed class UUID : Java.Lang.Object
     {

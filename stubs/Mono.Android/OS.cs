@@ -20,6 +20,8 @@ namespace Android.OS
 
         internal bool TryGet(string key, out object value) => values.TryGetValue(key, out value);
 
+        internal void Remove(string key) => values.Remove(key);
+
         internal IEnumerable<KeyValuePair<string, object>> Entries => values;
     }
 

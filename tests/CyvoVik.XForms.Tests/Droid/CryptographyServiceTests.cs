@@ -1,7 +1,4 @@
 using CyvoVik.XForms.Data;
-using CyvoVik.XForms.Data.Interfaces.Cryptography;
-using CyvoVik.XForms.Droid.Cryptography;
-using Xamarin.Forms;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Droid
@@ -10,17 +7,12 @@ namespace CyvoVik.XForms.Tests.Droid
     /// The company card's InfoExtra fields, as the API stand-in encodes them, are decoded by 002's
     /// BaseService.DecodeField through 004's CryptographyService.
     /// </summary>
+    [Collection("App")]
     public class CryptographyServiceTests
     {
         class CardService : BaseService
         {
             public static string Decode(string value) => DecodeField(value);
-        }
-
-        public CryptographyServiceTests()
-        {
-            AndroidDevice.Start();
-            DependencyService.Register<ICryptographyService, CryptographyService>();
         }
 
         [Theory]

@@ -6,9 +6,9 @@ using Xunit;
 namespace CyvoVik.XForms.Tests.Droid
 {
     /// <summary>004's PreferencesService keeps the session where a later start of the app finds it.</summary>
+    [Collection("App")]
     public class PreferencesServiceTests
     {
-        public PreferencesServiceTests() => AndroidDevice.Start();
 
         [Fact]
         public void ASavedSessionIsReadBackByANewInstance()

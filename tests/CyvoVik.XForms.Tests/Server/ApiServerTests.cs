@@ -11,19 +11,21 @@ using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.Data.Interfaces.Payment;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
 using CyvoVik.XForms.Data.Interfaces.User.Model;
+using CyvoVik.XForms.Pages.Welcome;
+using CyvoVik.XForms.Popups;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Server
 {
     /// <summary>The app's jobs through 002's own services against the API stand-in.</summary>
-    [Collection("ApiServer")]
+    [Collection("App")]
     public class ApiServerTests
     {
         const string ANA = "ana.garcia@example.com", ANA_PASSWORD = "Registrada123";
         const string CARLOS = "carlos.ruiz@example.com", CARLOS_PASSWORD = "Cliente123";
-        readonly ApiServerFixture server;
+        readonly AppHost server;
 
-        public ApiServerTests(ApiServerFixture server)
+        public ApiServerTests(AppHost server)
         {
             this.server = server;
             Services.SessionService.LogOut();
@@ -158,22 +160,19 @@ namespace CyvoVik.XForms.Tests.Server
         }
 
         [Fact]
-        public async Task ASessionEndedOnTheServerRaisesTheSessionError()
+        public async Task ASessionEndedOnTheServerTellsTheUserAndGoesBackToWelcome()
         {
+            var ui = new Ui(server);
             await LogIn(ANA, ANA_PASSWORD);
+            ui.OnMain(() => XForms.App.Current.GoToBrowser());
             await Services.UserService.LogOutAsync();
-            var raised = false;
-            EventHandler onError = (s, e) => raised = true;
-            BaseService.SessionErrorEvent += onError;
-            try
-            {
-                await Assert.ThrowsAsync<SessionErrorException>(() => Services.BookmarkService.LoadAsync());
-            }
-            finally
-            {
-                BaseService.SessionErrorEvent -= onError;
-            }
-            Assert.True(raised);
+
+            await Assert.ThrowsAsync<SessionErrorException>(() => Services.BookmarkService.LoadAsync());
+
+            var dialog = ui.WaitForPopup<OkDialog>();
+            ui.Tap((Xamarin.Forms.Button)dialog.FindByName("OkButton"));
+            ui.WaitForPage<WelcomePage>();
+            Assert.Null(Services.SessionService.Session);
         }
 
         [Theory]

@@ -3,45 +3,59 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using CyvoVik.XForms.Droid;
 using Microsoft.AspNetCore.Builder;
+using Xamarin.Forms;
 using Xunit;
 
-namespace CyvoVik.XForms.Tests.Server
+namespace CyvoVik.XForms.Tests
 {
-    [CollectionDefinition("ApiServer")]
-    public class ApiServerCollection : ICollectionFixture<ApiServerFixture>
+    [CollectionDefinition("App", DisableParallelization = true)]
+    public class AppCollection : ICollectionFixture<AppHost>
     {
     }
 
     /// <summary>
-    /// Starts the API stand-in (stubs/ApiServer) in-process on a free loopback port, points 002 at it
-    /// through CYVOVIK_API_URL, and stops it when the collection ends.
+    /// The app as a user starts it, once for the test run: the API stand-in in-process on a free
+    /// loopback port (CYVOVIK_API_URL points 002 at it), a fresh Android data folder, and MainActivity
+    /// started through the Android stand-in's Instrumentation, which drives the main thread.
     /// </summary>
-    public class ApiServerFixture : IAsyncLifetime
+    public class AppHost : IAsyncLifetime
     {
         WebApplication server;
         readonly HttpClient http = new HttpClient();
 
         public string Root { get; private set; }
 
-        public string DownloadFolder { get; } = Directory.CreateTempSubdirectory("apiserver-tests-").FullName;
+        public string DataFolder { get; } = Directory.CreateTempSubdirectory("cyvovik-android-").FullName;
+
+        public string DownloadFolder => Path.Combine(DataFolder, "sdcard", "Download");
+
+        public Instrumentation Device { get; } = new Instrumentation();
+
+        /// <summary>The page the first start showed.</summary>
+        public Page StartPage { get; private set; }
 
         public async Task InitializeAsync()
         {
+            Environment.SetEnvironmentVariable("CYVOVIK_ANDROID_DATA", DataFolder);
             server = ApiServer.Program.Build(new[] { "--port", "0", "--test-endpoints" });
             await server.StartAsync();
             Root = server.Urls.First();
             Environment.SetEnvironmentVariable("CYVOVIK_API_URL", Root + "/api/app/v1/");
-            ClientServices.Register(DownloadFolder);
+
+            Device.StartActivitySync(new Intent(Android.App.Application.Context, typeof(MainActivity)));
+            Device.WaitUntil(() => (StartPage = Launcher.Screen.Shown(Xamarin.Forms.Application.Current.MainPage)) != null);
         }
 
         public async Task DisposeAsync()
         {
-            Environment.SetEnvironmentVariable("CYVOVIK_API_URL", null);
             http.Dispose();
             await server.StopAsync();
             await server.DisposeAsync();
-            Directory.Delete(DownloadFolder, true);
+            Directory.Delete(DataFolder, true);
         }
 
         /// <summary>Test-only: the server forgets this ID_SESS, as when it expires.</summary>
