@@ -58,6 +58,26 @@ namespace CyvoVik.XForms.Tests
             Directory.Delete(DataFolder, true);
         }
 
+        /// <summary>
+        /// Begins a test where a user would: no popup open, the given user logged in (none: a new
+        /// user), and the first page the app's own start shows for that user.
+        /// </summary>
+        public async Task<Page> StartOver(string user = null, string password = null)
+        {
+            Device.RunOnMainSync(() =>
+            {
+                foreach (var popup in CyvoVik.XForms.Droid.Popups.PopupHost.Shown.ToList())
+                    popup.Close();
+            });
+            CyvoVik.XForms.Data.Services.SessionService.LogOut();
+            if (user != null)
+                await CyvoVik.XForms.Data.Services.UserService.LoginAsync(user, password);
+            Device.RunOnMainSync(CyvoVik.XForms.Statics.UserInfo.NavigateOnUserType);
+            Page page = null;
+            Device.WaitUntil(() => (page = Launcher.Screen.Shown(Xamarin.Forms.Application.Current.MainPage)) != null);
+            return page;
+        }
+
         /// <summary>Test-only: the server forgets this ID_SESS, as when it expires.</summary>
         public Task Expire(string session) => TestCall($"/test/expire?s={Uri.EscapeDataString(session)}");
 
