@@ -881,6 +881,17 @@ namespace ApiServer
                         return Results.Ok();
                     }
                 });
+                // Publish a platform's current and minimum versions, as a release does.
+                app.MapPost("/test/version", (HttpContext http) =>
+                {
+                    lock (store.Gate)
+                    {
+                        var v = store.Data.Versiones.First(x => x.Plataforma == http.Request.Query["plataforma"]);
+                        v.Actual = http.Request.Query["actual"];
+                        v.Minima = http.Request.Query["minima"];
+                        return Results.Ok();
+                    }
+                });
                 // The mails the server "sent" (password resets, reports, micro-databases).
                 app.MapGet("/test/outbox", () =>
                 {
