@@ -156,7 +156,7 @@ namespace CyvoVik.XForms.Data.User
 				parameters.Add ("uid", await Services.SessionService.GetDeviceUid());
 
 				await PostAsync<UserDataResult> (DATA_URI, parameters, cancellationToken);
-				validationError = Error.UNKNOWN;
+				validationError = Error.SAVE_SUCCES;
 			}
 			return validationError;
 		}
@@ -281,6 +281,10 @@ namespace CyvoVik.XForms.Data.User
 				}
 		        throw;
             }
+		    catch (HttpUnauthorizedException e) when (urlPattern == LOGIN_URI)
+		    {
+		        throw new PasswordErrorException(e);
+		    }
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace CyvoVik.XForms.Tests.Server
         [Fact]
         public async Task AWrongPasswordIsRefused()
         {
-            await Assert.ThrowsAsync<HttpUnauthorizedException>(() => Services.UserService.LoginAsync(ANA, "not-her-password"));
+            await Assert.ThrowsAsync<PasswordErrorException>(() => Services.UserService.LoginAsync(ANA, "not-her-password"));
             Assert.Null(Services.SessionService.SessionData);
         }
 
