@@ -82,8 +82,11 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
                 case Data.Utils.Error.REQUIRED_NEW_PASSWORD:
                     error = string.Format(Localization.TextResources.Required_Field, Localization.TextResources.Password);
                     break;
-                case Data.Utils.Error.WRONG_EMAIL:
+                case Data.Utils.Error.WRONG_NAME:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Nombre);
+                    break;
+                case Data.Utils.Error.WRONG_EMAIL:
+                    error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Email);
                     break;
                 case Data.Utils.Error.WRONG_SURNAME:
                     error =  string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Apellidos);
@@ -95,7 +98,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
                     error =  string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.NIF);
                     break;
                 case Data.Utils.Error.WRONG_NEW_PASSWORD:
-                    error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Email);
+                    error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.Password);
                     break;
                 case Data.Utils.Error.WRONG_CURRENT_PASSWORD:
                     error = string.Format(Localization.TextResources.Wrong_field, Localization.TextResources.OldPassword);
