@@ -1,5 +1,6 @@
 // The launcher's view of the screen: the page that shows, its title, and the texts of its labels,
-// buttons, entries and list rows, then the popups over it. Hidden views are left out.
+// buttons, entries and list rows, then the side menu (open or closed) and the popups over it.
+// Hidden views are left out.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -19,6 +20,11 @@ namespace Launcher
 
             text.AppendLine($"== {page.GetType().Name}: {page.Title}");
             Walk(page, text);
+            if (Application.Current.MainPage is MasterDetailPage menu && menu.Master != null)
+            {
+                text.AppendLine($"== menu ({(menu.IsPresented ? "open" : "closed")})");
+                Walk(menu.Master, text);
+            }
             foreach (var popup in PopupHost.Shown)
             {
                 text.AppendLine($"== popup {popup.GetType().Name}");
