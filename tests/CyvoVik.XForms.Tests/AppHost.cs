@@ -78,6 +78,17 @@ namespace CyvoVik.XForms.Tests
             return page;
         }
 
+        /// <summary>
+        /// Starts the app again after it ended (its activity finished): a new MainActivity and App,
+        /// as a user's next start; the ended app's session-error handler goes with it.
+        /// </summary>
+        public void Restart()
+        {
+            CyvoVik.XForms.Data.BaseService.SessionErrorEvent -= CyvoVik.XForms.App.Current.SubscribeToSessionErrors;
+            Device.StartActivitySync(new Intent(Android.App.Application.Context, typeof(MainActivity)));
+            Device.WaitUntil(() => (StartPage = Launcher.Screen.Shown(Xamarin.Forms.Application.Current.MainPage)) != null);
+        }
+
         /// <summary>Test-only: the server forgets this ID_SESS, as when it expires.</summary>
         public Task Expire(string session) => TestCall($"/test/expire?s={Uri.EscapeDataString(session)}");
 
