@@ -93,7 +93,9 @@ namespace CyvoVik.XForms.Utils.Enum
                         case Lint.TO_FICHA_EMP:
                             {
                                 var companyPage = await CompanyDetailPageBuilder.Build(Data.Services.CompanyDetailService, (ICompanyResultViewModel)args, cancellationToken);
-                                await App.Current.Navigation.PushAsync(companyPage);
+                                // The builder gives null when the card could not be loaded: the
+                                // generic error below is shown instead of a push.
+                                await App.Current.Navigation.PushAsync(companyPage ?? throw new InvalidOperationException("The company card could not be loaded."));
                             }
                             break;
                         // Same order as the officer report: push the company card, then switch to
@@ -101,7 +103,7 @@ namespace CyvoVik.XForms.Utils.Enum
                         case Lint.TO_INF_EMP:
                             {
                                 var companyPage = await CompanyDetailPageBuilder.Build(Data.Services.CompanyDetailService, (ICompanyResultViewModel)args, cancellationToken);
-                                await App.Current.Navigation.PushAsync(companyPage);
+                                await App.Current.Navigation.PushAsync(companyPage ?? throw new InvalidOperationException("The company card could not be loaded."));
                                 companyPage.SwitchToReport();
                             }
                             break;
