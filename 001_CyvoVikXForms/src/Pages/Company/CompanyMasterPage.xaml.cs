@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -58,6 +59,9 @@ namespace CyvoVik.XForms.Pages.Company
             {
                 AnimationDurationMillisecond = 500
             };
+            // The first card was drawn before the options existed, so the address book option is
+            // set here; later tab changes refresh it.
+            companyOptions.EnableAddress(company.ContactIsValid);
 
             companyOptions.OnCloseRequested += CompanyOptions_OnCloseRequested;
             companyOptions.OnAddToAddressClicked += CompanyOptions_OnAddToAddressClicked;
@@ -151,12 +155,14 @@ namespace CyvoVik.XForms.Pages.Company
         }
 
         /// <summary>
-        /// Links already handled by another receiver are ignored. Setting Handled stops later
+        /// Links already handled by another receiver are ignored, and so are links heard while
+        /// this page is not the one showing (a card left behind when the app replaced its main
+        /// page never navigated out, so it is still subscribed). Setting Handled stops later
         /// receivers from acting on the same link.
         /// </summary>
         private async Task OnLink(LinkerEventArgs args)
         {
-            if (args.Handled)
+            if (args.Handled || App.Current.Navigation?.NavigationStack.LastOrDefault() != this)
             {
                 return;
             }
