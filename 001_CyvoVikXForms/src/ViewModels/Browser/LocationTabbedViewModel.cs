@@ -191,11 +191,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
         /// <param name="companyView">Modelo con los datos generales de la empresa</param>
         public LocationTabbedViewModel(Data.Interfaces.Platform.Location localizacionEmpresa, CompanyViewModel companyView) : base(null)
         {
-            if (App.Current.NavigationPage is CustomNavigationPage)
-            {
-                (App.Current.NavigationPage as CustomNavigationPage).BackButtonEnabled = false;
-            }
-
+            // Back is not disabled here: no pin request follows whose end would enable it again.
             mSearchHistoryManager = new SearchHistory(@"Company.SearchHistory");
             MapPins = new List<CustomPin>();
             Location = localizacionEmpresa;
