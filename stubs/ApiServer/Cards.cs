@@ -59,7 +59,8 @@ namespace ApiServer
         {
             var known = user != null;
             Value Guarded(Value v) => known ? v : Restricted(v.Literal, LOGIN_TEXT, Lint.TO_LOGIN, c.NIF, LOGIN_TOAST);
-            Value Bought(Value v) => paid ? v : known ? Restricted(v.Literal, REPORT_TEXT, Lint.TO_INF_EMP, c.NIF, REPORT_TOAST) : Guarded(v);
+            // No key: 001's card reads a report link without a NIF as "this card's report".
+            Value Bought(Value v) => paid ? v : known ? Restricted(v.Literal, REPORT_TEXT, Lint.TO_INF_EMP, null, REPORT_TOAST) : Guarded(v);
             var last = c.Ejercicios.LastOrDefault();
             var groups = new List<ValueGroup>
             {
