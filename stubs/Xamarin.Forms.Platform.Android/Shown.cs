@@ -1,0 +1,78 @@
+// Stand-in for the part of Xamarin.Forms' Android platform that shows the app's pages. Each view
+// that the app registers a renderer for (ExportRenderer) gets one when it joins the pages of the
+// app, as Android creates it for the view on screen; nothing is drawn. When the user picks a tab of
+// a tabbed page, the tab shown disappears and the picked one appears, as Android's tabbed page
+// renderer tells them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using Android.Content;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    internal static class Shown
+    {
+        /// <summary>The elements already shown, with their renderer if they have one.</summary>
+        private static readonly ConditionalWeakTable<Element, object> shown = new ConditionalWeakTable<Element, object>();
+
+        public static void Follow(Application application)
+        {
+            application.PropertyChanged += (sender, e) =>
+            {
+                var page = application.MainPage;
+                if (e.PropertyName != nameof(Application.MainPage) || page == null)
+                    return;
+                foreach (var element in Tree(page))
+                    Show(element);
+                // Raised for each element of a subtree that joins the page.
+                page.DescendantAdded += (parent, added) => Show(added.Element);
+            };
+        }
+
+        private static IEnumerable<Element> Tree(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));
+
+        private static void Show(Element element)
+        {
+            if (shown.TryGetValue(element, out _))
+                return;
+            shown.Add(element, element is View view ? Render(view) : null);
+
+            if (element is TabbedPage tabs)
+            {
+                var tab = tabs.CurrentPage;
+                tabs.CurrentPageChanged += delegate
+                {
+                    tab?.SendDisappearing();
+                    tab = tabs.CurrentPage;
+                    tab?.SendAppearing();
+                };
+            }
+        }
+
+        /// <summary>The renderer the app registers for the view (or a base of it), given the view.</summary>
+        private static object Render(View view)
+        {
+            var type = Registrar.Registered.GetHandlerType(view.GetType());
+            var setElement = type?.GetMethod("SetElement", new[] { typeof(VisualElement) });
+            if (setElement == null)
+                return null;
+            try
+            {
+                var withContext = type.GetConstructor(new[] { typeof(Context) });
+                var renderer = withContext != null ? withContext.Invoke(new object[] { Forms.Context }) : Activator.CreateInstance(type);
+                setElement.Invoke(renderer, new object[] { view });
+                return renderer;
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+    }
+}
