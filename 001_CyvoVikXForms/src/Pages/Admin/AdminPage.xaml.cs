@@ -46,7 +46,7 @@ namespace CyvoVik.XForms.Pages.Admin
             InitializeComponent();
             BindingContext = admin;
             RenderTopOptions();
-            Task.Run(() => DrawCard());
+            DrawCard();
             RenderToolbar();
         }
 
