@@ -28,6 +28,7 @@ namespace CyvoVik.XForms.Pages.Surveillance
                 Results_ItemSelected(o, s);
             Results.List.ItemAppearing += (s, e) => 
                 Results_ItemAppearing(s, e);
+            InfoLabel.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(openWeb) });
         }
 
         private void SearchCommandHandler(object sender, EventArgs e)
