@@ -1,0 +1,119 @@
+using System.Linq;
+using System.Threading.Tasks;
+using CyvoVik.XForms.Controls;
+using CyvoVik.XForms.Controls.Admin;
+using CyvoVik.XForms.Data.Exceptions;
+using CyvoVik.XForms.Data.Interfaces.Payment;
+using CyvoVik.XForms.Data.Interfaces.Payment.Model;
+using CyvoVik.XForms.Data.Interfaces.Surveillance;
+using CyvoVik.XForms.Pages.Admin;
+using CyvoVik.XForms.Pages.Company;
+using CyvoVik.XForms.Pages.Login;
+using CyvoVik.XForms.Pages.Payment;
+using CyvoVik.XForms.Pages.Welcome;
+using CyvoVik.XForms.Popups;
+using CyvoVik.XForms.ViewModels.Admin;
+using Xamarin.Forms;
+using Xunit;
+using static CyvoVik.XForms.Data.Services;
+
+namespace CyvoVik.XForms.Tests.Jobs.Lists
+{
+    /// <summary>Jobs 32-34: an officer's card, their report, watching them.</summary>
+    [Collection("App")]
+    public class OfficerTests
+    {
+        const string OFFICER = "NAVARRO PRIETO ELENA";
+        readonly AppHost app;
+        readonly Ui ui;
+        readonly Steps steps;
+
+        public OfficerTests(AppHost app)
+        {
+            this.app = app;
+            ui = new Ui(app);
+            steps = new Steps(app, ui);
+        }
+
+        [Fact]
+        public async Task AnOfficerFoundByNameOpensOnTheirCard()
+        {
+            await steps.StartAsNewUser();
+
+            var card = steps.OpenOfficerCard("navarro");
+
+            Assert.Equal(OFFICER, ui.OnMain(() => card.Title));
+            var texts = ui.OnMain(() => Ui.All(card).OfType<Label>().Select(l => l.Text).ToList());
+            Assert.Contains("Cargos vigentes", texts);
+            Assert.Contains("HORNOS ORTEGA SL", texts);
+        }
+
+        [Fact]
+        public async Task AGuestWhoLogsInForTheReportIsOfferedItsPurchase()
+        {
+            var email = $"informe-{System.Guid.NewGuid():N}@example.com";
+            await RegisterService.SignInAsync(new Data.Interfaces.User.Model.RegisterModel { Nombre = "Prueba", Apellido = "Informe", Email = email, Password = Steps.PASSWORD });
+            var welcome = (WelcomePage)await app.StartOver();
+            ui.Tap(welcome.FindByName<GenericButton>("ContinueAsGuestButton"));
+            var card = steps.OpenOfficerCard("navarro");
+
+            steps.TapTab(card, "Informe");
+            var prompt = ui.WaitForPopup<OkDialog>();
+            ui.Tap(ui.OnMain(() => Ui.All(prompt).OfType<Button>().Single()));
+            var login = ui.WaitForPage<LoginPage>();
+            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<CustomEntryControl>("userNameEntry")).OfType<Entry>().Single()), email);
+            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<CustomEntryControl>("passwordEntry")).OfType<Entry>().Single()), Steps.PASSWORD);
+            ui.Tap(login.FindByName<Button>("LoginButton"));
+
+            // The purchase itself is the purchase flow's job: the user goes back from its page.
+            var purchase = ui.WaitForPage<PurchaseItemPage>();
+            steps.Label(purchase, "Compra directa");
+            ui.OnMain(() => purchase.Navigation.PopAsync());
+            Assert.Same(card, ui.WaitForPage<AdminPage>());
+            ui.WaitUntil(() => ((SwapPageControl)card.FindByName<StackLayout>("segmentedControlWrapper").Children[0]).SelectedValue == "CardId",
+                "the card tab never came back");
+        }
+
+        [Fact]
+        public async Task AReportBoughtListsThePositionsAndOpensTheirCompanies()
+        {
+            await steps.StartAsNewUser();
+            var payment = await PaymentService.GetPaymentReference(
+                new PurchaseItem { Key = OFFICER, PurchaseType = PurchaseType.Administrator, ContractType = "UNIDAD" }, PaymentMethod.Card);
+            await app.MarkPaid(payment.ReferenciaPago.IdPago);
+            var card = steps.OpenOfficerCard("navarro");
+
+            steps.TapTab(card, "Informe");
+            PositionListItemTemplate[] positions = null;
+            ui.WaitUntil(() => (positions = Ui.All(card).OfType<PositionListItemTemplate>().ToArray()).Length == 7, "the report never listed the 7 positions");
+            var former = ui.OnMain(() => (AdminReportViewModel.PositionDetail)positions.Last().BindingContext);
+            Assert.Equal("SOFTWARE MALAGA VALLEY SL", former.CompanyName);
+            ui.Tap(positions.Last());
+
+            var company = ui.WaitForPage<CompanyMasterPage>();
+            Assert.Equal(former.CompanyName, ui.OnMain(() => company.Title));
+        }
+
+        /// <summary>
+        /// Nothing on the card watches an officer (its toolbar is empty): its view model does, off the
+        /// main thread, and the next card the user opens shows the officer as watched.
+        /// </summary>
+        [Fact]
+        public async Task AnOfficerWatchedThroughTheirCardIsWatchedOnTheNextCard()
+        {
+            await steps.StartAsNewUser();
+            var card = steps.OpenOfficerCard("navarro");
+            var admin = (AdminViewModel)card.BindingContext;
+            Assert.False(admin.IsInSurveillance);
+
+            await Task.Run(() => admin.ChangeSurveillanceStatus(true));
+            Assert.Equal(OFFICER, (await SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator)).Lista_Entidades.Entidad.Single().NIF);
+            ui.OnMain(() => card.Navigation.PopAsync());
+            var again = (AdminViewModel)steps.OpenOfficerCard("navarro").BindingContext;
+            Assert.True(again.IsInSurveillance);
+
+            await Task.Run(() => again.ChangeSurveillanceStatus(false));
+            await Assert.ThrowsAsync<ListEmptyException>(() => SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator));
+        }
+    }
+}
