@@ -124,7 +124,7 @@ namespace CyvoVik.XForms.Controls {
 																	typeof(string), 
 																	typeof(CustomEntryControl), 
 																	null,
-																	BindingMode.OneWay, 
+																	BindingMode.TwoWay, 
 																	propertyChanged:OnTextChanged);
 
 		/// <summary>
