@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms' Android activity: LoadApplication makes the Forms app current, and the
 // activity's lifecycle drives the app's as Android's does: the first OnStart sends Start (the
-// app's OnStart runs), OnStop sends Sleep, a later OnStart sends Resume.
+// app's OnStart runs), OnStop sends Sleep, a later OnStart sends Resume. From then on the platform
+// (Platform.cs) shows the app's pages.
 using Android.Support.V7.App;
 
 namespace Xamarin.Forms.Platform.Android
@@ -17,6 +18,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             this.application = application;
             Application.Current = application;
+            new Platform(application);
         }
 
         protected override void OnStart()

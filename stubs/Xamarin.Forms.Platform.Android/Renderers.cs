@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Forms' Android renderers: the base classes that the app head's renderers
 // derive from. A renderer is an Android view group that is given its Forms element (SetElement),
 // raises OnElementChanged and follows the element's property changes; ViewRenderer holds the
-// native control as its child. Nothing is drawn: the stand-in platform renders no page.
+// native control as its child. The platform (Platform.cs) makes the renderers the app head exports;
+// nothing is drawn.
 using System;
 using System.ComponentModel;
 using Android.Content;
@@ -45,7 +46,7 @@ namespace Xamarin.Forms.Platform.Android
         public FormsEditText(Context context) : base(context) { }
     }
 
-    public abstract class VisualElementRenderer<TElement> : ViewGroup where TElement : VisualElement
+    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context ?? Forms.Context) { }
 
@@ -65,6 +66,13 @@ namespace Xamarin.Forms.Platform.Android
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+                Element.PropertyChanged -= OnElementPropertyChanged;
+            base.Dispose(disposing);
+        }
     }
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView>
@@ -137,7 +145,7 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>A scroll view: a view group whose first child holds the content.</summary>
-    public class ScrollViewRenderer : ViewGroup
+    public class ScrollViewRenderer : ViewGroup, IVisualElementRenderer
     {
         public ScrollViewRenderer() : base(Forms.Context) { }
 
