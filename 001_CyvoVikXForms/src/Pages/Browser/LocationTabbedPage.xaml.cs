@@ -293,8 +293,9 @@ namespace CyvoVik.XForms.Pages.Browser
 
         }
 
-        public void OnNavigateOut(NavigationSource source)
+        public override void OnNavigateOut(NavigationSource source, INavigationEventReceiver target = null)
         {
+            base.OnNavigateOut(source, target);
             if (source == NavigationSource.Pop)
             {
                 OnReturn?.Invoke(this, null);
