@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using CyvoVik.XForms.Controls;
+using CyvoVik.XForms.Pages.Browser;
+using CyvoVik.XForms.Pages.Company;
+using Xamarin.Forms;
+using Xunit;
+
+namespace CyvoVik.XForms.Tests.Jobs.Search
+{
+    /// <summary>Jobs 12 and 13: searching companies by name on the browser's first tab.</summary>
+    [Collection("App")]
+    public class CompanySearchTests
+    {
+        readonly AppHost app;
+        readonly Ui ui;
+        readonly Browse browse;
+
+        public CompanySearchTests(AppHost app)
+        {
+            this.app = app;
+            ui = new Ui(app);
+            browse = new Browse(app);
+        }
+
+        [Fact]
+        public async Task ACompanySearchListsPagesFiltersAndIsRemembered()
+        {
+            var tab = await browse.Tab<CompanyBrowsePage>();
+            var results = tab.FindByName<ListViewWithEmptySupport>("Results");
+            var noResults = results.FindByName<Label>("NoResultsLabel");
+
+            browse.Search(tab, "sl");
+            Assert.All(browse.WaitForRows(results.List, 10), row => Assert.EndsWith(" SL", row[0]));
+            browse.ScrollToEnd(results.List);
+            browse.WaitForRows(results.List, 20);
+
+            browse.Pick(tab.FindByName<View>("ProvincesPicker"), "Málaga");
+            Assert.Equal(new[] { "HOTEL COSTA DEL SOL MALAGA SL", "SOFTWARE MALAGA VALLEY SL" }, browse.WaitForRows(results.List, 2).Select(r => r[0]));
+            ui.Tap(ui.OnMain(() => Ui.All(tab).OfType<SegmentedCell>().Single(c => c.TabId == "SELFEMPLOYED")));
+            ui.WaitUntil(() => noResults.IsVisible, "no self-employed SL in Málaga, yet no message");
+
+            var history = browse.BackToHistory(tab);
+            Assert.Equal("sl", browse.Rows(history).First()[0]);
+            browse.TapRow(history, "sl");
+            browse.WaitForRows(results.List, 10);
+        }
+
+        [Fact]
+        public async Task ASearchWithOneMatchOpensThatCompanysCard()
+        {
+            var tab = await browse.Tab<CompanyBrowsePage>();
+
+            browse.Search(tab, "robótica");
+
+            Assert.Equal("A22412175", Browse.Nif(ui.WaitForPage<CompanyMasterPage>()));
+        }
+
+        [Theory]
+        [InlineData(typeof(CompanyBrowsePage), "sl", 24)]
+        [InlineData(typeof(AdministratorBrowsePage), "a", 26)]
+        public async Task ScrollingToTheLastRowLoadsTheNextPageUntilTheServerHasNoMore(Type tabType, string term, int matches)
+        {
+            var tab = await browse.Tab(tabType);
+            var results = tab.FindByName<ListViewWithEmptySupport>("Results").List;
+
+            browse.Search(tab, term);
+            browse.WaitForRows(results, 10);
+            browse.ScrollToEnd(results);
+            browse.WaitForRows(results, 20);
+            browse.ScrollToEnd(results);
+            var all = browse.WaitForRows(results, matches);
+            browse.ScrollToEnd(results);
+            await Task.Delay(1000);
+
+            Assert.Equal(all, browse.Rows(results));
+            Assert.Equal(matches, all.Select(r => r[0]).Distinct().Count());
+        }
+
+        [Theory]
+        [InlineData("sol", null, null)]
+        [InlineData("sl", "Cantabria", "B59648683")]
+        public async Task OnlyASearchTheServerAnswersWithOneCompanyOpensItsCard(string term, string province, string card)
+        {
+            var tab = await browse.Tab<CompanyBrowsePage>();
+            var results = tab.FindByName<ListViewWithEmptySupport>("Results").List;
+
+            browse.Search(tab, term);
+            if (province != null)
+            {
+                browse.WaitForRows(results, 10);
+                browse.Pick(tab.FindByName<View>("ProvincesPicker"), province);
+            }
+
+            if (card == null)
+            {
+                Assert.Equal(new[] { "HOTEL COSTA DEL SOL MALAGA SL", "SOLAR ANDALUZ ENERGIA SL" }, browse.WaitForRows(results, 2).Select(r => r[0]));
+                Assert.IsType<CompanyBrowsePage>(ui.WaitForPage<Page>());
+            }
+            else
+                Assert.Equal(card, Browse.Nif(ui.WaitForPage<CompanyMasterPage>()));
+        }
+    }
+}
