@@ -43,10 +43,19 @@ namespace Xamarin.Forms.Platform.Android
                 if (mainPage != null)
                     Join(mainPage);
             };
-            application.DescendantAdded += (sender, e) => Add(e.Element);
-            application.DescendantRemoved += (sender, e) => Remove(e.Element);
+            application.DescendantAdded += (sender, e) => OnMain(() => Add(e.Element));
+            application.DescendantRemoved += (sender, e) => OnMain(() => Remove(e.Element));
             application.ModalPushed += (sender, e) => Join(e.Modal);
             application.ModalPopped += (sender, e) => Leave(e.Modal);
+        }
+
+        /// <summary>A change the app makes to its tree off the main thread is taken up on the main thread, in order.</summary>
+        private void OnMain(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                main.Post(action);
         }
 
         private void Join(Element root)
