@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Auth's OAuth 2 authenticator on Android: its UI is a web login screen that
 // prints "[oauth] <authorize URL>", at once completes the authenticator with an account whose
-// access_token is "linkedin-test-token" (the LinkedIn token the replacement server knows), and
-// returns Ok to the activity that started it for a result.
+// access_token is the network's token of this machine's settings (CYVOVIK_GOOGLE_TOKEN,
+// CYVOVIK_FACEBOOK_TOKEN, CYVOVIK_LINKEDIN_TOKEN; by default the tokens the replacement server
+// knows), and returns Ok to the activity that started it for a result.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -96,9 +97,15 @@ namespace Xamarin.Auth
             base.OnCreate(savedInstanceState);
             var authenticator = OAuth2Authenticator.Take(Intent.GetStringExtra(OAuth2Authenticator.AuthenticatorExtra));
             Console.WriteLine("[oauth] " + authenticator?.AuthorizeUrl);
-            authenticator?.OnSucceeded(new Account(null, new Dictionary<string, string> { { "access_token", "linkedin-test-token" } }));
+            authenticator?.OnSucceeded(new Account(null, new Dictionary<string, string> { { "access_token", Token(authenticator.AuthorizeUrl.Host) } }));
             SetResult(Result.Ok);
             Finish();
+        }
+
+        private static string Token(string host)
+        {
+            var network = host.Contains("google") ? "google" : host.Contains("facebook") ? "facebook" : "linkedin";
+            return System.Environment.GetEnvironmentVariable("CYVOVIK_" + network.ToUpperInvariant() + "_TOKEN") ?? network + "-test-token";
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the part of Xamarin.Forms' Android platform that shows the app's pages. Each view
-// that the app registers a renderer for (ExportRenderer) gets one when it joins the pages of the
+// Stand-in for the part of Xamarin.Forms' Android platform that shows the app's pages. Each page and
+// view that the app registers a renderer for (ExportRenderer) gets one when it joins the pages of the
 // app, as Android creates it for the view on screen; nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -38,11 +38,11 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (shown.TryGetValue(element, out _))
                 return;
-            shown.Add(element, element is View view ? Render(view) : null);
+            shown.Add(element, element is VisualElement visual ? Render(visual) : null);
         }
 
-        /// <summary>The renderer the app registers for the view (or a base of it), given the view.</summary>
-        private static object Render(View view)
+        /// <summary>The renderer the app registers for the view or page (or a base of it), given it.</summary>
+        private static object Render(VisualElement view)
         {
             var type = Registrar.Registered.GetHandlerType(view.GetType());
             var setElement = type?.GetMethod("SetElement", new[] { typeof(VisualElement) });

@@ -7,7 +7,6 @@ using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.Data.Interfaces.User.Model;
 using CyvoVik.XForms.Controls;
 using CyvoVik.XForms.Data.Utils;
-using CyvoVik.XForms.Droid;
 using CyvoVik.XForms.Pages.UserProfile;
 using CyvoVik.XForms.Popups;
 using Xamarin.Forms;
@@ -38,8 +37,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
 
         void ShowTab(UserContainerPage page, string tab)
         {
-            // The renderer Android gives the page's hidden segmented control turns a tab's tap into the selection.
-            ui.OnMain(() => new SegmentedControlRenderer().SetElement(Ui.All(page).OfType<SegmentedControl>().Single()));
             ui.Tap(ui.OnMain(() => Ui.All(page).OfType<SegmentedCell>().Single(c => c.TabId == tab)));
         }
 

@@ -2,14 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data.Interfaces.NativeSocial.Model;
-using CyvoVik.XForms.Droid.Renderers;
 using CyvoVik.XForms.Pages.Browser;
 using CyvoVik.XForms.Pages.Login;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.ViewModels.Login;
 using CyvoVik.XForms.ViewModels.Menu;
-using Xamarin.Auth;
 using Xamarin.Forms;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
@@ -61,28 +59,21 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             Assert.Equal(email, Statics.UserInfo.SessionData.EMAIL);
         }
 
-        /// <summary>004's sign-in renderer for a network, as a concrete one would supply it.</summary>
-        class LinkedInRenderer : SocialNetworkLoginRenderer
-        {
-            protected override SocialMedia Media => SocialMedia.LinkedIn;
-
-            protected override OAuth2Authenticator GetAuthenticator() =>
-                new OAuth2Authenticator("cyvovik", "r_emailaddress", new Uri("https://linkedin.example/oauth/authorize"), new Uri("https://www.cyvovik.com/"));
-        }
-
-        [Fact]
-        public async Task ALinkedInSignInPageLogsItsUserInAndOpensTheBrowser()
+        [Theory]
+        [InlineData(typeof(GoogleLoginPage), "ana.garcia@example.com")]
+        [InlineData(typeof(FacebookLoginPage), "carlos.ruiz@example.com")]
+        [InlineData(typeof(LinkedInLoginPage), "lucia.martin@example.com")]
+        public async Task ASocialSignInPageLogsItsUserInAndOpensTheBrowser(Type pageType, string email)
         {
             var welcome = Assert.IsType<WelcomePage>(await app.StartOver());
             ui.Tap(welcome.FindByName<Button>("LoginButton"));
             var login = ui.WaitForPage<LoginPage>();
-            var page = new LinkedInLoginPage();
-            ui.OnMain(() => login.Navigation.PushAsync(page));
 
-            ui.OnMain(() => new LinkedInRenderer().SetElement(page));
+            // The page shows, and its renderer (004) signs in through the network's OAuth screen.
+            ui.OnMain(() => login.Navigation.PushAsync((Page)Activator.CreateInstance(pageType, true, null, null)));
 
             ui.WaitForPage<CompanyBrowsePage>();
-            Assert.Equal("lucia.martin@example.com", Statics.UserInfo.SessionData.EMAIL);
+            Assert.Equal(email, Statics.UserInfo.SessionData.EMAIL);
         }
     }
 }

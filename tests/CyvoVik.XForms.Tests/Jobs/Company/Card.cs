@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Android.Content;
 using CyvoVik.XForms.Controls;
-using CyvoVik.XForms.Droid;
 using CyvoVik.XForms.Pages.Company;
 using Xamarin.Forms;
 using Xunit;
@@ -67,30 +66,8 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             ui.Tap((View)view);
         }
 
-        /// <summary>
-        /// Taps a tab of a card's Card/Report switch. On a device the switch's hidden
-        /// SegmentedControl has 004's renderer, which turns a tab tap into a selection; the
-        /// headless platform draws nothing, so the renderer is given its element here as the
-        /// platform would.
-        /// </summary>
-        public static void TapTab(Ui ui, Page card, string text)
-        {
-            ui.OnMain(() =>
-            {
-                var tabs = Ui.All(card).OfType<SwapPageControl>().Single();
-                var segmented = tabs.Children.OfType<SegmentedControl>().Single();
-                if (!Rendered.TryGetValue(segmented, out _))
-                {
-                    var renderer = new SegmentedControlRenderer();
-                    renderer.SetElement(segmented);
-                    Rendered.Add(segmented, renderer);
-                }
-            });
-            TapOn(ui, Label(ui, card, text));
-        }
-
-        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<SegmentedControl, SegmentedControlRenderer> Rendered =
-            new System.Runtime.CompilerServices.ConditionalWeakTable<SegmentedControl, SegmentedControlRenderer>();
+        /// <summary>Taps a tab of a card's Card/Report switch.</summary>
+        public static void TapTab(Ui ui, Page card, string text) => TapOn(ui, Label(ui, card, text));
 
         /// <summary>Closes the popup that shows with its OK button, once it says this.</summary>
         public static void Accept(Ui ui, string message)

@@ -121,27 +121,18 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             Assert.Same(card, ui.OnMain(() => Launcher.Screen.Shown(Application.Current.MainPage)));
         }
 
-        /// <summary>
-        /// Types in the search box of the companies tab and presses the keyboard's search key. The
-        /// browser is told it appears first, as the platform would tell it (its tabs listen to
-        /// their lists from then on).
-        /// </summary>
+        /// <summary>Types in the search box of the companies tab and presses the keyboard's search key.</summary>
         void Search(BrowserPage browser, string text)
         {
             ui.OnMain(() =>
             {
-                browser.SendAppearing();
                 var box = Tab<CompanyBrowsePage>(browser).FindByName<CustomSearchBar>("customSearchBar");
                 box.Text = text;
                 box.SearchCommand(box, EventArgs.Empty);
             });
         }
 
-        /// <summary>
-        /// Searches an address on the map tab and waits for its pins. The native map reports
-        /// where its camera stopped (RefreshCorners) once it has moved there; the headless one
-        /// has no renderer to do it, so it is done here.
-        /// </summary>
+        /// <summary>Searches an address on the map tab and waits for its pins.</summary>
         LocationTabbedPage Map(BrowserPage browser, string address)
         {
             ui.OnMain(() =>
@@ -153,8 +144,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             });
             var map = ui.WaitForPage<LocationTabbedPage>();
             var pins = ui.OnMain(() => map.FindByName<MapPage>("ResultMap").FindByName<ExtendedMap>("SearchResultsMap"));
-            ui.WaitUntil(() => pins.VisibleRegion != null, "the map never moved");
-            ui.OnMain(() => pins.RefreshCorners());
             ui.WaitUntil(() => pins.CustomPins?.Count > 0, "no pins");
             return map;
         }
