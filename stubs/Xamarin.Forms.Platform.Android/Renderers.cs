@@ -86,14 +86,14 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>An entry's native control: an edit text holding the entry's text.</summary>
-    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    /// <summary>An entry's or editor's native control: an edit text holding its text.</summary>
+    public abstract class InputViewRenderer<TInput> : ViewRenderer<TInput, FormsEditText> where TInput : InputView
     {
-        public EntryRenderer() { }
+        protected InputViewRenderer() { }
 
-        public EntryRenderer(Context context) : base(context) { }
+        protected InputViewRenderer(Context context) : base(context) { }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<TInput> e)
         {
             base.OnElementChanged(e);
             if (e.NewElement == null)
@@ -106,34 +106,23 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Entry.TextProperty.PropertyName && Control != null)
+            if (e.PropertyName == InputView.TextProperty.PropertyName && Control != null)
                 Control.Text = Element.Text;
         }
     }
 
-    /// <summary>An editor's native control: an edit text holding the editor's text.</summary>
-    public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
+    public class EntryRenderer : InputViewRenderer<Entry>
+    {
+        public EntryRenderer() { }
+
+        public EntryRenderer(Context context) : base(context) { }
+    }
+
+    public class EditorRenderer : InputViewRenderer<Editor>
     {
         public EditorRenderer() { }
 
         public EditorRenderer(Context context) : base(context) { }
-
-        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
-        {
-            base.OnElementChanged(e);
-            if (e.NewElement == null)
-                return;
-            if (Control == null)
-                SetNativeControl(new FormsEditText(Context));
-            Control.Text = e.NewElement.Text;
-        }
-
-        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Editor.TextProperty.PropertyName && Control != null)
-                Control.Text = Element.Text;
-        }
     }
 
     /// <summary>A scroll view: a view group whose first child holds the content.</summary>
