@@ -22,6 +22,8 @@ namespace CyvoVik.XForms.Pages.Payment
 
             mResult = new PurchaseItemResultViewModel();
             BuildUI(viewModel.ItemData, viewModel.PurchaseOption);
+            // The NIF typed on the personal data page fills the billing data from that company's card.
+            viewModel.LoadCompanyDataAsync();
 	    }
 
         public async Task<PurchaseItemResultViewModel> GetResult()

@@ -436,7 +436,7 @@ namespace CyvoVik.XForms.ViewModels.Payment
 			}
 		}
 
-        private async Task LoadCompanyDataAsync(CancellationToken? cancellationToken = default(CancellationToken?))
+        public async Task LoadCompanyDataAsync(CancellationToken? cancellationToken = default(CancellationToken?))
         {
 			var companiesService = CompanyDetailService;
 
