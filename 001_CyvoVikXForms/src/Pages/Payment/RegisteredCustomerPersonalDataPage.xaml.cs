@@ -32,8 +32,9 @@ namespace CyvoVik.XForms.Pages.Payment
 		{
 		}
 
-		public void OnNavigateOut (NavigationSource source)
+		public override void OnNavigateOut (NavigationSource source, INavigationEventReceiver target = null)
 		{
+			base.OnNavigateOut (source, target);
 			// Only a pop counts as cancelling; pushing the billing page also navigates out and
 			// must not cancel.
 			if (source == NavigationSource.Pop) {
