@@ -132,21 +132,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             });
         }
 
-        /// <summary>Searches an address on the map tab and waits for its pins.</summary>
-        LocationTabbedPage Map(BrowserPage browser, string address)
-        {
-            ui.OnMain(() =>
-            {
-                browser.CurrentPage = Tab<LocationBrowsePage>(browser);
-                var box = Tab<LocationBrowsePage>(browser).FindByName<CustomSearchBar>("customSearchBar");
-                box.Text = address;
-                box.SearchCommand(box, EventArgs.Empty);
-            });
-            var map = ui.WaitForPage<LocationTabbedPage>();
-            var pins = ui.OnMain(() => map.FindByName<MapPage>("ResultMap").FindByName<ExtendedMap>("SearchResultsMap"));
-            ui.WaitUntil(() => pins.CustomPins?.Count > 0, "no pins");
-            return map;
-        }
+        LocationTabbedPage Map(BrowserPage browser, string address) => Purchase.Checkout.Map(ui, browser, address);
 
         static T Tab<T>(BrowserPage browser) => browser.Children.OfType<T>().Single();
 

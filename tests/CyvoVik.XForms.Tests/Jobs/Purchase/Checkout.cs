@@ -69,11 +69,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         public static bool Shows(CardCustomerPaymentPage page, string method) =>
             ((View)Ui.All(page).OfType<CardPaymentOptionView>().Single().FindByName<View>(method).Parent).IsVisible;
 
-        /// <summary>
-        /// Searches an address on the browser's map tab and waits for its pins. The native map
-        /// reports where its camera stopped (RefreshCorners); the headless one has no renderer to
-        /// do it, so it is done here.
-        /// </summary>
+        /// <summary>Searches an address on the browser's map tab and waits for its pins.</summary>
         public static LocationTabbedPage Map(Ui ui, BrowserPage browser, string address)
         {
             ui.OnMain(() =>
@@ -86,8 +82,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
             });
             var map = ui.WaitForPage<LocationTabbedPage>();
             var pins = ui.OnMain(() => map.FindByName<MapPage>("ResultMap").FindByName<ExtendedMap>("SearchResultsMap"));
-            ui.WaitUntil(() => pins.VisibleRegion != null, "the map never moved");
-            ui.OnMain(() => pins.RefreshCorners());
             ui.WaitUntil(() => pins.CustomPins?.Count > 0, "no pins");
             return map;
         }
