@@ -14,6 +14,7 @@ using CyvoVik.XForms.Data.Interfaces.User.Model;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using Xunit;
+using static CyvoVik.XForms.Tests.Users;
 
 namespace CyvoVik.XForms.Tests.Server
 {
@@ -21,8 +22,6 @@ namespace CyvoVik.XForms.Tests.Server
     [Collection("App")]
     public class ApiServerTests
     {
-        const string ANA = "ana.garcia@example.com", ANA_PASSWORD = "Registrada123";
-        const string CARLOS = "carlos.ruiz@example.com", CARLOS_PASSWORD = "Cliente123";
         readonly AppHost server;
 
         public ApiServerTests(AppHost server)

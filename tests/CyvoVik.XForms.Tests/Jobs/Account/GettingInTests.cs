@@ -8,6 +8,7 @@ using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using CyvoVik.XForms.ViewModels.Menu;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
 

@@ -12,6 +12,7 @@ using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using CyvoVik.XForms.Statics;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
 

@@ -10,6 +10,7 @@ using CyvoVik.XForms.Data.Utils;
 using CyvoVik.XForms.Pages.UserProfile;
 using CyvoVik.XForms.Popups;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
 

@@ -11,6 +11,7 @@ using CyvoVik.XForms.Pages.Utils;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
 

@@ -9,6 +9,7 @@ using CyvoVik.XForms.Utils.Enum;
 using CyvoVik.XForms.ViewModels.Login;
 using CyvoVik.XForms.ViewModels.Menu;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
 

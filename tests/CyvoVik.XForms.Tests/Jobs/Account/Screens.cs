@@ -9,7 +9,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
     /// <summary>What the account tests read off the screen: the app's texts, entries and menu.</summary>
     static class Screens
     {
-        public const string ANA = "ana.garcia@example.com", ANA_PASSWORD = "Registrada123";
 
         static readonly ResourceManager texts = new ResourceManager("CyvoVik.XForms.Localization.TextResources", typeof(XForms.App).Assembly);
 

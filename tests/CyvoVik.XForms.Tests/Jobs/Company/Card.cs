@@ -16,8 +16,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
     /// </summary>
     static class Card
     {
-        public const string ANA = "ana.garcia@example.com", ANA_PASSWORD = "Registrada123";
-        public const string CARLOS = "carlos.ruiz@example.com", CARLOS_PASSWORD = "Cliente123";
         public const string HORNOS = "B10000008", HORNOS_NAME = "HORNOS ORTEGA SL";
 
         /// <summary>The company whose report Carlos has paid (the tests that need it mark it paid).</summary>

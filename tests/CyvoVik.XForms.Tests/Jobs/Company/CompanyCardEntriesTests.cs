@@ -15,6 +15,7 @@ using CyvoVik.XForms.Pages.Browser;
 using CyvoVik.XForms.Pages.Company;
 using CyvoVik.XForms.Pages.Surveillance;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Company
@@ -43,7 +44,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [InlineData("officer report", "B27928696")]
         public async Task EveryEntryOpensTheCompanyCard(string entry, string nif)
         {
-            var start = await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            var start = await app.StartOver(ANA, ANA_PASSWORD);
             var browser = ui.OnMain(() => (BrowserPage)start.Parent);
             switch (entry)
             {
@@ -112,7 +113,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Fact]
         public async Task ACardThatFailsToLoadShowsAnErrorAndNoPage()
         {
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             var card = Card.Open(app, ui, Card.HORNOS);
 
             await ui.OnMain(() => XForms.App.Current.GoToCompany("B00000000"));

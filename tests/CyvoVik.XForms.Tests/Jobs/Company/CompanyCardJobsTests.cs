@@ -16,6 +16,7 @@ using CyvoVik.XForms.Pages.Utils;
 using CyvoVik.XForms.Popups;
 using CyvoVik.XForms.ViewModels.Browser;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Company
@@ -47,8 +48,8 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             ui.OnMain(() =>
             {
                 var credentials = (CyvoVik.XForms.ViewModels.Login.LoginViewModel)login.BindingContext;
-                credentials.Username = Card.ANA;
-                credentials.Password = Card.ANA_PASSWORD;
+                credentials.Username = ANA;
+                credentials.Password = ANA_PASSWORD;
             });
             ui.Tap(ui.OnMain(() => login.FindByName<Button>("LoginButton")));
 
@@ -63,14 +64,14 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Fact]
         public async Task APaidReportIsEmailedAndItsPdfDownloaded()
         {
-            await app.StartOver(Card.CARLOS, Card.CARLOS_PASSWORD);
+            await app.StartOver(CARLOS, CARLOS_PASSWORD);
             await Pay(Card.PAID);
             var card = Card.Open(app, ui, Card.PAID);
 
             Card.TapTab(ui, card, "Informe");
             Card.Label(ui, card, "Cuentas anuales");
             ui.Tap(ui.OnMain(() => Ui.All(card).OfType<Button>().Single(b => b.Text == "Recibir por email")));
-            Card.Accept(ui, "Te hemos enviado el informe a " + Card.CARLOS);
+            Card.Accept(ui, "Te hemos enviado el informe a " + CARLOS);
             Card.Accept(ui, "El informe se ha enviado a tu email");
             ui.Tap(ui.OnMain(() => Ui.All(card).OfType<Button>().Single(b => b.Text == "Descargar informe")));
             Card.Accept(ui, "El informe se ha descargado");
@@ -89,7 +90,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Fact]
         public async Task TheOptionsPanelAddsTheCompanyToFavouritesAndRemovesItWithAToast()
         {
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             var card = Card.Open(app, ui, Card.HORNOS);
             var favourites = ui.OnMain(() => ((CompanyOptionsView)card.SlideMenu).FindByName<ImageSwitchControl>("favouritesButton"));
 
@@ -108,7 +109,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Fact]
         public async Task TheOptionsPanelPutsTheCompanyUnderSurveillanceAndTakesItOff()
         {
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             var card = Card.Open(app, ui, Card.HORNOS);
             var options = (CompanyOptionsView)card.SlideMenu;
 
@@ -136,7 +137,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Fact]
         public async Task TheCompanyContactGoesToTheAddressBook()
         {
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             var card = Card.Open(app, ui, Card.HORNOS);
             var addressBook = ui.OnMain(() => ((CompanyOptionsView)card.SlideMenu).FindByName<View>("addressBookButton"));
             Assert.True(addressBook.IsVisible);
@@ -153,7 +154,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Fact]
         public async Task PhoneMailAndWebOpenOnTheHostAndOtherReportsOnTheWebPage()
         {
-            await app.StartOver(Card.CARLOS, Card.CARLOS_PASSWORD);
+            await app.StartOver(CARLOS, CARLOS_PASSWORD);
             await Pay(Card.PAID);
             var card = Card.Open(app, ui, Card.PAID);
 
@@ -223,7 +224,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             Card.Accept(ui, "Inicia sesión o crea una cuenta gratuita para ver este dato.");
             ui.WaitForPage<LoginPage>();
 
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             card = Card.Open(app, ui, Card.HORNOS);
             Card.TapOn(ui, Card.Label(ui, card, "Disponible en el informe"));
             Card.Accept(ui, "Este dato forma parte del informe completo.");

@@ -18,6 +18,7 @@ using CyvoVik.XForms.ViewModels.Browser;
 using CyvoVik.XForms.ViewModels.Company;
 using CyvoVik.XForms.ViewModels.InfoBlocks;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Company
@@ -47,7 +48,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [InlineData(Lint.TO_CLI, null, null, "Can't follow this link, ensure that the action is registered.")]
         public async Task TheLinkerFollowsEachRouteToItsPage(Lint lint, Type card, Type top, string error)
         {
-            var browser = await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            var browser = await app.StartOver(ANA, ANA_PASSWORD);
             object parameter = lint == Lint.TO_INF_ADM
                 ? new AdministratorBrowseResultViewModel(new AdministratorListItem { Nombre = "ORTEGA RUIZ MANUEL" }, "")
                 : new XForms.App.LinkCompanyResultViewModel(Card.HORNOS);
@@ -72,16 +73,16 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         [Theory]
         [InlineData(null, false, "Domicilio", "AddressInfo")]
         [InlineData(null, false, "Teléfono", "RestrictedInfo TO_LOGIN B10000008")]
-        [InlineData(Card.ANA, false, "Teléfono", "PhoneInfo")]
-        [InlineData(Card.ANA, false, "Correo electrónico", "EmailInfo")]
-        [InlineData(Card.ANA, false, "Web", "UrlInfo")]
-        [InlineData(Card.ANA, false, "Capital social", "TextInfo 60.000 €")]
-        [InlineData(Card.ANA, false, "Ventas 2023", "RestrictedInfo TO_INF_EMP ")]
-        [InlineData(Card.ANA, false, "ORTEGA RUIZ MANUEL", "PersonInfo TO_FICHA_ADM ORTEGA RUIZ MANUEL")]
-        [InlineData(Card.CARLOS, true, "Evolución", "CarouselSlideInfoGroup[TitledInfoGroup[AreaChartInfo],TitledInfoGroup[AreaChartInfo]]")]
+        [InlineData(ANA, false, "Teléfono", "PhoneInfo")]
+        [InlineData(ANA, false, "Correo electrónico", "EmailInfo")]
+        [InlineData(ANA, false, "Web", "UrlInfo")]
+        [InlineData(ANA, false, "Capital social", "TextInfo 60.000 €")]
+        [InlineData(ANA, false, "Ventas 2023", "RestrictedInfo TO_INF_EMP ")]
+        [InlineData(ANA, false, "ORTEGA RUIZ MANUEL", "PersonInfo TO_FICHA_ADM ORTEGA RUIZ MANUEL")]
+        [InlineData(CARLOS, true, "Evolución", "CarouselSlideInfoGroup[TitledInfoGroup[AreaChartInfo],TitledInfoGroup[AreaChartInfo]]")]
         public async Task TheServersValuesBecomeTheirInfoBlocks(string user, bool report, string literal, string expected)
         {
-            await app.StartOver(user, user == Card.ANA ? Card.ANA_PASSWORD : Card.CARLOS_PASSWORD);
+            await app.StartOver(user, user == ANA ? ANA_PASSWORD : CARLOS_PASSWORD);
             List<Data.Interfaces.GenericValueStructure.ValueGroup> groups;
             if (report)
             {
@@ -125,7 +126,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
         public async Task TheSwitchesFollowWhatTheServerAccepts(string list, bool listedWhenOpened, bool listedWhenSwitched, bool wanted, bool[] heard)
         {
             const string nif = "B62406947";
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             Func<Task> add = list == "favourites"
                 ? (Func<Task>)(() => Services.BookmarkService.AddCompanyBookmark(new CompanyListItem { NIF = nif }))
                 : () => Services.SurveillanceService.AddAsync(nif, SurveillanceTypeEnum.Company);

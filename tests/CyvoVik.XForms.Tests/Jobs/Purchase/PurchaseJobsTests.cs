@@ -11,6 +11,7 @@ using CyvoVik.XForms.Pages.Payment;
 using CyvoVik.XForms.Tests.Jobs.Company;
 using CyvoVik.XForms.ViewModels.Payment;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Purchase
@@ -70,7 +71,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [Fact]
         public async Task ACustomerPaysAnOfficerReportWithPayPalAndTheReportOpens()
         {
-            await app.StartOver(Card.CARLOS, Card.CARLOS_PASSWORD);
+            await app.StartOver(CARLOS, CARLOS_PASSWORD);
             Card.TapOn(ui, Card.Label(ui, Card.Open(app, ui, "B15516529"), "VILA CASAS ORIOL"));
             var officer = ui.WaitForPage<AdminPage>();
             Card.TapTab(ui, officer, "Informe");
@@ -90,7 +91,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [Fact]
         public async Task AnUnpaidPaymentEndsInThePaymentErrorAndTheCardIsToldWhenTheUserGoesBack()
         {
-            await app.StartOver(Card.CARLOS, Card.CARLOS_PASSWORD);
+            await app.StartOver(CARLOS, CARLOS_PASSWORD);
             var card = Card.Open(app, ui, "B55511299");
             Card.TapTab(ui, card, "Informe");
 
@@ -116,7 +117,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [Fact]
         public async Task APaidMicroDatabaseOfTheMapAreaIsDownloadedAndEmailed()
         {
-            var start = await app.StartOver(Card.CARLOS, Card.CARLOS_PASSWORD);
+            var start = await app.StartOver(CARLOS, CARLOS_PASSWORD);
             var map = Checkout.Map(ui, ui.OnMain(() => (BrowserPage)start.Parent), "Puerta del Sol, Madrid");
             Card.TapOn(ui, Card.Label(ui, map, "Lista"));
             ui.Tap(ui.OnMain(() => Ui.All(map.FindByName<LocationResultPage>("ResultList")).OfType<Button>().Single(b => b.Text == "Descargar base de datos")));

@@ -11,6 +11,7 @@ using CyvoVik.XForms.Pages.Utils;
 using CyvoVik.XForms.Tests.Jobs.Company;
 using CyvoVik.XForms.ViewModels.Payment;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Purchase
@@ -70,7 +71,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [InlineData(Lint.TO_LOGIN, null, PaymentMethod.PayPal)]
         public async Task EachOptionDoesWhatItsLintSays(Lint lint, Type step, PaymentMethod? method)
         {
-            var browser = await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            var browser = await app.StartOver(ANA, ANA_PASSWORD);
             var purchase = Offer(lint);
             Checkout.Choose(ui, ui.WaitForPage<PurchaseItemPage>(), "Opción");
 
@@ -94,7 +95,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [InlineData(Lint.TO_TPV, typeof(CardCustomerPaymentPage))]
         public async Task GoingBackFromAStepTellsWhoWaitsOnIt(Lint lint, Type step)
         {
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             var purchase = Offer(lint);
             if (step != typeof(PurchaseItemPage))
                 Checkout.Choose(ui, ui.WaitForPage<PurchaseItemPage>(), "Opción");
@@ -128,7 +129,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [InlineData("PrivacyTermsAccepted", true, false)]
         public async Task TheBillingFormsAskForWhatABillNeeds(string wrong, bool personalComplete, bool billingComplete)
         {
-            await app.StartOver(Card.ANA, Card.ANA_PASSWORD);
+            await app.StartOver(ANA, ANA_PASSWORD);
             var info = new PurchaseInfoViewModel(new PurchaseInfoResult { Aviso_Consumo = new AvisoConsumoResult
             {
                 Descripcion = new DescripcionResult { Descripcion = new List<DescripcionItem>() },
@@ -166,7 +167,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         [InlineData(PaymentMethod.Domi, false, null, PaymentStatus.Successful)]
         public async Task OnlyAPaymentTheServerSaysIsPaidSucceeds(PaymentMethod method, bool markPaid, string tap, PaymentStatus status)
         {
-            var browser = await app.StartOver(Card.CARLOS, Card.CARLOS_PASSWORD);
+            var browser = await app.StartOver(CARLOS, CARLOS_PASSWORD);
             var item = new PurchaseItem { Key = "B54132162", Name = "CALZADOS ELDA SL", PurchaseType = PurchaseType.Company, ContractType = "UNIDAD", PaymentMethod = method, Lint = Lint.TO_TPV };
             Task<PaymentResult> paying = null;
             ui.OnMain(() => paying = Services.PaymentService.DoPaymentAsync(item, method));

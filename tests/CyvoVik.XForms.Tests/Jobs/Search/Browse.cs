@@ -6,13 +6,13 @@ using CyvoVik.XForms.Pages.Browser;
 using CyvoVik.XForms.Pages.Company;
 using CyvoVik.XForms.ViewModels.Company;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 
 namespace CyvoVik.XForms.Tests.Jobs.Search
 {
     /// <summary>What the search jobs do on the browser's tabs, as a user's touches reach the app.</summary>
     public class Browse
     {
-        public const string ANA = "ana.garcia@example.com", ANA_PASSWORD = "Registrada123";
         readonly AppHost app;
         readonly Ui ui;
 

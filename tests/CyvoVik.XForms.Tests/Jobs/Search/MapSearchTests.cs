@@ -10,6 +10,7 @@ using CyvoVik.XForms.Pages.Payment;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using Xamarin.Forms;
+using static CyvoVik.XForms.Tests.Users;
 using Xamarin.Forms.Maps;
 using Xunit;
 
@@ -168,8 +169,8 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             ui.Tap((Button)dialog.FindByName("OkButton"));
 
             var login = ui.WaitForPage<LoginPage>();
-            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("userNameEntry")).OfType<Entry>().Single()), Browse.ANA);
-            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("passwordEntry")).OfType<Entry>().Single()), Browse.ANA_PASSWORD);
+            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("userNameEntry")).OfType<Entry>().Single()), ANA);
+            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("passwordEntry")).OfType<Entry>().Single()), ANA_PASSWORD);
             ui.Tap(login.FindByName<Button>("LoginButton"));
             ui.WaitForPage<PurchaseItemPage>();
         }
