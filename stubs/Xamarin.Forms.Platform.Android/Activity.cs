@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms' Android activity: LoadApplication makes the Forms app current, and the
 // activity's lifecycle drives the app's as Android's does: the first OnStart sends Start (the
 // app's OnStart runs), OnStop sends Sleep, a later OnStart sends Resume; the pages that show get
-// Appearing and Disappearing (PageAppearance), and their views the renderers the app registers (Shown).
+// Appearing and Disappearing (PageAppearance), and their views their renderers (Shown).
 using Android.Support.V7.App;
 
 namespace Xamarin.Forms.Platform.Android

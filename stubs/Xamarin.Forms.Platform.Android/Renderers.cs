@@ -45,11 +45,19 @@ namespace Xamarin.Forms.Platform.Android
         public FormsEditText(Context context) : base(context) { }
     }
 
-    public abstract class VisualElementRenderer<TElement> : ViewGroup where TElement : VisualElement
+    /// <summary>What the platform gives a page or view: the Android view that shows its element.</summary>
+    public interface IVisualElementRenderer
+    {
+        VisualElement Element { get; }
+    }
+
+    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context ?? Forms.Context) { }
 
         public TElement Element { get; private set; }
+
+        VisualElement IVisualElementRenderer.Element => Element;
 
         public void SetElement(VisualElement element)
         {
@@ -126,7 +134,7 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>A scroll view: a view group whose first child holds the content.</summary>
-    public class ScrollViewRenderer : ViewGroup
+    public class ScrollViewRenderer : ViewGroup, IVisualElementRenderer
     {
         public ScrollViewRenderer() : base(Forms.Context) { }
 

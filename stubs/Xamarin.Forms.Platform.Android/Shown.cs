@@ -1,6 +1,7 @@
 // Stand-in for the part of Xamarin.Forms' Android platform that shows the app's pages. Each page and
-// view that the app registers a renderer for (ExportRenderer) gets one when it joins the pages of the
-// app, as Android creates it for the view on screen; nothing is drawn.
+// view that has a renderer (one the app registers with ExportRenderer, or the platform's own, such as
+// a WebView's WebViewRenderer) gets one when it joins the pages of the app, as Android creates it for
+// the view on screen; nothing is drawn. Platform.GetRenderer gives the renderer an element was given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,13 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
 {
+    public static class Platform
+    {
+        /// <summary>The renderer the platform gave this page or view (null while it has none).</summary>
+        public static IVisualElementRenderer GetRenderer(VisualElement element) =>
+            Shown.Renderer(element);
+    }
+
     internal static class Shown
     {
         /// <summary>The elements already shown, with their renderer if they have one.</summary>
@@ -30,6 +38,9 @@ namespace Xamarin.Forms.Platform.Android
                 page.DescendantAdded += (parent, added) => Show(added.Element);
             };
         }
+
+        public static IVisualElementRenderer Renderer(Element element) =>
+            shown.TryGetValue(element, out var renderer) ? renderer as IVisualElementRenderer : null;
 
         private static IEnumerable<Element> Tree(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));

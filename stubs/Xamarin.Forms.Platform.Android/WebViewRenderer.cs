@@ -3,8 +3,9 @@
 // asks the element before each navigation to an address (Navigating, which may cancel it) and
 // tells it after each page loads (Navigated). It runs no JavaScript, save a body's onload that
 // submits one of the page's forms (document.NAME.submit()), which it submits as a browser does.
-// A user's tap on a link is Tap(text). As for the other renderers here, the platform creates
-// none: a test that needs one gives it its element.
+// A user's tap on a link is Tap(text). The platform gives one to each WebView that joins the app's
+// pages (Shown), as Android does, so its Source loads when its page is pushed; an address that can't
+// be reached fails to load, as on a device without network: the element gets Navigated with Failure.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,7 +16,10 @@ using System.Threading.Tasks;
 using AngleSharp.Html.Dom;
 using AngleSharp.Html.Parser;
 using Android.Content;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(WebView), typeof(WebViewRenderer))]
 namespace Xamarin.Forms.Platform.Android
 {
     public class WebViewRenderer : VisualElementRenderer<WebView>, IWebViewDelegate
@@ -69,7 +73,7 @@ namespace Xamarin.Forms.Platform.Android
                 response.EnsureSuccessStatusCode();
                 Show(await response.Content.ReadAsStringAsync(), url);
             }
-            catch (HttpRequestException)
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
             {
                 ((IWebViewController)Element).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Failure));
             }

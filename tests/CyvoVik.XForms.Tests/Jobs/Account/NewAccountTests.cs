@@ -11,6 +11,7 @@ using CyvoVik.XForms.Pages.Utils;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using static CyvoVik.XForms.Tests.Users;
 using Xunit;
 using static CyvoVik.XForms.Tests.Jobs.Account.Screens;
@@ -85,8 +86,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
         {
             var register = await OpenRegister();
             var terms = ui.OnMain(() => Ui.All(register).OfType<UnderlinedBlock>().Single(b => b.Text == Text("Register_Terms")));
-            var renderer = new UnderlinedBlockRenderer(Xamarin.Forms.Forms.Context);
-            ui.OnMain(() => renderer.SetElement(terms));
+            var renderer = (UnderlinedBlockRenderer)ui.OnMain(() => Platform.GetRenderer(terms));
             var text = (Android.Text.ISpanned)renderer.Control.TextFormatted;
             var links = text.GetSpans(0, text.Length(), Java.Lang.Class.FromType(typeof(Android.Text.Style.ClickableSpan)))
                 .Cast<Android.Text.Style.ClickableSpan>().ToList();

@@ -45,20 +45,15 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
             ui.Tap(ui.OnMain(() => Ui.All(page).OfType<CardPaymentOptionView>().Single().FindByName<View>(method)));
 
         /// <summary>
-        /// The gateway's page once it shows in the payment web page. On a device the web view has
-        /// its renderer, which loads the posted form; the headless platform draws nothing, so the
-        /// renderer is given its element here as the platform would.
+        /// The gateway's page once it shows in the payment web page: the browser the platform gave
+        /// its web view loads the posted form, which the gateway answers.
         /// </summary>
         public static WebViewRenderer Gateway(Ui ui)
         {
             var page = ui.WaitForPage<WebPage>();
-            var browser = ui.OnMain(() =>
-            {
-                var renderer = new WebViewRenderer(Forms.Context);
-                renderer.SetElement(page.FindByName<WebView>("webView"));
-                return renderer;
-            });
-            ui.WaitUntil(() => browser.Document?.QuerySelector("a[href]") != null, "the gateway's page never loaded");
+            WebViewRenderer browser = null;
+            ui.WaitUntil(() => (browser = (WebViewRenderer)Platform.GetRenderer(page.FindByName<WebView>("webView")))?.Document?.QuerySelector("a[href]") != null,
+                "the gateway's page never loaded");
             return browser;
         }
 
