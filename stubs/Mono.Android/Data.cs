@@ -1,12 +1,12 @@
 // Stand-in for Mono.Android's Android.Net.Uri, Android.Database cursors, Android.Provider
 // (the contacts provider's URIs; Settings.Secure with this device's fixed ANDROID_ID),
 // Android.Telephony (a device without SIM or IMEI), Android.Accounts, Android.Locations
-// (Location; a Geocoder that answers a place name with the position of the setting
-// CYVOVIK_GEO_POSITION, default 40.4168,-3.7038, and knows no street for a position) and
+// (Location; a Geocoder that looks names and positions up in its data file places.tsv) and
 // the Android.Manifest permission names.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Android.Net
@@ -205,22 +205,6 @@ namespace Android.Locations
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-
-        /// <summary>This device's position: the setting CYVOVIK_GEO_POSITION ("lat,lon"), default Madrid.</summary>
-        internal static Location FromSetting(string provider)
-        {
-            string setting = Environment.GetEnvironmentVariable("CYVOVIK_GEO_POSITION");
-            if (string.IsNullOrEmpty(setting))
-                setting = "40.4168,-3.7038";
-            var parts = setting.Split(',');
-            if (parts.Length != 2)
-                throw new FormatException("CYVOVIK_GEO_POSITION is not \"lat,lon\": " + setting);
-            return new Location(provider)
-            {
-                Latitude = double.Parse(parts[0], CultureInfo.InvariantCulture),
-                Longitude = double.Parse(parts[1], CultureInfo.InvariantCulture)
-            };
-        }
     }
 
     public class Address : Java.Lang.Object
@@ -244,27 +228,87 @@ namespace Android.Locations
     }
 
     /// <summary>
-    /// A geocoder without a map: a place name is found, in Spain, at this device's position (the
-    /// setting CYVOVIK_GEO_POSITION), as a town (no street); a position has no known address.
+    /// A geocoder that knows the places of its data file (places.tsv: the provincial capitals, other
+    /// towns and streets, at their coordinates). A name is matched against it, case and accents
+    /// aside, the most specific match first: street and number, street, town, province (its
+    /// capital); a position answers the nearest place.
     /// </summary>
     public class Geocoder : Java.Lang.Object
     {
+        private static readonly Lazy<List<string[]>> places = new Lazy<List<string[]>>(() =>
+        {
+            using (var reader = new System.IO.StreamReader(typeof(Geocoder).Assembly.GetManifestResourceStream("places.tsv")))
+                return reader.ReadToEnd().Split('\n').Where(line => line.Length > 0 && !line.StartsWith("#")).Skip(1)
+                    .Select(line => line.Split('\t')).ToList();
+        });
+
         public Geocoder(Android.Content.Context context) { }
 
         public static bool IsPresent => true;
 
         public Task<IList<Address>> GetFromLocationAsync(double latitude, double longitude, int maxResults)
         {
-            return Task.FromResult<IList<Address>>(new List<Address>());
+            double Distance(string[] place)
+            {
+                double north = Coordinate(place[5]) - latitude;
+                double east = (Coordinate(place[6]) - longitude) * Math.Cos(latitude * Math.PI / 180);
+                return north * north + east * east;
+            }
+            return Task.FromResult<IList<Address>>(places.Value.OrderBy(Distance).Take(maxResults)
+                .Select(place => Answer(place, place[0].Length > 0 ? 4 : 2)).ToList());
         }
 
         public Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults)
         {
-            var position = Location.FromSetting("geocoder");
-            string name = locationName.EndsWith(", ES", StringComparison.Ordinal) ? locationName.Substring(0, locationName.Length - 4) : locationName;
-            var address = new Address { Latitude = position.Latitude, Longitude = position.Longitude, CountryCode = "ES" };
-            address.SetAddressLine(0, name);
-            return Task.FromResult<IList<Address>>(new List<Address> { address });
+            string query = Plain(locationName);
+            int Level(string[] place)
+            {
+                if (place[0].Length > 0)
+                    return !Names(place[0]).Any(query.Contains) ? 0 : query.Contains(" " + place[1] + " ") ? 4 : 3;
+                return Names(place[3]).Any(query.Contains) ? 2 : Names(place[4]).Any(query.Contains) ? 1 : 0;
+            }
+            // Between two places of one level, the one whose town the name also gives goes first.
+            var found = places.Value.Select(place => (place, level: Level(place)))
+                .Where(match => match.level > 0)
+                .OrderByDescending(match => match.level)
+                .ThenByDescending(match => Names(match.place[3]).Any(query.Contains));
+            return Task.FromResult<IList<Address>>(found.Take(maxResults).Select(match => Answer(match.place, match.level)).ToList());
+        }
+
+        private static double Coordinate(string text) => double.Parse(text, CultureInfo.InvariantCulture);
+
+        /// <summary>Lower case, without accents, words split by single spaces, with a space at each end.</summary>
+        private static string Plain(string text)
+        {
+            var letters = text.Normalize(System.Text.NormalizationForm.FormD)
+                .Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark)
+                .Select(c => char.IsLetterOrDigit(c) ? char.ToLowerInvariant(c) : ' ');
+            return " " + string.Join(" ", new string(letters.ToArray()).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) + " ";
+        }
+
+        private static IEnumerable<string> Names(string names) => names.Split('/').Select(Plain);
+
+        /// <summary>The place as an address of this level: the street and number (4), the street (3), the town.</summary>
+        private static Address Answer(string[] place, int level)
+        {
+            string town = place[3].Split('/')[0];
+            var address = new Address { Latitude = Coordinate(place[5]), Longitude = Coordinate(place[6]), CountryCode = "ES" };
+            if (level == 4)
+            {
+                address.Thoroughfare = place[0];
+                address.SubThoroughfare = place[1];
+                address.SetAddressLine(0, $"{place[0]} {place[1]}, {place[2]} {town}");
+            }
+            else if (level == 3)
+            {
+                address.Thoroughfare = place[0];
+                address.SetAddressLine(0, $"{place[0]}, {town}");
+            }
+            else
+            {
+                address.SetAddressLine(0, town);
+            }
+            return address;
         }
     }
 }

@@ -60,7 +60,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
                     break;
                 case "map":
                 case "map list":
-                    var map = Map(browser, "Puerta del Sol, Madrid");
+                    var map = Map(browser, "Madrid");
                     if (entry == "map")
                     {
                         // A pin tap: the native map reports which pin, then the callout's detail.

@@ -212,7 +212,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             Card.TapOn(ui, Card.Label(ui, card, "Calle de Atocha 45, 28012 Madrid"));
             choice = ui.WaitForPopup<MapSelectorDialog>();
             ui.Tap(ui.OnMain(() => choice.FindByName<Button>("RouteButton")));
-            ui.WaitUntil(() => host.Text.Contains("[open] http://maps.google.com/maps?daddr=@40.4168,-3.7038"), "no route was opened");
+            ui.WaitUntil(() => host.Text.Contains("[open] http://maps.google.com/maps?daddr=@40.4115,-3.699"), "no route was opened");
         }
 
         [Fact]

@@ -118,7 +118,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
         public async Task APaidMicroDatabaseOfTheMapAreaIsDownloadedAndEmailed()
         {
             var start = await app.StartOver(CARLOS, CARLOS_PASSWORD);
-            var map = Checkout.Map(ui, ui.OnMain(() => (BrowserPage)start.Parent), "Puerta del Sol, Madrid");
+            var map = Checkout.Map(ui, ui.OnMain(() => (BrowserPage)start.Parent), "Madrid");
             Card.TapOn(ui, Card.Label(ui, map, "Lista"));
             ui.Tap(ui.OnMain(() => Ui.All(map.FindByName<LocationResultPage>("ResultList")).OfType<Button>().Single(b => b.Text == "Descargar base de datos")));
 

@@ -41,22 +41,27 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             var mapPage = page.FindByName<MapPage>("ResultMap");
             var map = (ExtendedMap)mapPage.FindByName("SearchResultsMap");
             var total = page.FindByName<Label>("LabelCompanyCount");
-            ui.WaitUntil(() => map.CustomPins.Count == 2, "the pins never showed");
-            Assert.Equal(new[] { "26172835P", "B10000008" }, map.CustomPins.Select(p => p.NIF).OrderBy(n => n));
-            Assert.Equal("2 resultados", total.Text);
+            ui.WaitUntil(() => map.CustomPins.Select(p => p.NIF).SequenceEqual(new[] { "A14137392" }), "the street's pin never showed");
+            Assert.Equal("1 resultados", total.Text);
 
-            using (Geo.At("41.3935,2.162"))
-            {
-                browse.Search(mapPage, "Passeig de Gràcia, Barcelona");
-                ui.WaitUntil(() => map.CustomPins.Select(p => p.NIF).SequenceEqual(new[] { "B21033048" }), "the map's own search never reloaded the pins");
-            }
+            browse.Search(mapPage, "Carrer de Provença 250, Barcelona");
+            ui.WaitUntil(() => map.CustomPins.Select(p => p.NIF).SequenceEqual(new[] { "B21033048" }), "the map's own search never reloaded the pins");
             ui.OnMain(() => map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(41.39, 2.17), Distance.FromKilometers(5))));
             ui.WaitUntil(() => map.CustomPins.Count == 4 && total.Text == "4 resultados", "moving the map never reloaded the pins");
 
             browse.Back();
             ui.WaitForPage<LocationBrowsePage>();
             var entry = browse.SearchEntry(tab);
-            ui.WaitUntil(() => entry.Text == "Passeig de Gràcia, Barcelona", "back never handed the map's search to the tab");
+            ui.WaitUntil(() => entry.Text == "Carrer de Provença 250, Barcelona", "back never handed the map's search to the tab");
+        }
+
+        [Fact]
+        public async Task AnAddressTheGeocoderDoesNotKnowIsReportedAsNotFound()
+        {
+            var tab = await browse.Tab<LocationBrowsePage>();
+
+            browse.Search(tab, "Plaza Mayor, Tordesillas");
+            Company.Card.Accept(ui, "No se ha encontrado la ubicación");
         }
 
         [Fact]
@@ -216,7 +221,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             Assert.Equal(nifs, ui.OnMain(() => Map(page).CustomPins.SelectMany(p => p.EmpresasMultiples.Select(m => m.NIF).DefaultIfEmpty(p.NIF)).OrderBy(n => n).ToArray()));
         }
 
-        /// <summary>The map of the companies around an address in Madrid (the geocoder stand-in's answer), moved to this region.</summary>
+        /// <summary>The map of the companies around a street in Madrid, moved to this region.</summary>
         async Task<LocationTabbedPage> MapOfMadrid(double radiusKilometers, int companies, bool logIn = true)
         {
             LocationBrowsePage tab;
