@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Forms.Maps' Map (package not served here). There is no native map to
 // draw it: the map keeps its pins in an observable list, and a region it is moved to becomes
-// its visible region at once (PropertyChanged is raised for VisibleRegion).
+// its visible region at once (PropertyChanged is raised for VisibleRegion). The platform's map
+// reports a user's tap on the map, away from the markers, with SendMapClicked (MapClicked).
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -45,10 +47,24 @@ namespace Xamarin.Forms.Maps
 
         public MapSpan VisibleRegion { get; private set; }
 
+        public event EventHandler<MapClickedEventArgs> MapClicked;
+
+        public void SendMapClicked(Position position) => MapClicked?.Invoke(this, new MapClickedEventArgs(position));
+
         public void MoveToRegion(MapSpan mapSpan)
         {
             VisibleRegion = mapSpan;
             OnPropertyChanged(nameof(VisibleRegion));
         }
+    }
+
+    public class MapClickedEventArgs : EventArgs
+    {
+        public MapClickedEventArgs(Position position)
+        {
+            Position = position;
+        }
+
+        public Position Position { get; }
     }
 }

@@ -63,9 +63,9 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
                     var map = Map(browser, "Madrid");
                     if (entry == "map")
                     {
-                        // A pin tap: the native map reports which pin, then the callout's detail.
+                        // A tap on the pin's marker, then on the callout's detail.
                         var results = map.FindByName<MapPage>("ResultMap");
-                        ui.OnMain(() => results.FindByName<ExtendedMap>("SearchResultsMap").OnShowCallout(nif, nif, "", ""));
+                        ui.OnMain(() => results.FindByName<ExtendedMap>("SearchResultsMap").CustomPins.Single(p => p.NIF == nif).Pin.SendMarkerClick());
                         Card.TapOn(ui, ui.OnMain(() => ((Frame)results.FindByName<SimpleCallOut>("CallOutView").Content).Content));
                     }
                     else

@@ -141,6 +141,31 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
         }
 
         [Fact]
+        public async Task APinOfSeveralCompaniesListsThemAndOneOpensATapOnTheMapHidesTheList()
+        {
+            var tab = await browse.Tab<LocationBrowsePage>();
+            browse.Search(tab, "Paseo de la Castellana, Madrid");
+            var page = ui.WaitForPage<LocationTabbedPage>();
+            var map = Map(page);
+            ui.WaitUntil(() => map.CustomPins.Any(p => p.Type == Utils.Enum.TipoPinEnum.MULTIPLE), "no pin of several companies");
+
+            ui.OnMain(() => map.CustomPins.Single(p => p.Type == Utils.Enum.TipoPinEnum.MULTIPLE).Pin.SendMarkerClick());
+            var several = page.FindByName<MapPage>("ResultMap").FindByName<MultipleCallOut>("MultipleCallOutView");
+            ui.WaitUntil(() => several.IsVisible, "the pin's list never showed");
+            var list = ui.OnMain(() => Ui.All(several).OfType<ListView>().Single());
+            Assert.Equal(new[] { "ARQUITECTURA Y PROYECTOS CASTELLANA SL", "CONSULTORA NORTE DIGITAL SL" }, browse.WaitForRows(list, 2).Select(r => r[0]).OrderBy(n => n));
+            ui.OnMain(() => map.SendMapClicked(map.VisibleRegion.Center));
+            ui.WaitUntil(() => !several.IsVisible, "a tap on the map left the list");
+
+            ui.OnMain(() => map.CustomPins.Single(p => p.Type == Utils.Enum.TipoPinEnum.MULTIPLE).Pin.SendMarkerClick());
+            browse.TapRow(list, "CONSULTORA NORTE DIGITAL SL");
+            var callout = page.FindByName<MapPage>("ResultMap").FindByName<SimpleCallOut>("CallOutView");
+            ui.WaitUntil(() => callout.IsVisible, "the company's callout never showed");
+            ui.Tap(ui.OnMain(() => Ui.All(callout).OfType<View>().First(v => v.GestureRecognizers.Count > 0)));
+            Assert.Equal("B12758264", Browse.Nif(ui.WaitForPage<CompanyMasterPage>()));
+        }
+
+        [Fact]
         public async Task DirectionsToACompanyOpenTheRouteOnTheMapsApp()
         {
             var page = await MapOfMadrid(5, 8);
@@ -253,15 +278,11 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             ui.WaitUntil(() => total.Text == $"{companies} resultados", $"the total never read {companies} (it reads {total.Text})");
         }
 
-        /// <summary>Taps the pin of this company: the map's renderer tells the map to show its callout.</summary>
+        /// <summary>Taps the marker of this company's pin, as the platform's map reports it.</summary>
         SimpleCallOut TapPin(LocationTabbedPage page, string nif)
         {
             var map = Map(page);
-            ui.OnMain(() =>
-            {
-                var pin = map.CustomPins.Single(p => p.NIF == nif);
-                map.OnShowCallout(pin.NIF, pin.Id, pin.Nombre, pin.Provincia);
-            });
+            ui.OnMain(() => map.CustomPins.Single(p => p.NIF == nif).Pin.SendMarkerClick());
             var callout = page.FindByName<MapPage>("ResultMap").FindByName<SimpleCallOut>("CallOutView");
             ui.WaitUntil(() => callout.IsVisible, "the pin's callout never showed");
             return callout;
