@@ -1,5 +1,5 @@
 // Stand-in for the web API server's endpoints: the 40 paths under /api/app/v1/ that 002's services
-// call (see shared/notes/server-contract.md), answered from the Store with 003's own result classes,
+// call, answered from the Store with 003's own result classes,
 // serialized with Newtonsoft so their enum attributes apply; plus the files it hands out, the
 // billing stand-in's gateway page (/pasarela/) and, only when started with --test-endpoints, the
 // test-only endpoints under /test/.

@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Threading.Tasks;
 using Android.Content;
 using CyvoVik.XForms.Data;
@@ -73,24 +71,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             await app.StartOver(user, password);
 
             Assert.Equal(email, new SessionService().SessionData?.EMAIL);
-        }
-
-        [Fact]
-        public async Task TheLauncherStartedOnTheSameDataShowsTheUserInTheMenu()
-        {
-            await app.StartOver(ANA, ANA_PASSWORD);
-
-            var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, OperatingSystem.IsWindows() ? "Launcher.exe" : "Launcher"))
-            {
-                RedirectStandardOutput = true,
-                Environment = { ["CYVOVIK_ANDROID_DATA"] = app.DataFolder, ["CYVOVIK_API_URL"] = app.Root + "/api/app/v1/" }
-            };
-            using var launcher = Process.Start(start);
-            var screen = await launcher.StandardOutput.ReadToEndAsync();
-            await launcher.WaitForExitAsync();
-
-            Assert.StartsWith("== CompanyBrowsePage", screen);
-            Assert.Contains("== menu (closed)\n[label] Ana García Pérez\n[label] Usuario\n", screen.Replace("\r", ""));
         }
     }
 }

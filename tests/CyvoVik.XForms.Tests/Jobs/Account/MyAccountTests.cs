@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Data;
-using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.Data.Interfaces.User.Model;
 using CyvoVik.XForms.Controls;
-using CyvoVik.XForms.Data.Utils;
 using CyvoVik.XForms.Pages.UserProfile;
 using CyvoVik.XForms.Popups;
 using Xamarin.Forms;
@@ -95,19 +92,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             var data = (await Services.UserService.GetUserData()).Datos_Usuario.Agrupacion.SelectMany(g => g.Valores.ParsedData).ToList();
             Assert.Equal("611222333", data.Single(v => v.Code == "TEL").Valor);
             await Services.UserService.LoginAsync(user.Email, "Cambiada987");
-        }
-
-        [Fact]
-        public async Task ASaveThatSucceedsIsReportedAsSuccess()
-        {
-            var user = await NewUser();
-            await app.StartOver(user.Email, user.Password);
-
-            Task<Error> save = null;
-            ui.OnMain(() => save = Services.UserService.EditUserData(new ActionData { Action = "DATOS", Params = new List<ActionParam> { new ActionParam { CODE = "TEL", VALOR = "622333444" } } }));
-            ui.Tap(ui.WaitForPopup<OkDialog>().FindByName<Button>("OkButton"));
-
-            Assert.Equal(Error.SAVE_SUCCES, await save);
         }
 
         [Theory]

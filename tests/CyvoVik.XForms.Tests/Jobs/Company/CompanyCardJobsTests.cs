@@ -43,14 +43,8 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             Card.TapTab(ui, card, "Informe");
             Card.Accept(ui, "Tienes que iniciar sesión para continuar");
             var login = ui.WaitForPage<LoginPage>();
-            // What the user types: CustomEntryControl binds its Text one way only (the login
-            // page's own break, issue 9), so the entries' text is given to the view model here.
-            ui.OnMain(() =>
-            {
-                var credentials = (CyvoVik.XForms.ViewModels.Login.LoginViewModel)login.BindingContext;
-                credentials.Username = ANA;
-                credentials.Password = ANA_PASSWORD;
-            });
+            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("userNameEntry")).OfType<Entry>().Single()), ANA);
+            ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("passwordEntry")).OfType<Entry>().Single()), ANA_PASSWORD);
             ui.Tap(ui.OnMain(() => login.FindByName<Button>("LoginButton")));
 
             // Back on the card, the report asks the server how it may be had: Ana has not paid it,

@@ -44,6 +44,8 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             var entry = ui.OnMain(() => Ui.All(search).OfType<CustomEntry>().First());
             ui.Type(entry, name);
             ui.OnMain(() => entry.SendCompleted());
+            // The rows of an earlier search stay until this one ends.
+            ui.WaitUntil(() => !((ViewModels.Base.BaseViewModel)search.BindingContext).IsBusy, "the search never ended");
             TapRow(search.FindByName<ListViewWithEmptySupport>("Results").List, 0);
             return ui.WaitForPage<AdminPage>();
         }

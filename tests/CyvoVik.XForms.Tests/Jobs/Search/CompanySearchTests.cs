@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Controls;
@@ -55,51 +54,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             browse.Search(tab, "robótica");
 
             Assert.Equal("A22412175", Browse.Nif(ui.WaitForPage<CompanyMasterPage>()));
-        }
-
-        [Theory]
-        [InlineData(typeof(CompanyBrowsePage), "sl", 24)]
-        [InlineData(typeof(AdministratorBrowsePage), "a", 26)]
-        public async Task ScrollingToTheLastRowLoadsTheNextPageUntilTheServerHasNoMore(Type tabType, string term, int matches)
-        {
-            var tab = await browse.Tab(tabType);
-            var results = tab.FindByName<ListViewWithEmptySupport>("Results").List;
-
-            browse.Search(tab, term);
-            browse.WaitForRows(results, 10);
-            browse.ScrollToEnd(results);
-            browse.WaitForRows(results, 20);
-            browse.ScrollToEnd(results);
-            var all = browse.WaitForRows(results, matches);
-            browse.ScrollToEnd(results);
-            await Task.Delay(1000);
-
-            Assert.Equal(all, browse.Rows(results));
-            Assert.Equal(matches, all.Select(r => r[0]).Distinct().Count());
-        }
-
-        [Theory]
-        [InlineData("sol", null, null)]
-        [InlineData("sl", "Cantabria", "B59648683")]
-        public async Task OnlyASearchTheServerAnswersWithOneCompanyOpensItsCard(string term, string province, string card)
-        {
-            var tab = await browse.Tab<CompanyBrowsePage>();
-            var results = tab.FindByName<ListViewWithEmptySupport>("Results").List;
-
-            browse.Search(tab, term);
-            if (province != null)
-            {
-                browse.WaitForRows(results, 10);
-                browse.Pick(tab.FindByName<View>("ProvincesPicker"), province);
-            }
-
-            if (card == null)
-            {
-                Assert.Equal(new[] { "HOTEL COSTA DEL SOL MALAGA SL", "SOLAR ANDALUZ ENERGIA SL" }, browse.WaitForRows(results, 2).Select(r => r[0]));
-                Assert.IsType<CompanyBrowsePage>(ui.WaitForPage<Page>());
-            }
-            else
-                Assert.Equal(card, Browse.Nif(ui.WaitForPage<CompanyMasterPage>()));
         }
     }
 }

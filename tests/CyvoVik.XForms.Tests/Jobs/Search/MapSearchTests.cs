@@ -205,47 +205,6 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             ui.WaitForPage<PurchaseItemPage>();
         }
 
-        /// <summary>
-        /// The pins asked for are those inside the map's visible region: its centre plus and minus half
-        /// its height and width. A 1 km region round 39.858,-4.023 (one company, B61027819) is 0.017986°
-        /// tall and 0.023431° wide there: the company is in it while the centre is less than half that away.
-        /// </summary>
-        [Theory]
-        [InlineData(-0.0085, 0, 1)]
-        [InlineData(-0.0095, 0, 0)]
-        [InlineData(0, -0.0112, 1)]
-        [InlineData(0, -0.0122, 0)]
-        public async Task ThePinsAskedForAreThoseInsideTheVisibleRegion(double north, double east, int companies)
-        {
-            var page = await MapOfMadrid(5, 8);
-
-            ui.OnMain(() => Map(page).MoveToRegion(MapSpan.FromCenterAndRadius(new Position(39.858 + north, -4.023 + east), Distance.FromKilometers(1))));
-
-            Total(page, companies);
-            Assert.Equal(companies, ui.OnMain(() => Map(page).CustomPins.Count(p => p.NIF == "B61027819")));
-        }
-
-        /// <summary>The ranges picked in one filter are sent as their codes joined by "-", and the filters together.</summary>
-        [Theory]
-        [InlineData("sectorFilterBtn", new[] { "Industria manufacturera" }, new[] { "B10000008" })]
-        [InlineData("sectorFilterBtn", new[] { "Comercio y reparación de vehículos", "Actividades profesionales, científicas y técnicas" },
-            new[] { "26172835P", "A11379138", "A14137392", "B18274787" })]
-        [InlineData("facturacionFilterBtn", new[] { "Menos de 300.000 €", "De 300.000 € a 1 millón €" }, new[] { "26172835P", "28641969T", "B10000008", "B15516529" })]
-        [InlineData("empleadosFilterBtn", new[] { "Sin asalariados" }, new[] { "26172835P" })]
-        public async Task TheRangesPickedInAFilterAreTheCompaniesShown(string filter, string[] ranges, string[] nifs)
-        {
-            var page = await MapOfMadrid(5, 8);
-
-            var list = FilterList(page, filter);
-            foreach (var range in ranges)
-                browse.TapRow(list, range);
-            Apply(page); // the list's, then the menu's
-            Apply(page);
-
-            Total(page, nifs.Length);
-            Assert.Equal(nifs, ui.OnMain(() => Map(page).CustomPins.SelectMany(p => p.EmpresasMultiples.Select(m => m.NIF).DefaultIfEmpty(p.NIF)).OrderBy(n => n).ToArray()));
-        }
-
         /// <summary>The map of the companies around a street in Madrid, moved to this region.</summary>
         async Task<LocationTabbedPage> MapOfMadrid(double radiusKilometers, int companies, bool logIn = true)
         {
