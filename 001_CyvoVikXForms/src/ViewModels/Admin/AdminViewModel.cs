@@ -110,14 +110,6 @@ namespace CyvoVik.XForms.ViewModels.Admin
         public bool IsInSurveillance { get; set; }
 
         /// <summary>
-        /// Blocks the calling thread until the service call ends by reading Result.
-        /// </summary>
-        private bool AddToSurveillance()
-        {
-            return AddSurveillance().Result;
-        }
-
-        /// <summary>
         /// The flag changes only when the service returns Resultado 1; any exception is swallowed,
         /// so the method returns the unchanged flag on failure.
         /// </summary>
@@ -133,11 +125,6 @@ namespace CyvoVik.XForms.ViewModels.Admin
             {
             }
             return IsInSurveillance;
-        }
-
-        private bool RemoveFromSurveillance()
-        {
-            return RemoveSurveillance().Result;
         }
 
         private async Task<bool> RemoveSurveillance()
@@ -158,14 +145,14 @@ namespace CyvoVik.XForms.ViewModels.Admin
         /// Calls the service only when the requested state differs from the current one, so
         /// repeated calls with the same value do nothing.
         /// </summary>
-        public void ChangeSurveillanceStatus(bool isInSurveillance)
+        public async void ChangeSurveillanceStatus(bool isInSurveillance)
         {
             if(IsInSurveillance != isInSurveillance)
             {
                 if (isInSurveillance)
-                    AddToSurveillance();
+                    await AddSurveillance();
                 else
-                    RemoveFromSurveillance();
+                    await RemoveSurveillance();
             }
         }
 
