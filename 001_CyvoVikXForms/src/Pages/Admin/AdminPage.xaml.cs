@@ -56,6 +56,17 @@ namespace CyvoVik.XForms.Pages.Admin
             {
                 case UserInfo.UserType.CUSTOMER:
                     {
+                        // A login from the card runs this again: the watch is added only once.
+                        if (ToolbarItems.Count == 0)
+                        {
+                            ToolbarItems.Add(new ImageSwitchToolbarItem(
+                                TextResources.VigilanciaPage_Title,
+                                ImageNames.SURVEILLANCE_WHITE_REMOVE,
+                                ImageNames.SURVEILLANCE_WHITE,
+                                ViewModel.IsInSurveillance,
+                                (isChecked) => ViewModel.ChangeSurveillanceStatus(isChecked)
+                            ));
+                        }
                         break;
                     }
                 default:

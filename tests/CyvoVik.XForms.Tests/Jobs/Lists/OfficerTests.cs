@@ -94,25 +94,27 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             Assert.Equal(former.CompanyName, ui.OnMain(() => company.Title));
         }
 
-        /// <summary>
-        /// Nothing on the card watches an officer (its toolbar is empty): its view model does, off the
-        /// main thread, and the next card the user opens shows the officer as watched.
-        /// </summary>
+        /// <summary>A customer watches two officers and unwatches them from their cards' toolbar; each next card shows its officer as he was left.</summary>
         [Fact]
-        public async Task AnOfficerWatchedThroughTheirCardIsWatchedOnTheNextCard()
+        public async Task ACustomerWatchesAndUnwatchesTwoOfficersFromTheirCards()
         {
-            await steps.StartAsNewUser();
-            var card = steps.OpenOfficerCard("navarro");
-            var admin = (AdminViewModel)card.BindingContext;
-            Assert.False(admin.IsInSurveillance);
+            await app.StartOver(Users.CARLOS, Users.CARLOS_PASSWORD);
+            void Watch(string name, bool watch)
+            {
+                var card = steps.OpenOfficerCard(name);
+                var item = ui.OnMain(() => (ImageSwitchToolbarItem)card.ToolbarItems.Single());
+                Assert.Equal(!watch, ui.OnMain(() => item.Checked));
+                ui.OnMain(() => ((IMenuItemController)item).Activate());
+                ui.WaitUntil(() => ((AdminViewModel)card.BindingContext).IsInSurveillance == watch, $"{name} was never (un)watched");
+                ui.OnMain(() => card.Navigation.PopAsync());
+            }
 
-            await Task.Run(() => admin.ChangeSurveillanceStatus(true));
-            Assert.Equal(OFFICER, (await SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator)).Lista_Entidades.Entidad.Single().NIF);
-            ui.OnMain(() => card.Navigation.PopAsync());
-            var again = (AdminViewModel)steps.OpenOfficerCard("navarro").BindingContext;
-            Assert.True(again.IsInSurveillance);
-
-            await Task.Run(() => again.ChangeSurveillanceStatus(false));
+            Watch("beltran marco jose", true);
+            Watch("navarro", true);
+            var watched = (await SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator)).Lista_Entidades.Entidad.Select(e => e.NIF);
+            Assert.Equal(new[] { "BELTRAN MARCO JOSE", OFFICER }, watched);
+            Watch("beltran marco jose", false);
+            Watch("navarro", false);
             await Assert.ThrowsAsync<ListEmptyException>(() => SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator));
         }
     }

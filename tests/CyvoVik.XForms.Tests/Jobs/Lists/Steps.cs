@@ -7,6 +7,7 @@ using CyvoVik.XForms.Data.Interfaces.User.Model;
 using CyvoVik.XForms.Pages.Admin;
 using CyvoVik.XForms.Pages.Browser;
 using CyvoVik.XForms.Pages.Menu;
+using CyvoVik.XForms.ViewModels.Browser;
 using Xamarin.Forms;
 using static CyvoVik.XForms.Data.Services;
 
@@ -44,7 +45,9 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             var entry = ui.OnMain(() => Ui.All(search).OfType<CustomEntry>().First());
             ui.Type(entry, name);
             ui.OnMain(() => entry.SendCompleted());
-            TapRow(search.FindByName<ListViewWithEmptySupport>("Results").List, 0);
+            var results = search.FindByName<ListViewWithEmptySupport>("Results").List;
+            ui.WaitUntil(() => results.ItemsSource?.Cast<AdministratorBrowseResultViewModel>().FirstOrDefault()?.Name.StartsWith(name.ToUpperInvariant()) == true, $"{name} was never found");
+            TapRow(results, 0);
             return ui.WaitForPage<AdminPage>();
         }
 
