@@ -44,7 +44,11 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 					// it.
 					if(!string.IsNullOrEmpty(Info.Toast))
 						await Toast.ShowPopUp(Info.Toast, "", "Aceptar");			
-					Linker.FollowLink(Info.RedirectTo, new CyvoVik.XForms.App.LinkCompanyResultViewModel(Info.RedirectKey), null);
+					// An officer's link (card or report) hands on an officer of that name; any other, a company.
+					if (Info.RedirectTo == Data.Interfaces.Common.Model.Lint.TO_FICHA_ADM || Info.RedirectTo == Data.Interfaces.Common.Model.Lint.TO_INF_ADM)
+						Linker.FollowLink(Info.RedirectTo, new ViewModels.Browser.AdministratorBrowseResultViewModel(new Data.Interfaces.Browser.AdministratorBrowse.Model.AdministratorListItem { Nombre = Info.RedirectKey }, null), null);
+					else
+						Linker.FollowLink(Info.RedirectTo, new CyvoVik.XForms.App.LinkCompanyResultViewModel(Info.RedirectKey), null);
 				})
 			});
 			stack.Children.Add (label);
