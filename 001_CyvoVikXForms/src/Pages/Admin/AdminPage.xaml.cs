@@ -156,7 +156,6 @@ namespace CyvoVik.XForms.Pages.Admin
 
         async void SegmentedControl_ValueChanged(object sender, EventArgs e)
         {
-            (headerStack.Children as IList<View>).Clear();
             IsBusy = true;
 
             try

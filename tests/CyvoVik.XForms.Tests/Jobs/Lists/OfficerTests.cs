@@ -94,6 +94,28 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             Assert.Equal(former.CompanyName, ui.OnMain(() => company.Title));
         }
 
+        /// <summary>A registered user keeps the card's header after seeing the report tab, and the report teaser opens that officer's report offer.</summary>
+        [Fact]
+        public async Task TheCardKeepsItsHeaderAndItsReportTeaserOffersTheOfficersReport()
+        {
+            await app.StartOver(Users.ANA, Users.ANA_PASSWORD);
+            var card = steps.OpenOfficerCard("ortega ruiz carmen");
+            Jobs.Company.Card.Label(ui, card, "Hazte cliente para ver más información");
+
+            steps.TapTab(card, "Informe");
+            var offer = ui.WaitForPage<PurchaseItemPage>();
+            ui.OnMain(() => offer.Navigation.PopAsync());
+            ui.WaitUntil(() => ((SwapPageControl)card.FindByName<StackLayout>("segmentedControlWrapper").Children[0]).SelectedValue == "CardId", "the card tab never came back");
+            Jobs.Company.Card.Label(ui, card, "Hazte cliente para ver más información");
+
+            Jobs.Company.Card.TapOn(ui, Jobs.Company.Card.Label(ui, card, "1. Disponible en el informe"));
+            Jobs.Company.Card.Accept(ui, "Este dato forma parte del informe completo.");
+            var purchase = ui.WaitForPage<PurchaseItemPage>();
+            var report = ui.OnMain(() => purchase.Navigation.NavigationStack.Reverse().Skip(1).First());
+            Assert.NotSame(card, report);
+            Assert.Equal("ORTEGA RUIZ CARMEN", ui.OnMain(() => report.Title));
+        }
+
         /// <summary>A customer watches two officers and unwatches them from their cards' toolbar; each next card shows its officer as he was left.</summary>
         [Fact]
         public async Task ACustomerWatchesAndUnwatchesTwoOfficersFromTheirCards()
