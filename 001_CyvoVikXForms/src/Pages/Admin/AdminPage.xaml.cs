@@ -56,6 +56,17 @@ namespace CyvoVik.XForms.Pages.Admin
             {
                 case UserInfo.UserType.CUSTOMER:
                     {
+                        // A login from the card runs this again: the watch is added only once.
+                        if (ToolbarItems.Count == 0)
+                        {
+                            ToolbarItems.Add(new ImageSwitchToolbarItem(
+                                TextResources.VigilanciaPage_Title,
+                                ImageNames.SURVEILLANCE_WHITE_REMOVE,
+                                ImageNames.SURVEILLANCE_WHITE,
+                                ViewModel.IsInSurveillance,
+                                (isChecked) => ViewModel.ChangeSurveillanceStatus(isChecked)
+                            ));
+                        }
                         break;
                     }
                 default:
@@ -145,7 +156,6 @@ namespace CyvoVik.XForms.Pages.Admin
 
         async void SegmentedControl_ValueChanged(object sender, EventArgs e)
         {
-            (headerStack.Children as IList<View>).Clear();
             IsBusy = true;
 
             try

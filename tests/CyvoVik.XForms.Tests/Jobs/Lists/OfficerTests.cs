@@ -94,25 +94,49 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             Assert.Equal(former.CompanyName, ui.OnMain(() => company.Title));
         }
 
-        /// <summary>
-        /// Nothing on the card watches an officer (its toolbar is empty): its view model does, off the
-        /// main thread, and the next card the user opens shows the officer as watched.
-        /// </summary>
+        /// <summary>A registered user keeps the card's header after seeing the report tab, and the report teaser opens that officer's report offer.</summary>
         [Fact]
-        public async Task AnOfficerWatchedThroughTheirCardIsWatchedOnTheNextCard()
+        public async Task TheCardKeepsItsHeaderAndItsReportTeaserOffersTheOfficersReport()
         {
-            await steps.StartAsNewUser();
-            var card = steps.OpenOfficerCard("navarro");
-            var admin = (AdminViewModel)card.BindingContext;
-            Assert.False(admin.IsInSurveillance);
+            await app.StartOver(Users.ANA, Users.ANA_PASSWORD);
+            var card = steps.OpenOfficerCard("ortega ruiz carmen");
+            Jobs.Company.Card.Label(ui, card, "Hazte cliente para ver más información");
 
-            await Task.Run(() => admin.ChangeSurveillanceStatus(true));
-            Assert.Equal(OFFICER, (await SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator)).Lista_Entidades.Entidad.Single().NIF);
-            ui.OnMain(() => card.Navigation.PopAsync());
-            var again = (AdminViewModel)steps.OpenOfficerCard("navarro").BindingContext;
-            Assert.True(again.IsInSurveillance);
+            steps.TapTab(card, "Informe");
+            var offer = ui.WaitForPage<PurchaseItemPage>();
+            ui.OnMain(() => offer.Navigation.PopAsync());
+            ui.WaitUntil(() => ((SwapPageControl)card.FindByName<StackLayout>("segmentedControlWrapper").Children[0]).SelectedValue == "CardId", "the card tab never came back");
+            Jobs.Company.Card.Label(ui, card, "Hazte cliente para ver más información");
 
-            await Task.Run(() => again.ChangeSurveillanceStatus(false));
+            Jobs.Company.Card.TapOn(ui, Jobs.Company.Card.Label(ui, card, "1. Disponible en el informe"));
+            Jobs.Company.Card.Accept(ui, "Este dato forma parte del informe completo.");
+            var purchase = ui.WaitForPage<PurchaseItemPage>();
+            var report = ui.OnMain(() => purchase.Navigation.NavigationStack.Reverse().Skip(1).First());
+            Assert.NotSame(card, report);
+            Assert.Equal("ORTEGA RUIZ CARMEN", ui.OnMain(() => report.Title));
+        }
+
+        /// <summary>A customer watches two officers and unwatches them from their cards' toolbar; each next card shows its officer as he was left.</summary>
+        [Fact]
+        public async Task ACustomerWatchesAndUnwatchesTwoOfficersFromTheirCards()
+        {
+            await app.StartOver(Users.CARLOS, Users.CARLOS_PASSWORD);
+            void Watch(string name, bool watch)
+            {
+                var card = steps.OpenOfficerCard(name);
+                var item = ui.OnMain(() => (ImageSwitchToolbarItem)card.ToolbarItems.Single());
+                Assert.Equal(!watch, ui.OnMain(() => item.Checked));
+                ui.OnMain(() => ((IMenuItemController)item).Activate());
+                ui.WaitUntil(() => ((AdminViewModel)card.BindingContext).IsInSurveillance == watch, $"{name} was never (un)watched");
+                ui.OnMain(() => card.Navigation.PopAsync());
+            }
+
+            Watch("beltran marco jose", true);
+            Watch("navarro", true);
+            var watched = (await SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator)).Lista_Entidades.Entidad.Select(e => e.NIF);
+            Assert.Equal(new[] { "BELTRAN MARCO JOSE", OFFICER }, watched);
+            Watch("beltran marco jose", false);
+            Watch("navarro", false);
             await Assert.ThrowsAsync<ListEmptyException>(() => SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator));
         }
     }
