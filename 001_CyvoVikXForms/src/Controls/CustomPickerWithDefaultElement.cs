@@ -64,7 +64,7 @@ namespace CyvoVik.XForms.Controls
 		}
 
 		public IList ItemsSource {
-			get { return (IList)GetValue (ItemsSourceProperty); }
+			get { return ToList (GetValue (ItemsSourceProperty)); }
 			set { SetValue (ItemsSourceProperty, value); }
 		}
 
@@ -93,8 +93,8 @@ namespace CyvoVik.XForms.Controls
 				}	
 			}
 
-			// The value is passed through unshifted, unlike the getter.
-			set { ComboPicker.SelectedIndex = value;}
+			// The value is shifted up by one past the placeholder, matching the getter.
+			set { ComboPicker.SelectedIndex = value < 0 ? -1 : value + 1;}
 		}
 
 		public static readonly BindableProperty SelectedItemProperty =
@@ -120,8 +120,19 @@ namespace CyvoVik.XForms.Controls
 		static void OnItemsSourceChanged (BindableObject bindable, object oldValue, object newValue)
 		{
 			var thiz = (CustomPickerWithDefaultElement)bindable;
-			// A source that is not an IList reaches the inner picker as null.
-			thiz.ComboPicker.ItemsSource = newValue as IList;
+			// A source that is not an IList is copied into a list for the inner picker.
+			thiz.ComboPicker.ItemsSource = ToList (newValue);
+		}
+
+		private static IList ToList (object value)
+		{
+			var list = value as IList;
+			if (list != null || !(value is IEnumerable))
+				return list;
+			var copy = new List<object> ();
+			foreach (var item in (IEnumerable)value)
+				copy.Add (item);
+			return copy;
 		}
 	}
 }
