@@ -210,7 +210,7 @@ namespace CyvoVik.XForms.Controls
 
                         if (property != null)
                         {
-                            text = property.GetValue(item).ToString();
+                            text = property.GetValue(item)?.ToString() ?? string.Empty;
                         }
                     }
                     else
