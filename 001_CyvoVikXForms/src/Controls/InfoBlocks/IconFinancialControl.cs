@@ -123,8 +123,6 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
             Grid.SetRow(hoverImage, 1);
             Grid.SetColumn(hoverImage, 1);
 
-            textMultilineStack.Children.Add(hoverImage);
-
             Grid.SetRow(footer, 2);
             Grid.SetColumnSpan(footer, 2);
             Grid.SetColumn(footer, 0);
