@@ -11,6 +11,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 		int subTextSize;
 		bool bold;
 		string url;
+		bool sizesAdjusted;
 
 		public TextInfo Info;
 		TextInfo textBlock;
@@ -109,10 +110,14 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 			IsClippedToBounds = true;
 
 			// With a single action, OnPlatform applies it only on iOS. There, both text sizes
-			// shrink by 4 on every Build call.
+			// shrink by 4 on the first Build call.
 			Device.OnPlatform(() => {
-				textSize = textSize - 4;
-				subTextSize = subTextSize - 4;
+				if (!sizesAdjusted)
+				{
+					textSize = textSize - 4;
+					subTextSize = subTextSize - 4;
+					sizesAdjusted = true;
+				}
 			});
 
 			Padding = hasDefaultPadding ? 
