@@ -8,6 +8,8 @@ namespace CyvoVik.XForms.Controls
     public partial class ListViewWithEmptySupport : StackLayout
     {
         private ListView listView;
+        private INotifyCollectionChanged observedCollection;
+        private NotifyCollectionChangedEventHandler observedCollectionHandler;
         /// <summary>
         /// Setting List subscribes to it and adds it below the no-results label, so it should be
         /// set only once.
@@ -35,7 +37,7 @@ namespace CyvoVik.XForms.Controls
             {
                 // An empty source shows the label. Both visibility and opacity are switched
                 // together.
-                if (listView.ItemsSource.Cast<object>().Count() == 0)
+                if (listView.ItemsSource == null || listView.ItemsSource.Cast<object>().Count() == 0)
                 {
                     NoResultsLabel.IsVisible = true;
                     NoResultsLabel.Opacity = 1;
@@ -46,12 +48,20 @@ namespace CyvoVik.XForms.Controls
                     NoResultsLabel.Opacity = 0;
                 }
 
+                if (observedCollection != null)
+                {
+                    observedCollection.CollectionChanged -= observedCollectionHandler;
+                    observedCollection = null;
+                    observedCollectionHandler = null;
+                }
+
                 // Observable sources keep the label in sync with later adds and removes.
                 if (List.ItemsSource is INotifyCollectionChanged)
                 {
                     var listViewCollection = List.ItemsSource;
 
-                    ((INotifyCollectionChanged)List.ItemsSource).CollectionChanged +=
+                    observedCollection = (INotifyCollectionChanged)List.ItemsSource;
+                    observedCollectionHandler =
                           (object s, NotifyCollectionChangedEventArgs a) =>
                           {
                               // Checks for emptiness with a single MoveNext instead of counting
@@ -67,6 +77,7 @@ namespace CyvoVik.XForms.Controls
                                   NoResultsLabel.Opacity = 0;
                               }
                           };
+                    observedCollection.CollectionChanged += observedCollectionHandler;
                 }
             }
         }
