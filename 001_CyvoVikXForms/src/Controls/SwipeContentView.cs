@@ -217,7 +217,7 @@ namespace CyvoVik.XForms.Controls
             base.LayoutChildren(x, y, width, height);
             // Caches the full content width at each layout; the slide limits and snap ratio are
             // measured against it.
-            mItemContainerWidth = mItemContainer.Width;
+            mItemContainerWidth = width;
         }
 
         //PRIVATE FIELDS ==========================================================================================================
