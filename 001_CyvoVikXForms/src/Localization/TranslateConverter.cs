@@ -22,10 +22,10 @@ namespace CyvoVik.XForms.Localization
 		{
 			string key = null;
 
-			// The nested converter's result is stringified with ToString, so that result must not
-			// be null.
+			// The nested converter's result is stringified with ToString; a null result leaves
+			// the key null.
 			if (nestedConverter != null) {
-				key = nestedConverter.Convert (value, targetType, parameter, culture).ToString ();
+				key = nestedConverter.Convert (value, targetType, parameter, culture)?.ToString ();
 			} else
 				if (value != null)
 					key = value.ToString ();
