@@ -45,6 +45,10 @@ namespace CyvoVik.XForms.Pages.Browser
             // again through OnResumeApplication without an intervening OnDisappearing.
             UnSubscribeEvents();
             SubscribeEvents();
+            if (mHeaderSlidedOut)
+            {
+                customSearchBar.BarFocused -= OnSearchBarFocused;
+            }
 
             mIsLandscape = this.IsLandscape();
         }
