@@ -21,6 +21,7 @@ namespace CyvoVik.XForms.Pages.Browser
         private SemaphoreSlim mSlideAnimSemaphore;
         private bool mHeaderSlidedOut;
         private bool mIsLandscape;
+        private int mSearchGeneration;
         public SwapPageControl companyTypeFilter;
 
         public CompanyBrowsePage()
@@ -284,13 +285,13 @@ namespace CyvoVik.XForms.Pages.Browser
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Blank or whitespace-only text hides the filters and resets them; any other text
-            // shows them with the province and company type cleared.
+            // Blank or whitespace-only text hides the filters and resets them; other text typed
+            // while they are hidden shows them with the province and company type cleared.
             if (string.IsNullOrWhiteSpace(e.NewTextValue))
             {
                 HideAndClearFilters();
             }
-            else
+            else if (!ViewModel.AreFiltersVisible)
             {
                 ShowFilters();
             }
@@ -429,6 +430,7 @@ namespace CyvoVik.XForms.Pages.Browser
         #region Data Load & Process Logic
         private async Task Search()
         {
+            int generation = ++mSearchGeneration;
             CancellationToken cancellationToken = AcquireCancellationTokenForRequest();
             try
             {
@@ -445,11 +447,12 @@ namespace CyvoVik.XForms.Pages.Browser
             finally
             {
                 DismissCancellationTokenForRequest(cancellationToken);
-                // After the request token is dismissed, the busy flag is held for a further 3000
-                // ms, so IsBusy stays set for at least three seconds after every search, even a
-                // failed one.
-                await Task.Delay(3000);
-                ViewModel.IsBusy = false;
+                // After the request token is dismissed, the busy flag is cleared unless a newer
+                // search has started since, even when this search failed.
+                if (generation == mSearchGeneration)
+                {
+                    ViewModel.IsBusy = false;
+                }
             }
         }
 
