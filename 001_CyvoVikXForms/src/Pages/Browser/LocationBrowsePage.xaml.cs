@@ -139,12 +139,11 @@ namespace CyvoVik.XForms.Pages.Browser
 
 				mapPage.ShowLoading();
 				// Waits off the UI thread until the map page signals return, then copies back the
-				// search term edited there. The search term is set from the background thread, not
-				// the UI thread.
+				// search term edited there. The search term is set on the UI thread.
 				Task.Run(()=>
 					{
 						evt.Wait();
-						ViewModel.SearchTerm = context.SearchTerm;
+						Device.BeginInvokeOnMainThread(() => ViewModel.SearchTerm = context.SearchTerm);
 
 					});
 			}
