@@ -156,8 +156,8 @@ namespace CyvoVik.XForms.Pages.Browser
             // it shows the default position at country zoom (13 km).
             if (ViewModel != null)
             {
-                // The busy flag is cleared on every rebind, including after GoToCurrentLocation
-                // left it true.
+                // The busy flag is cleared on every rebind, including while GoToCurrentLocation
+                // is still locating.
                 ViewModel.IsBusy = false;
 
                 if (ViewModel.Location != null)
@@ -238,8 +238,7 @@ namespace CyvoVik.XForms.Pages.Browser
             {
                 if (ViewModel != null)
                 {
-                    // IsBusy is set back to false only when locating fails; a successful move
-                    // leaves it true.
+                    // IsBusy is set back to false once the map has moved or locating fails.
                     ViewModel.IsBusy = true;
                 }
                 //Get current location
@@ -247,6 +246,10 @@ namespace CyvoVik.XForms.Pages.Browser
                 this.SearchResultsMap.MoveToRegion(MapSpan.FromCenterAndRadius(
                     new Position(position.Latitude, position.Longitude),
                     Distance.FromMeters(300)));
+                if (ViewModel != null)
+                {
+                    ViewModel.IsBusy = false;
+                }
             }
             catch (Exception)
             {
