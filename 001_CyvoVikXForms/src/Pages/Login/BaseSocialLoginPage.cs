@@ -93,6 +93,11 @@ namespace CyvoVik.XForms.Pages.Login
 		public async void RaiseLoginCancelled()
 		{
 			await Navigation.PopAsync();
+
+			if (mFailAction != null)
+			{
+				mFailAction.Invoke();
+			}
 		}
 
 		public async void RaiseLoginError(SocialMedia media)
@@ -100,6 +105,11 @@ namespace CyvoVik.XForms.Pages.Login
 		    await Navigation.PopAsync();
 			await this.DisplayOkDialog(TextResources.Global_Error, 
 			                           string.Format(TextResources.Social_Media_Error, GetMediaError(media)), TextResources.back_Btn);
+
+			if (mFailAction != null)
+			{
+				mFailAction.Invoke();
+			}
 		}
 
 		private string GetMediaError(SocialMedia media)
