@@ -37,13 +37,8 @@ namespace CyvoVik.XForms.Pages.UserProfile
 		public void SegmentedControlValueChanged(object sender, SegmentedControl.ValueChangedEventArgs args)
 		{
 			string newSelectedTabId = args.NewValue;
-			// Looks up the tapped option by TabId, in the control added last to PageFilter; an id
-			// with no match gives index -1.
-			var selected =
-				((SegmentedControl)this.PageFilter.Children.Last())
-					.Children.FirstOrDefault(x => newSelectedTabId.Equals(x.TabId));
-
-			int index = ((SegmentedControl)this.PageFilter.Children.Last()).Children.IndexOf(selected);
+			// Looks up the page whose tab has the tapped TabId; an id with no match gives index -1.
+			int index = this.ViewModel.Pages.ToList().FindIndex(p => newSelectedTabId.Equals(this.GetTabId(p)));
 
 			this.CustomNavigate(index);
 		}
@@ -98,7 +93,7 @@ namespace CyvoVik.XForms.Pages.UserProfile
 
 			// Selecting the first tab shows its content on load; with no tabs the content area
 			// stays as it was.
-			if (this.PageFilter.Children.Count > 0)
+			if (options.Count > 0)
 			{
 				this.PageFilter.SelectedValue = options.First().TabId;
 			}
