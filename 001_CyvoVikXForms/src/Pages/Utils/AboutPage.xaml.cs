@@ -76,7 +76,7 @@ namespace CyvoVik.XForms.Pages.Utils
                     }
                 };
 
-                // With no match no spans are added and the label gets an empty formatted string.
+                // With no match the whole text is added as a single plain span.
                 if (hyperLinks.Count >= 1) {
                     for (int x = 0; x < hyperLinks.Count; x++) {
 
@@ -109,6 +109,8 @@ namespace CyvoVik.XForms.Pages.Utils
                             fs.Spans.Add (new Span{ Text = normalText [x + 1] });
                         }
                     }
+                } else {
+                    fs.Spans.Add (new Span { Text = hyperTextRAW });
                 }
 
                 AboutIxtaniaLabel.FormattedText = fs;
