@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using static CyvoVik.XForms.Data.Services;
 
@@ -36,13 +38,16 @@ namespace CyvoVik.XForms.Statics
             {
                 try
                 {
-                    // The file is read when the stream is requested, and Result blocks that thread
-                    // until the read ends.
-                    return ImageSource.FromStream(() =>
+                    // The file is read here, on a pool thread so that the read's continuation does
+                    // not wait for this (main) thread, and Result blocks this thread until it ends.
+                    byte[] data;
+                    using (var ret = Task.Run(() => FileService.Read("images", imageName)).Result)
+                    using (var ms = new MemoryStream())
                     {
-                        var ret = FileService.Read("images", imageName).Result;
-                        return ret;
-                    });
+                        ret.CopyTo(ms);
+                        data = ms.ToArray();
+                    }
+                    return ImageSource.FromStream(() => new MemoryStream(data));
                 }
                 catch (Exception ex)
                 {
