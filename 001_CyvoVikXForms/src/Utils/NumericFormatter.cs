@@ -17,7 +17,7 @@ namespace CyvoVik.XForms.Utils
 
             try
             {
-                var value = float.Parse(strValue, culture);
+                var value = float.Parse(strValue, CultureInfo.InvariantCulture);
 
                 var floor = Math.Floor(value);
                 var format = value - floor < float.Epsilon ? "C0" : "C2";
