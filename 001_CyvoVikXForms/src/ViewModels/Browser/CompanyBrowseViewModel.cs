@@ -124,12 +124,12 @@ namespace CyvoVik.XForms.ViewModels.Browser
         }
 
         /// <summary>
-        /// Filters are reset only when the term changed and some filter is set. If searchTerm is
-        /// null, Equals throws.
+        /// Filters are reset only when the term changed and some filter is set. A null searchTerm
+        /// is compared like any other value.
         /// </summary>
         private bool NeedToResetFilters(String searchTerm)
         {
-            return !searchTerm.Equals(mLastSearchTerm)
+            return !String.Equals(searchTerm, mLastSearchTerm)
                    && (SelectedProvince != null
                    || SelectedCompanyType != null)
                    ;
@@ -229,10 +229,11 @@ namespace CyvoVik.XForms.ViewModels.Browser
             if (!IsBusy)
             {
                 IsBusy = true;
+                bool entered = false;
                 try
                 {
                     // A tap during an ongoing navigation is dropped.
-                    if (SemaforIn.Wait(0))
+                    if (entered = SemaforIn.Wait(0))
                     {
                         await Linker.FollowLink(Data.Interfaces.Common.Model.Lint.TO_FICHA_EMP, selectedItem);
                     }
@@ -243,9 +244,9 @@ namespace CyvoVik.XForms.ViewModels.Browser
                 }
                 finally
                 {
-                    // Released even when Wait(0) failed, which would raise the count of another
-                    // caller's hold.
-                    SemaforIn.Release();
+                    // Released only when Wait(0) succeeded for this caller.
+                    if (entered)
+                        SemaforIn.Release();
                     IsBusy = false;
                 }
             }
