@@ -136,14 +136,19 @@ namespace CyvoVik.XForms.ViewModels.Browser
 
 				if (value != null)
 				{
-					// Runs on a worker thread, so the setter returns before the twin filters are
+					// Queued on the main thread, so the setter returns before the twin filters are
 					// switched on. Each IsActive change raises FiltersChanged, and mTwinsFilter is
 					// already set by then, so the handlers keep the selection while one matching
 					// range is active.
-					System.Threading.Tasks.Task.Run(async () => 
+					Xamarin.Forms.Device.BeginInvokeOnMainThread(() => 
 						{
                             try
                             {
+                                if (this.mSelectedCompanyFilter != value)
+                                {
+                                    return;
+                                }
+
                                 mTwinsFilter = new CompanyTagData.Filter()
                                 {
                                     IdActividad = value.CodActividad,
