@@ -100,7 +100,8 @@ namespace CyvoVik.XForms.ViewModels.Company
                 }
                 RecognizeStaticInfo(company.Etiqueta.Agrupacion);
             }
-            ProcessAds(company.Etiqueta);
+            if (company?.Etiqueta != null)
+                ProcessAds(company.Etiqueta);
 
             InfoElements = infoElements;
         }
@@ -216,11 +217,12 @@ namespace CyvoVik.XForms.ViewModels.Company
                 var report = await CompanyDetailService.GetReportInfo(this.NIF, purchaseItem, cancellationToken);
                 // Ads are handled before the popup so a banner or interstitial follows the report
                 // response even when a message is shown.
-                this.ProcessAds(report.Etiqueta);
+                if (report?.Etiqueta != null)
+                    this.ProcessAds(report.Etiqueta);
 
                 // Any return description other than the default response is shown to the user, yet
                 // the report is still built.
-                if (report.Control.Des_Retorno != UserInfo.DEFAULT_RESPONSE)
+                if (report?.Control != null && report.Control.Des_Retorno != UserInfo.DEFAULT_RESPONSE)
                 {
                     Toast.ShowPopUp(report.Control.Des_Retorno);
                 }
