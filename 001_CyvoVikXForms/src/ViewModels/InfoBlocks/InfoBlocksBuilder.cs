@@ -269,6 +269,10 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
                     {
                         infoGroup.InfoElements.Add(Build(childGroup));
                     }
+                    if (group.HasLayout)
+                    {
+                        AppendSimpleDataBlocks(infoGroup, group);
+                    }
                     deepLevel++;
                 }
                 deepLevel--;
@@ -465,7 +469,7 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
                     return new[] { new PersonInfo { Name = value.Literal, Title = value.Valor, RedirectTo = value.Lint, RedirectKey = value.Lint_Key }
                     };
                 }
-                if (IsIconInfoWithSubtitle(value))
+                if (IsIconInfoWithSubtitle(value) && !IsTrapezoidFinancial(value) && !IsIconFinancial(value))
                 {
                     return new[] { new IconWithSubtitleInfo {Icon = IconImageRecognizer.Recognize(value.Id_Icono), Name = value.Literal, Text = value.Valor, Subtitle = value.Valor_2} };
                 }
