@@ -35,7 +35,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
 
         public AdministratorSurveillanceResultViewModel LastLocalItem { get; private set; }
 
-        private List<AdministratorSurveillanceResultViewModel> mLoadedResults;
+        private List<AdministratorSurveillanceResultViewModel> mLoadedResults = new List<AdministratorSurveillanceResultViewModel>();
 
         private string mSearchTerm;
 
@@ -43,7 +43,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
 
         private string mEffectiveSearchTerm;
 
-        private ObservableCollection<AdministratorSurveillanceResultViewModel> mSearchResults;
+        private ObservableCollection<AdministratorSurveillanceResultViewModel> mSearchResults = new ObservableCollection<AdministratorSurveillanceResultViewModel>();
 
         public ObservableCollection<AdministratorSurveillanceResultViewModel> SearchResults
         {
