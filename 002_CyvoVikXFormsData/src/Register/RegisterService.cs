@@ -27,7 +27,7 @@ namespace CyvoVik.XForms.Data.Register
 		parameters.Add("p", model.Password);
 		parameters.Add("uid", await Services.SessionService.GetDeviceUid());
 		RegisterResult result = await PutAsync<RegisterResult>(Register_URI, parameters, cancellationToken);
-		if (result.RegisterSucess)
+		if (result != null && result.RegisterSucess)
 		{
 			Services.SessionService.Update(result);
 			return true;
