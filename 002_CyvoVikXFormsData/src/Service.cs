@@ -181,7 +181,12 @@ namespace CyvoVik.XForms.Data
                                 parameters.Add("s", $"{Services.SessionService.Session}");
                             }
                         var url = PrepareUrl(urlPattern, parameters);
-                        response = await httpClient.GetAsync(url);
+                        var method = response.RequestMessage?.Method ?? HttpMethod.Get;
+                        var request = new HttpRequestMessage(method, url);
+                        if ((method == HttpMethod.Post || method == HttpMethod.Put) && parameters != null)
+                            request.Content = new FormUrlEncodedContent(parameters);
+                        response = await httpClient.SendAsync(request);
+                        await Services.WebServiceExceptionFactory.CheckExceptionAndThrow(response);
 
                     }
                     catch
