@@ -59,6 +59,10 @@ namespace CyvoVik.XForms.Data.Session
 
     public void Update(LoginPartnerResult partner)
     {
+      if (partner.Control.Resultado != 1)
+      {
+        return;
+      }
       var sessionData = SessionData ?? new SessionDataModel();
       sessionData.Partner = partner.Partner;
       Update(partner.Control, sessionData);
