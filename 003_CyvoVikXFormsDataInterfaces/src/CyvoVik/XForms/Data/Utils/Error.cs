@@ -117,7 +117,7 @@ namespace CyvoVik.XForms.Data.Utils
         /// <summary>
         /// Any character will match.
         /// </summary>
-        public const string ANY = "/.*/";
+        public const string ANY = ".*";
 
         /// <summary>
         /// Any sequence of characters is allowed, but must finish
@@ -153,7 +153,7 @@ namespace CyvoVik.XForms.Data.Utils
         /// <summary>
         /// Match that there is a minimum of 8 and a maximum of 10 legal characters and one case-sensitive alphabetical, one numerical and any special character, all mandatory.
         /// </summary>
-        public const string PASSWORD_MNL8_MXL10_1A_1a_1N_1S = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[$@$!%*?&])[A-Za-z\\d$@$!%*?&]{8,10}";
+        public const string PASSWORD_MNL8_MXL10_1A_1a_1N_1S = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[$@$!%*?&])[A-Za-z\\d$@$!%*?&]{8,10}$";
 
 
     }
