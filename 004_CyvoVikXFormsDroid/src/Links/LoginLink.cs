@@ -8,7 +8,7 @@ namespace CyvoVik.XForms.Droid.Links
     [Activity(Label = "cyvoVik",
           LaunchMode = Android.Content.PM.LaunchMode.SingleTop,
           NoHistory = true,
-          Exported = false
+          Exported = true
           )]
     [IntentFilter(new[] { Intent.ActionView },
                         DataScheme = "https",
