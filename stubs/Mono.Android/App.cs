@@ -2,7 +2,7 @@
 // by a small activity manager (explicit intents start their activity; an implicit intent starts the
 // activity whose [IntentFilter] matches it, else it is printed as "[intent] ..." and, if a result
 // was asked for, answered Canceled); the application context; AlertDialog (prints "[dialog] ..."
-// and answers as the setting CYVOVIK_DIALOG_ANSWER says: positive (default) or negative);
+// and answers as the setting CYVOVIK_DIALOG_ANSWER says: positive (default), negative or cancel);
 // DownloadManager (really downloads the URL into the destination file); and Instrumentation, the
 // host's handle on the main thread.
 using System;
@@ -322,10 +322,19 @@ namespace Android.App
             negative = builder.negative;
         }
 
-        /// <summary>Prints the dialog, then presses the button the setting CYVOVIK_DIALOG_ANSWER names.</summary>
+        public event EventHandler CancelEvent;
+
+        /// <summary>Prints the dialog, then presses the button the setting CYVOVIK_DIALOG_ANSWER names,
+        /// or, for "cancel", dismisses it as the back key does.</summary>
         public void Show()
         {
             string answer = System.Environment.GetEnvironmentVariable("CYVOVIK_DIALOG_ANSWER");
+            if (string.Equals(answer, "cancel", StringComparison.OrdinalIgnoreCase))
+            {
+                Console.WriteLine($"[dialog] {message} [{positive.Text}] [{negative.Text}] -> cancel");
+                new Handler(Looper.MainLooper).Post(() => CancelEvent?.Invoke(this, EventArgs.Empty));
+                return;
+            }
             bool isNegative = string.Equals(answer, "negative", StringComparison.OrdinalIgnoreCase);
             var button = isNegative ? negative : positive;
             Console.WriteLine($"[dialog] {message} [{positive.Text}] [{negative.Text}] -> {button.Text}");

@@ -266,7 +266,7 @@ namespace CyvoVik.XForms.Droid.Platform
 
         /// <summary>
         /// Shows a Yes/No dialog and returns the choice; dismissing it without pressing either
-        /// button leaves the task waiting forever.
+        /// button counts as No.
         /// </summary>
         protected async override Task<bool> AskUserIfHeWantsToUpdateTheExistingContact()
         {
@@ -288,7 +288,12 @@ namespace CyvoVik.XForms.Droid.Platform
             // The event is reset before showing so an earlier Set cannot end the wait before the
             // user answers.
             optionSelectedItem.Reset();
-            builder.Show();
+            var dialog = builder.Show();
+            dialog.CancelEvent += (sender, args) =>
+            {
+                result = false;
+                optionSelectedItem.Set();
+            };
             // Waiting on a pool thread keeps the UI thread free to process the button click that
             // sets the event.
             await Task.Run(() => optionSelectedItem.Wait());
