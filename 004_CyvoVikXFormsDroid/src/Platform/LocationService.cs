@@ -295,15 +295,18 @@ namespace CyvoVik.XForms.Droid.Platform
         }
 
         /// <summary>
-        /// Wait with a timeout returns false on expiry instead of throwing, so the timeout itself
-        /// does not change RequestStatus. A timeout therefore yields whatever mCurrentLocation
-        /// already holds.
+        /// Wait with a timeout returns false on expiry instead of throwing, so its result is checked
+        /// and a timeout sets RequestStatus to timed out. A timeout therefore ends in the
+        /// timed-out exception.
         /// </summary>
         private void WaitForLocationToBeAvailable()
         {
             try
             {
-                mLocationEvent.Wait(MAX_LOCATION_WAIT_TIME_IN_MILLISECONDS);
+                if (!mLocationEvent.Wait(MAX_LOCATION_WAIT_TIME_IN_MILLISECONDS))
+                {
+                    RequestStatus = Data.Interfaces.Platform.LocationRequestStatus.LOCATION_TIMED_OUT;
+                }
             }
             catch (OperationCanceledException)
             {
