@@ -41,6 +41,10 @@ namespace CyvoVik.XForms.Droid.Renderers
 
             //Implementación del botón que queremos que aparezca según el tipo de input que tengamos
             var customEntry = (e.NewElement as CustomEntry);
+            if (customEntry == null)
+            {
+                return;
+            }
             // The keyboard's action key follows the element's returnButton. See GetKeyboard for
             // the mapping.
             Control.ImeOptions = GetKeyboard(customEntry.returnButton);
