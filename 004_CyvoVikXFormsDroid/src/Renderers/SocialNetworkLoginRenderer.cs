@@ -44,6 +44,7 @@ namespace CyvoVik.XForms.Droid.Renderers
             // outcome later, when the activity result arrives and this action runs.
             Action activityResultAction = null;
             var hasError = false;
+            var reportingError = false;
 
             //genera la respuesta en el activity.
             EventHandler<ActivityResultEventArgs> activityResultHandler = delegate (object sender, ActivityResultEventArgs eventArgs)
@@ -78,6 +79,8 @@ namespace CyvoVik.XForms.Droid.Renderers
             //Evento que salta cuando la autenticación produce un error en el flujo.
             EventHandler<AuthenticatorErrorEventArgs> errorHandler = delegate (object sender, AuthenticatorErrorEventArgs eventArgs)
             {
+                if (reportingError)
+                    return;
                 hasError = true;
                 activityResultAction = () =>
                 {
@@ -100,7 +103,15 @@ namespace CyvoVik.XForms.Droid.Renderers
                     auth.OnCancelled();
                     return;
                 }
-                auth.OnError(eventArgs.Message);
+                reportingError = true;
+                try
+                {
+                    auth.OnError(eventArgs.Message);
+                }
+                finally
+                {
+                    reportingError = false;
+                }
             };
             auth.Completed += handler;
             auth.Error += errorHandler;
