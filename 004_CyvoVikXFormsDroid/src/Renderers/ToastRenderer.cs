@@ -27,12 +27,12 @@ namespace CyvoVik.XForms.Droid.Renderers
 
         Task<bool> IToast.ShowPopUp(string text, bool isError)
         {
-            return new Task<bool>(() => true);
+            return Task.FromResult(true);
         }
 
         Task<bool> IToast.ShowPopUp(string text, string title, string buttonText)
         {
-            return new Task<bool>(() => true);
+            return Task.FromResult(true);
         }
 
 
