@@ -112,6 +112,10 @@ namespace CyvoVik.XForms.Pages.Browser
             // call from OnResumeApplication, never attach the same handler twice.
             UnSubscribeEvents();
             SubscribeEvents();
+            if (mHeaderSlidedOut)
+            {
+                customSearchBar.BarFocused -= OnSearchBarFocused;
+            }
             mIsLandscape = this.IsLandscape();
         }
 
