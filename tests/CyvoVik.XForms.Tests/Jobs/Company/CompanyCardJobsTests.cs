@@ -81,11 +81,16 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             await app.MarkPaid(payment.IdPago);
         }
 
-        [Fact]
-        public async Task TheOptionsPanelAddsTheCompanyToFavouritesAndRemovesItWithAToast()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task TheOptionsPanelAddsTheCompanyToFavouritesAndRemovesItWithAToast(bool sessionDropped)
         {
             await app.StartOver(ANA, ANA_PASSWORD);
             var card = Card.Open(app, ui, Card.HORNOS);
+            // A session the server dropped is renewed, and the add (a PUT) is sent again as a PUT.
+            if (sessionDropped)
+                await app.Expire(Statics.UserInfo.SessionIdentifier);
             var favourites = ui.OnMain(() => ((CompanyOptionsView)card.SlideMenu).FindByName<ImageSwitchControl>("favouritesButton"));
 
             ui.Tap(ui.OnMain(() => favourites.FindByName<View>("container")));
