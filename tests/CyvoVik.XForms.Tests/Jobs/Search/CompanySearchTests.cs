@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using CyvoVik.XForms.Controls;
+using CyvoVik.XForms.Data.Interfaces.Provinces.Model;
 using CyvoVik.XForms.Pages.Browser;
 using CyvoVik.XForms.Pages.Company;
 using Xamarin.Forms;
@@ -39,6 +40,8 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             Assert.Equal(new[] { "HOTEL COSTA DEL SOL MALAGA SL", "SOFTWARE MALAGA VALLEY SL" }, browse.WaitForRows(results.List, 2).Select(r => r[0]));
             ui.Tap(ui.OnMain(() => Ui.All(tab).OfType<SegmentedCell>().Single(c => c.TabId == "SELFEMPLOYED")));
             ui.WaitUntil(() => noResults.IsVisible, "no self-employed SL in Málaga, yet no message");
+            ui.Type(browse.SearchEntry(tab), "sl m");
+            Assert.Equal("Málaga", ui.OnMain(() => (tab.FindByName<CustomPickerWithDefaultElement>("ProvincesPicker").SelectedItem as Province)?.Literal));
 
             var history = browse.BackToHistory(tab);
             Assert.Equal("sl", browse.Rows(history).First()[0]);
