@@ -119,9 +119,9 @@ namespace CyvoVik.XForms.Controls
 
 		static void OnItemsSourceChanged (BindableObject bindable, object oldValue, object newValue)
 		{
-			var thiz = (CustomPickerWithDefaultElement)bindable;
+			var picker = (CustomPickerWithDefaultElement)bindable;
 			// A source that is not an IList is copied into a list for the inner picker.
-			thiz.ComboPicker.ItemsSource = ToList (newValue);
+			picker.ComboPicker.ItemsSource = ToList (newValue);
 		}
 
 		private static IList ToList (object value)

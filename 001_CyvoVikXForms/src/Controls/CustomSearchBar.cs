@@ -10,7 +10,7 @@ namespace CyvoVik.XForms.Controls
 	public class CustomSearchBar : Grid
 	{
 		ContentView labelContainer;
-		CustomEntryControl textLabel;
+		CustomEntryControl textEntry;
 		StackLayout cancelButton;
 		Label buttonText;
 		BoxView separator;
@@ -20,7 +20,7 @@ namespace CyvoVik.XForms.Controls
 
 		public void FocusBar()
 		{
-			textLabel.Focus ();
+			textEntry.Focus ();
 		}
 
 		public EventHandler CancelClick { get; set; }
@@ -60,9 +60,9 @@ namespace CyvoVik.XForms.Controls
 
 		void HasCancelButtonAndPadding(bool Set)
 		{
-			if (textLabel != null) {
+			if (textEntry != null) {
 				// Without the side button, the entry takes its default padding.
-				textLabel.SetDefaultPadding (!Set);
+				textEntry.SetDefaultPadding (!Set);
 			}
 
 			if (cancelButton != null) {
@@ -170,21 +170,21 @@ namespace CyvoVik.XForms.Controls
 				Padding = new Thickness (5, 0)
 			};
 
-			textLabel = new CustomEntryControl(CustomReturnButtonEnum.SEARCH) {
+			textEntry = new CustomEntryControl(CustomReturnButtonEnum.SEARCH) {
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				FontSize = fontSize
 			};
-			textLabel.TextChanged += (s, e) => {
+			textEntry.TextChanged += (s, e) => {
 				if(TextChanged!=null) TextChanged(s, e);
 			};
-			textLabel.Completed += (s,e) => {
+			textEntry.Completed += (s,e) => {
 				CompletionHandler(s,e);
 			};
-			textLabel.BarFocused += (s, e) => {
+			textEntry.BarFocused += (s, e) => {
 				if(BarFocused!=null) BarFocused(s,e);
 			};
-			labelContainer.Content = textLabel; 
+			labelContainer.Content = textEntry; 
 
 			SetColumn (labelContainer, 0);
 			SetRow (labelContainer, 0);
@@ -196,8 +196,8 @@ namespace CyvoVik.XForms.Controls
 
 			// The entry's text and placeholder follow this control's properties; TextProperty is
 			// two-way, so typing updates Text.
-			textLabel.SetBinding (CustomEntryControl.TextProperty, new Binding { Path = "Text", Source = this });
-			textLabel.SetBinding (CustomEntryControl.PlaceholderProperty, new Binding { Path = "Placeholder", Source = this });
+			textEntry.SetBinding (CustomEntryControl.TextProperty, new Binding { Path = "Text", Source = this });
+			textEntry.SetBinding (CustomEntryControl.PlaceholderProperty, new Binding { Path = "Placeholder", Source = this });
 		}
 
 		void SetCancelButtonAction ()
@@ -222,7 +222,7 @@ namespace CyvoVik.XForms.Controls
 
 			buttonLabelContainer.GestureRecognizers.Add(new TapGestureRecognizer { 
 				NumberOfTapsRequired = 1,
-				Command = new Command (() => {CompletionHandler(textLabel, new EventArgs());})
+				Command = new Command (() => {CompletionHandler(textEntry, new EventArgs());})
 			});
 		}
 
@@ -232,7 +232,7 @@ namespace CyvoVik.XForms.Controls
 		/// </summary>
 		void CompletionHandler (object sender, EventArgs e)
 		{
-			if (textLabel.Text != null && textLabel.Text.Length > 0) {
+			if (textEntry.Text != null && textEntry.Text.Length > 0) {
 				if (SearchCommand != null) {
 					SearchCommand (sender, e);
 				}

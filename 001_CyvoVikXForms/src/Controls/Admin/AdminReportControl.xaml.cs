@@ -7,10 +7,10 @@ namespace CyvoVik.XForms.Controls.Admin
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AdminReportControl : StackLayout
     {
-        public AdminReportControl(AdminReportViewModel vieWModel)
+        public AdminReportControl(AdminReportViewModel viewModel)
         {
             // Set before InitializeComponent so the XAML bindings resolve against this view model.
-            BindingContext = vieWModel;
+            BindingContext = viewModel;
             InitializeComponent();
         }
     }

@@ -16,7 +16,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 
 		public AreaChartInfo Info { get; private set; }
 
-		double CONST_FONT_SIZE = 18L;
+		double fontSize = 18;
 		double fontWeight = 300;
 
 		OxyColor TransparentOxyColor = OxyColor.FromArgb(0, 255, 255, 255);
@@ -33,13 +33,13 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 			// always uses 10 and small Android screens (under 360) use 14; otherwise 18 applies.
 			Device.OnPlatform(() =>
 			{
-				CONST_FONT_SIZE = 10L;
+				fontSize = 10;
 			},
 			() =>
 			{
 				if (App.DPIs < 360)
 				{
-					CONST_FONT_SIZE = 14L;
+					fontSize = 14;
 				}
 			});
 
@@ -193,7 +193,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 			{
 				AxisTitleDistance = 15,
 				TextColor = TEXT_COLOR,
-				FontSize = CONST_FONT_SIZE,
+				FontSize = fontSize,
 				LabelFormatter = _formatter,
 				FontWeight = fontWeight,
 				Position = OxyPlot.Axes.AxisPosition.Left,
@@ -234,7 +234,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 			var x = new LinearAxis
 			{
 				TextColor = TEXT_COLOR,
-				FontSize = CONST_FONT_SIZE,
+				FontSize = fontSize,
 				FontWeight = fontWeight,
 				Position = AxisPosition.Bottom,
 				MinorStep = years <= 6 ? 1 : 2,

@@ -122,10 +122,10 @@ namespace CyvoVik.XForms.Pages.Browser
             // model reports more pages; every other row appearing is ignored.
             if (ViewModel.IsLastLocalResult((AdministratorBrowseResultViewModel)e.Item) && ViewModel.CanLoadMore)
             {
-                CancellationToken mCancellationToken = AcquireCancellationTokenForRequest();
+                CancellationToken cancellationToken = AcquireCancellationTokenForRequest();
                 try
                 {
-                    await ViewModel.LoadMoreAsync(mCancellationToken);
+                    await ViewModel.LoadMoreAsync(cancellationToken);
                 }
                 catch (Exception exception)
                 {
@@ -133,7 +133,7 @@ namespace CyvoVik.XForms.Pages.Browser
                 }
                 finally
                 {
-                    DismissCancellationTokenForRequest(mCancellationToken);
+                    DismissCancellationTokenForRequest(cancellationToken);
                 }
             }
         }
@@ -161,12 +161,12 @@ namespace CyvoVik.XForms.Pages.Browser
         {
             if (e.SelectedItem != null)
             {
-                CancellationToken mCancellationToken = AcquireCancellationTokenForRequest();
+                CancellationToken cancellationToken = AcquireCancellationTokenForRequest();
                 try
                 {
                     // Navigation starts before the selection is cleared so the row deselects
                     // immediately instead of after the detail page has loaded.
-                    Task navTask = ViewModel.ShowAdminDetailAsync((AdministratorBrowseResultViewModel)e.SelectedItem, mCancellationToken);
+                    Task navTask = ViewModel.ShowAdminDetailAsync((AdministratorBrowseResultViewModel)e.SelectedItem, cancellationToken);
                    
                     // Deselect item
                     Results.List.SelectedItem = null;
@@ -178,7 +178,7 @@ namespace CyvoVik.XForms.Pages.Browser
                 }
                 finally
                 {
-                    DismissCancellationTokenForRequest(mCancellationToken);
+                    DismissCancellationTokenForRequest(cancellationToken);
                 }
             }
         }
@@ -187,11 +187,11 @@ namespace CyvoVik.XForms.Pages.Browser
         {
             if (e.Item != null)
             {
-                CancellationToken mCancellationToken = AcquireCancellationTokenForRequest();
+                CancellationToken cancellationToken = AcquireCancellationTokenForRequest();
                 try
                 {
                     Task navTask = ViewModel
-                                        .ShowAdminDetailAsync((AdministratorBrowseResultViewModel)e.Item, mCancellationToken);
+                                        .ShowAdminDetailAsync((AdministratorBrowseResultViewModel)e.Item, cancellationToken);
 
                     // Deselect item
                     Results.List.SelectedItem = null;
@@ -203,7 +203,7 @@ namespace CyvoVik.XForms.Pages.Browser
                 }
                 finally
                 {
-                    DismissCancellationTokenForRequest(mCancellationToken);
+                    DismissCancellationTokenForRequest(cancellationToken);
                 }
             }
         }
@@ -338,10 +338,10 @@ namespace CyvoVik.XForms.Pages.Browser
 
         private async Task Search()
         {
-            CancellationToken mCancellationToken = AcquireCancellationTokenForRequest();
+            CancellationToken cancellationToken = AcquireCancellationTokenForRequest();
             try
             {
-                await ViewModel.SearchAsync(mCancellationToken);
+                await ViewModel.SearchAsync(cancellationToken);
                 // Scrolling is skipped on an empty result list, since there is no first item to
                 // scroll to.
                 if (HasSearchResults())
@@ -355,7 +355,7 @@ namespace CyvoVik.XForms.Pages.Browser
             }
             finally
             {
-                DismissCancellationTokenForRequest(mCancellationToken);
+                DismissCancellationTokenForRequest(cancellationToken);
             }
         }
 

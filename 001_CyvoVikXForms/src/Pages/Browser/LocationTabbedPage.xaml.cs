@@ -57,13 +57,13 @@ namespace CyvoVik.XForms.Pages.Browser
                 FiltersChanged();
             };
 
-            ResultMap.CallOutOnDetailTapped += (ob, sen) =>
+            ResultMap.CallOutOnDetailTapped += (sender, args) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     // The event passes a bool as its sender, and that value decides whether the
                     // overlay is shown.
-                    this.loadingFrame.IsVisible = (bool)ob;
+                    this.loadingFrame.IsVisible = (bool)sender;
                 });
             };
         }
@@ -107,14 +107,14 @@ namespace CyvoVik.XForms.Pages.Browser
 
                     if (currentSelectedPin != null)
                     {
-                        var tmpPins = newCustomPins.FirstOrDefault(x => x.Id == currentSelectedPin.Id);
+                        var pin = newCustomPins.FirstOrDefault(x => x.Id == currentSelectedPin.Id);
 
                         // If the new result already has that pin (matched by Id), it is marked
                         // active. Otherwise the old pin object is appended, so it stays on the map
                         // even when the new area no longer includes it.
-                        if (tmpPins != null)
+                        if (pin != null)
                         {
-                            tmpPins.IsActive = true;
+                            pin.IsActive = true;
                         }
                         else
                             newCustomPins.Add(currentSelectedPin);

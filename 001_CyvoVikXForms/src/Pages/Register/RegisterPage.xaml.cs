@@ -36,19 +36,19 @@ namespace CyvoVik.XForms.Pages.Register {
         }
         
         private async void CreateHandler() {
-            global::System.Threading.CancellationToken cts = this.AcquireCancellationTokenForRequest();
+            global::System.Threading.CancellationToken cancellationToken = this.AcquireCancellationTokenForRequest();
             bool result = false;
             // Any exception leaves result false, so nothing navigates and the user stays on the
             // form.
             try {
-                result = await this.ViewModel.SignIn(cts);
+                result = await this.ViewModel.SignIn(cancellationToken);
             }
             catch (global::System.Exception) {
             }
             finally {
                 // Runs on success, failure and exceptions, so the token acquired above is always
                 // released.
-                this.DismissCancellationTokenForRequest(cts);
+                this.DismissCancellationTokenForRequest(cancellationToken);
             }
             if (result) {
                 // The browser opens only when the flag is set and a session exists. Otherwise the
@@ -131,15 +131,15 @@ namespace CyvoVik.XForms.Pages.Register {
         }
         
         private async void CreateCommandHandler(object parameter) {
-            global::System.Threading.CancellationToken cts = this.AcquireCancellationTokenForRequest();
+            global::System.Threading.CancellationToken cancellationToken = this.AcquireCancellationTokenForRequest();
             bool result = false;
             try {
-                result = await this.ViewModel.SignIn(cts);
+                result = await this.ViewModel.SignIn(cancellationToken);
             }
             catch (global::System.Exception) {
             }
             finally {
-                this.DismissCancellationTokenForRequest(cts);
+                this.DismissCancellationTokenForRequest(cancellationToken);
             }
             if (result) {
                 // This path checks only the flag, not SessionService.SessionData, before opening

@@ -193,9 +193,9 @@ namespace CyvoVik.XForms.ViewModels.Bookmark
             if (String.IsNullOrEmpty(term))
                 return true;
 
-            var lowerCaseTerm = term.ToUpper();
+            var upperTerm = term.ToUpper();
 
-            if (x.Name.ToUpper().Contains(lowerCaseTerm) || x.CIF.ToUpper().Contains(lowerCaseTerm))
+            if (x.Name.ToUpper().Contains(upperTerm) || x.CIF.ToUpper().Contains(upperTerm))
                 return true;
 
             return false;

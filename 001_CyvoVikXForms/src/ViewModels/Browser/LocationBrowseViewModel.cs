@@ -125,11 +125,11 @@ namespace CyvoVik.XForms.ViewModels.Browser
                 // is still on screen.
                 Toast.ShowPopUp(TextResources.MapLocationNotFound, false);
                 
-                Data.Interfaces.Platform.Location aLocationSevilla = new CyvoVik.XForms.Data.Interfaces.Platform.Location();
-                aLocationSevilla.Latitude = MapDefaultPosition.Latitude;
-                aLocationSevilla.Longitude = MapDefaultPosition.Longitude;
+                Data.Interfaces.Platform.Location defaultLocation = new CyvoVik.XForms.Data.Interfaces.Platform.Location();
+                defaultLocation.Latitude = MapDefaultPosition.Latitude;
+                defaultLocation.Longitude = MapDefaultPosition.Longitude;
 
-                return aLocationSevilla;
+                return defaultLocation;
             }
             catch(Exception ex)
             {

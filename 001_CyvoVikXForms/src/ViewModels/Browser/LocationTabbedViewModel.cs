@@ -212,25 +212,25 @@ namespace CyvoVik.XForms.ViewModels.Browser
             {
                 // Every InfoElements entry is cast to InfoGroup, so an element of any other type
                 // makes this cast fail with an exception.
-                foreach (ViewModels.InfoBlocks.InfoBlock item2 in (infoElement as ViewModels.InfoBlocks.InfoGroup).InfoElements)
+                foreach (ViewModels.InfoBlocks.InfoBlock block in (infoElement as ViewModels.InfoBlocks.InfoGroup).InfoElements)
                 {
-                    if (item2.Name != null)
+                    if (block.Name != null)
                     {
                         // The activity entry is matched by a substring, while the staff count and
                         // capital entries must match their labels exactly. All three are compared
                         // against the literal label text.
-                        if (item2.Name.Contains("Actividad"))
+                        if (block.Name.Contains("Actividad"))
                         {
-                            var actividad = item2 as ViewModels.InfoBlocks.TextInfo;
+                            var actividad = block as ViewModels.InfoBlocks.TextInfo;
                             if (actividad != null)
                             {
                                 sector = actividad.Text;
                             }                            
                         }
 
-                        if (item2.Name.Equals("Número Empleados"))
+                        if (block.Name.Equals("Número Empleados"))
                         {
-                            var empleados = item2 as ViewModels.InfoBlocks.TextInfo;
+                            var empleados = block as ViewModels.InfoBlocks.TextInfo;
                             if(empleados != null)
                             {
                                 workers = empleados.Text;
@@ -238,9 +238,9 @@ namespace CyvoVik.XForms.ViewModels.Browser
 
                         }
 
-                        if (item2.Name.Equals("Capital Social"))
+                        if (block.Name.Equals("Capital Social"))
                         {
-                            var capitalSocial = item2 as ViewModels.InfoBlocks.TextInfo;
+                            var capitalSocial = block as ViewModels.InfoBlocks.TextInfo;
                             if (capitalSocial != null)
                             {
                                 // The Sales field receives the share capital text here, whereas
@@ -252,7 +252,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
                 }
             }
 
-            Pin myNewPin2 = new Pin()
+            Pin newPin = new Pin()
             {
                 Label = companyView.NIF + companyView.CompanyItem.Provincia,
                 Position = new Position(localizacionEmpresa.Latitude, localizacionEmpresa.Longitude),
@@ -262,7 +262,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
             // pin has the same Id as the one an area search would create for the same company.
             var simplePin = new CustomPin()
             {
-                Pin = myNewPin2,
+                Pin = newPin,
                 Id = item.NIF + item.Provincia,
                 Provincia = item.Provincia,
                 NIF = item.NIF,
@@ -483,7 +483,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
             // Coordinates are parsed with Spanish number rules, where the comma is the decimal
             // separator. For example, "37,38" parses to 37.38. Text in another format may throw or
             // be read as a different value.
-            CultureInfo enCulture = new CultureInfo("es-ES");
+            CultureInfo esCulture = new CultureInfo("es-ES");
             
             if (Listado_Empresas != null && Listado_Empresas.Count() > 0)
             {
@@ -491,16 +491,16 @@ namespace CyvoVik.XForms.ViewModels.Browser
                 {
                     if (!String.IsNullOrEmpty(aCompany.Latitud) && !String.IsNullOrEmpty(aCompany.Longitud))
                     {
-                        var myNewPin2 = new Pin()
+                        var newPin = new Pin()
                         {
                             Label = aCompany.NIF + aCompany.Provincia,
-                            Position = new Position(Double.Parse(aCompany.Latitud, enCulture), Double.Parse(aCompany.Longitud, enCulture)),
+                            Position = new Position(Double.Parse(aCompany.Latitud, esCulture), Double.Parse(aCompany.Longitud, esCulture)),
                             Type = PinType.Place
                         };
                         
                         var simplePin = new CustomPin()
                         {
-                            Pin = myNewPin2,
+                            Pin = newPin,
                             Id = aCompany.NIF + aCompany.Provincia,
                             Provincia = aCompany.Provincia,
                             NIF = aCompany.NIF,

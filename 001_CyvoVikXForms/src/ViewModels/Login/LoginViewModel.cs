@@ -97,7 +97,7 @@ namespace CyvoVik.XForms.ViewModels.Login
         /// Sets ErrorLoginMessage for the view and also throws a new exception carrying the same
         /// localized text, so callers get a message instead of the original exception.
         /// </summary>
-        public async Task Login(CancellationToken? cancellationtOken = default(CancellationToken?))
+        public async Task Login(CancellationToken? cancellationToken = default(CancellationToken?))
         {
             this.IsBusy = true;
 
@@ -105,7 +105,7 @@ namespace CyvoVik.XForms.ViewModels.Login
             {
                 this.ErrorLoginMessage = "";
 
-                await UserService.LoginAsync(mUsername, mPassword, cancellationtOken);
+                await UserService.LoginAsync(mUsername, mPassword, cancellationToken);
             }
             catch (PasswordErrorException)
             {

@@ -56,14 +56,14 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
         /// This removes the entry by name from the local list only. It then resets the filter so
         /// the view shows the whole list again.
         /// </summary>
-        public void DeleteSurveillance(AdministratorSurveillanceResultViewModel SurveillanceCompany)
+        public void DeleteSurveillance(AdministratorSurveillanceResultViewModel SurveillanceAdministrator)
         {
             IsBusy = true;
 
             try
             {
                 // Matching is by Name, so only the first entry with an equal name is removed.
-                var toRemove = mLoadedResults.Where(x => x.Name == SurveillanceCompany.Name).FirstOrDefault();
+                var toRemove = mLoadedResults.Where(x => x.Name == SurveillanceAdministrator.Name).FirstOrDefault();
 
                 if (toRemove != null)
                 {

@@ -67,10 +67,10 @@ namespace CyvoVik.XForms.Views.Behaviors
 			{
 				if (e.NewTextValue.Length > MaxLength)
 				{
-					SearchBar theEntry = (SearchBar)sender;
+					SearchBar searchBar = (SearchBar)sender;
 					// Setting Text raises TextChanged again, but the new value is at most
 					// MaxLength characters, so the second pass stops.
-					theEntry.Text = e.NewTextValue.Substring(0, MaxLength);
+					searchBar.Text = e.NewTextValue.Substring(0, MaxLength);
 				}
 			}
 		}
