@@ -35,7 +35,7 @@ namespace CyvoVik.XForms.Controls {
 			// usable on any constructed instance.
 			set {
 				mCurrentValue = value;
-				textLabel.Text = (string)value;
+				textLabel.Text = value;
 			}
 		}
 		#endregion

@@ -97,7 +97,7 @@ namespace CyvoVik.XForms.Controls
             {
                 // Base 0 (placeholder) and -1 (nothing) both read as -1. Base 3 reads as list
                 // index 2.
-                return (base.SelectedIndex == 0 || base.SelectedIndex == -1) ? -1 : (base.SelectedIndex - 1);
+                return (base.SelectedIndex == DEFAULT_ELEMENT_INDEX || base.SelectedIndex == -1) ? -1 : (base.SelectedIndex - 1);
             }
             set
             {

@@ -143,8 +143,6 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 
 		private AreaSeries BuildSeriesData(AreaChartInfo chartBlock)
 		{
-			var points = chartBlock.Points;
-
 			AreaSeries series = new AreaSeries()
 			{
 				MarkerType = MarkerType.Circle,

@@ -142,7 +142,7 @@ namespace CyvoVik.XForms.Pages.Browser
                     // The overlay closes here only when the new list is non-empty and holds at
                     // least one pin not in the previous set, as judged by CustomPin equality.
                     // Otherwise it stays up until the 20-second timer fires.
-                    bool result = newCustomPins.ToList().Except(lastPins).ToList().Any();
+                    bool result = newCustomPins.Except(lastPins).Any();
 
                     // A single & evaluates both sides, and the result is the same as with &&.
                     if (newCustomPins.Count > 0 & result)

@@ -9,7 +9,6 @@ using CyvoVik.XForms.ViewModels.Login;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using xf.popups;
-using Entry = CyvoVik.XForms.Controls.CustomEntryControl;
 
 namespace CyvoVik.XForms.Pages.Login
 {
@@ -177,7 +176,6 @@ namespace CyvoVik.XForms.Pages.Login
 		/// <param name="exception">Exception</param>
 		private void ProcessException (Exception exception)
 		{
-			var localizationService = CyvoVik.XForms.Data.Services.LocalizationService;
 			var title = TextResources.Global_Error;
 			this.DisplayOkDialog (title, exception.Message, "Global_Ok_Caps");
 		}

@@ -20,7 +20,6 @@ namespace CyvoVik.XForms.Pages.Payment
         {
             companyNameSpan.Text = itemData.Name;
 
-            var localization = LocalizationService;
             price.Text = purchaseOption.Price;
             priceDescription.Text = purchaseOption.PriceDescription;
         }

@@ -23,7 +23,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
             this.CIF = source.NIF;
             this.Provincia = source.Provincia;
             // Only the exact string "1" marks a partner, which then shows the partner logo.
-            this.Logo_Partner = (source?.Logo_Partner == "1")? true : false;
+            this.Logo_Partner = source?.Logo_Partner == "1";
 
             if (string.IsNullOrEmpty(this.DenominationType))
                 this.FullDenomination = "";

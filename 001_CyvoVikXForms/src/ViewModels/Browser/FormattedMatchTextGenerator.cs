@@ -15,7 +15,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
         {
             if (!string.IsNullOrEmpty(inputString) && !string.IsNullOrEmpty(matchString))
             { 
-                var match = matchString.ToString().ToUpperInvariant();
+                var match = matchString.ToUpperInvariant();
                 // Matching ignores case. Spans are cut from the original input, so its original
                 // casing is kept.
                 var tokens = inputString.ToUpperInvariant().Split(new string[] { match }, StringSplitOptions.None);
@@ -46,8 +46,8 @@ namespace CyvoVik.XForms.ViewModels.Browser
 
                 // Matches whole space-separated words only. Every word is followed by a space, so
                 // the result ends with a trailing space.
-                var chunks = matchString.ToString().ToUpperInvariant().Split(' ').ToList();
-                var chunksName = inputString.ToString().ToUpperInvariant().Split(' ').ToList();
+                var chunks = matchString.ToUpperInvariant().Split(' ').ToList();
+                var chunksName = inputString.ToUpperInvariant().Split(' ').ToList();
                 var result = new FormattedString();
                 foreach (var Palabra in chunksName)
                 {

@@ -17,7 +17,7 @@ namespace CyvoVik.XForms.ViewModels.Browser
             Provincia = source.Provincia;
             Empresa_Extra = source.Empresa_Extra;
             // Only the string "1" marks a partner; anything else, including null, gives false.
-            Logo_Partner = source?.Logo_Partner == "1" ? true : false;
+            Logo_Partner = source?.Logo_Partner == "1";
             Latitud = source.Latitud;
             Longitud = source.Longitud;
             Rng_Empleados = source.Rng_Empleados;
