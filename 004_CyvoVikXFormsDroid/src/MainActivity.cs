@@ -64,7 +64,7 @@ namespace CyvoVik.XForms.Droid
     [Activity(Label = "cyvoVik", MainLauncher = true, LaunchMode = LaunchMode.SingleTop)]
     public class MainActivity : FormsAppCompatActivity
     {
-        const int GOOGLE_SIGN_IN_REQUEST = 9001;
+        internal const int GOOGLE_SIGN_IN_REQUEST = 9001;
 
         public static Activity CurrentActivity { get; private set; }
 
@@ -182,7 +182,7 @@ namespace CyvoVik.XForms.Droid
 
             if (requestCode == GOOGLE_SIGN_IN_REQUEST)
             {
-                var googleLogin = (GoogleNativeLoginService)Services.GoogleNativeLoginService;
+                var googleLogin = Services.GoogleNativeLoginService;
                 var result = Auth.GoogleSignInApi.GetSignInResultFromIntent(data);
                 if (result != null && result.IsSuccess)
                     googleLogin.DidConnected(result.SignInAccount.Email);

@@ -82,8 +82,8 @@ namespace CyvoVik.XForms.Droid
             {
                 var id = Control.CheckedRadioButtonId;
                 var radioButton = Control.FindViewById(id);
-                var radioId = Control.IndexOfChild(radioButton);
-                var btn = (RadioButton)Control.GetChildAt(radioId);
+                var childIndex = Control.IndexOfChild(radioButton);
+                var btn = (RadioButton)Control.GetChildAt(childIndex);
                 var selection = btn.Text;
 
                 // Maps the checked button back by its text, so two tabs with equal text resolve to

@@ -36,9 +36,9 @@ namespace CyvoVik.XForms.Data.Analytics
         {
             // A null user id is sent as an empty string, so the native service never receives
             // null.
-            string encodedUserId = string.IsNullOrEmpty(userId) ? "" : userId;
+            string userIdOrEmpty = string.IsNullOrEmpty(userId) ? "" : userId;
 
-            await Task.Run(() => { mAnalyticsService.SetUserId(encodedUserId); });
+            await Task.Run(() => { mAnalyticsService.SetUserId(userIdOrEmpty); });
         }
 
         public async Task TrackScreen(EAnalyticsScreenTrack screen)
@@ -155,15 +155,15 @@ namespace CyvoVik.XForms.Data.Analytics
                 if (evt != null)
                 {
                     // The session may be absent, and then no value is attached.
-                    string iTipoUsuario = SessionService.SessionData?.TIPO_USUARIO;
+                    string tipoUsuario = SessionService.SessionData?.TIPO_USUARIO;
 
-                    long lUserId = -1;
+                    long userType = -1;
                     // TIPO_USUARIO is sent as the numeric event value only when it parses as
                     // Int64, so "3" gives 3. Non-numeric or missing text uses the overload without
                     // a value.
-                    if(Int64.TryParse(iTipoUsuario, out lUserId))
+                    if(Int64.TryParse(tipoUsuario, out userType))
                     {
-                        mAnalyticsService.TrackEvent(evt.Category, evt.Action, evt.Label, lUserId);
+                        mAnalyticsService.TrackEvent(evt.Category, evt.Action, evt.Label, userType);
                     }
                     else
                     {

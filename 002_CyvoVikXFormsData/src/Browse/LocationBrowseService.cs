@@ -205,18 +205,18 @@ namespace CyvoVik.XForms.Data.Browse
         {
             // The three fetches run one after another and each throws unless Cod_Retorno is 2000.
             // So if the sector list fails, sales and staff are not refreshed either.
-            var resultA = await GetSectorFilters();
-            var resultB = await GetSellsFilters();
-            var resultC = await GetWorkersFilters();
+            var sectorFilters = await GetSectorFilters();
+            var sellsFilters = await GetSellsFilters();
+            var workersFilters = await GetWorkersFilters();
 
-            if (resultA != null)
-                await BlobCache.LocalMachine.InsertObject(SECTOR_FILTERS, resultA);
+            if (sectorFilters != null)
+                await BlobCache.LocalMachine.InsertObject(SECTOR_FILTERS, sectorFilters);
 
-            if (resultB != null)
-                await BlobCache.LocalMachine.InsertObject(SELLS_FILTERS, resultB);
+            if (sellsFilters != null)
+                await BlobCache.LocalMachine.InsertObject(SELLS_FILTERS, sellsFilters);
 
-            if (resultC != null)
-                await BlobCache.LocalMachine.InsertObject(WORKERS_FILTERS, resultC);
+            if (workersFilters != null)
+                await BlobCache.LocalMachine.InsertObject(WORKERS_FILTERS, workersFilters);
         }
     }
 }

@@ -17,14 +17,14 @@ namespace CyvoVik.XForms.Data.Countries
         public async Task<IList<Country>> GetAllAsync()
         {
             // Always null here, so the web service is always queried.
-            CountriesStorage provincesInfo = null;
+            CountriesStorage countriesInfo = null;
 
             // Recuperamos del webService si no venían de la cache
-            if (provincesInfo == null)
+            if (countriesInfo == null)
             {
                 try
                 {
-                    provincesInfo = await RetrieveInfoFromWebservice();
+                    countriesInfo = await RetrieveInfoFromWebservice();
                 }
                 catch (BaseWebServiceException)
                 {
@@ -33,14 +33,14 @@ namespace CyvoVik.XForms.Data.Countries
             }
 
             // May be null if the response has no Paises list.
-            return provincesInfo.Countries;
+            return countriesInfo.Countries;
         }
 
         #region Métodos auxiliares privados
 
-        private void StoreInPreferences(CountriesStorage provincesInfo)
+        private void StoreInPreferences(CountriesStorage countriesInfo)
         {
-            PreferencesService.SetKey("Countrie", provincesInfo);
+            PreferencesService.SetKey("Countrie", countriesInfo);
         }
 
         private async Task<CountriesStorage> RetrieveInfoFromWebservice()

@@ -61,10 +61,10 @@ namespace CyvoVik.XForms.Data.Platform
                 return sourceEntries;
             }
 
-            var existingData = getProperty(updatingContantWith);
+            var updatingEntries = getProperty(updatingContantWith);
 
             // Cogemos los valores del updating que no existen en el source
-            var notExistingData = existingData.Except(sourceEntries);
+            var notExistingData = updatingEntries.Except(sourceEntries);
 
             return notExistingData.ToList();
         }

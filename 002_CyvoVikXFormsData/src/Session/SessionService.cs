@@ -114,7 +114,7 @@ namespace CyvoVik.XForms.Data.Session
 		}
 		catch
 		{
-			throw new HttpInternalServerErrorException(new ControlData { Des_Retorno = "No se ha podido recuperar la sesion.", Resultado = -1, Cod_Retorno = 500 });
+			throw new HttpInternalServerErrorException(new ControlData { Des_Retorno = "No se ha podido recuperar la sesion.", Resultado = -1, Cod_Retorno = (int)System.Net.HttpStatusCode.InternalServerError });
 		}
 	}
 

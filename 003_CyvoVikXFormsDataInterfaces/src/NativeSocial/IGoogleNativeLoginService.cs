@@ -21,7 +21,7 @@ namespace CyvoVik.XForms.Data.Interfaces.NativeSocial
         /// <summary>
         /// Callbacks that complete a pending Login; exactly one should be raised per attempt.
         /// </summary>
-        void DidConnected(string v);
+        void DidConnected(string accountName);
         /// <summary>
         /// Signals a connection failure to the pending Login.
         /// </summary>

@@ -66,9 +66,9 @@ namespace CyvoVik.XForms.Droid.Analytics
                     Device.BeginInvokeOnMainThread(() =>
                                                    {
 
-                                                       var browser = FirebaseAnalytics.GetInstance(Android.App.Application.Context);
+                                                       var analytics = FirebaseAnalytics.GetInstance(Android.App.Application.Context);
                                                        var activity = CrossCurrentActivity.Current.Activity;
-                                                       browser.SetCurrentScreen(activity, screen, screen);
+                                                       analytics.SetCurrentScreen(activity, screen, screen);
 
                                                    });
                     if (mGATracker != null)
@@ -91,20 +91,20 @@ namespace CyvoVik.XForms.Droid.Analytics
                 Device.BeginInvokeOnMainThread(() =>
                                                {
 
-                                                   var browser = FirebaseAnalytics.GetInstance(Android.App.Application.Context);
-                                                   var search = new Dictionary<string, string>
+                                                   var analytics = FirebaseAnalytics.GetInstance(Android.App.Application.Context);
+                                                   var parameters = new Dictionary<string, string>
                                                    {
                                                        {"action", action},
                                                        { "label", label},
                                                    };
                                                    
                                                    var bundle = new Android.OS.Bundle();
-                                                   foreach (var pair in search)
+                                                   foreach (var pair in parameters)
                                                    {
                                                        bundle.PutString(FirebaseAnalytics.Param.ItemId, pair.Key);
                                                        bundle.PutString(FirebaseAnalytics.Param.ItemName, pair.Value);
                                                    }
-                                                   browser.LogEvent(category, bundle);
+                                                   analytics.LogEvent(category, bundle);
                                                });
 
                 if (mGATracker != null)
@@ -126,8 +126,8 @@ namespace CyvoVik.XForms.Droid.Analytics
                 Device.BeginInvokeOnMainThread(() =>
                                                {
 
-                                                   var browser = FirebaseAnalytics.GetInstance(Android.App.Application.Context);
-                                                   var search = new Dictionary<string, string>
+                                                   var analytics = FirebaseAnalytics.GetInstance(Android.App.Application.Context);
+                                                   var parameters = new Dictionary<string, string>
                                                    {
                                                        {"action", action},
                                                        { "label", label},
@@ -135,12 +135,12 @@ namespace CyvoVik.XForms.Droid.Analytics
                                                    };
 
                                                    var bundle = new Android.OS.Bundle();
-                                                   foreach (var pair in search)
+                                                   foreach (var pair in parameters)
                                                    {
                                                        bundle.PutString(FirebaseAnalytics.Param.ItemId, pair.Key);
                                                        bundle.PutString(FirebaseAnalytics.Param.ItemName, pair.Value);
                                                    }
-                                                   browser.LogEvent(category, bundle);
+                                                   analytics.LogEvent(category, bundle);
                                                });
 
                 if (mGATracker != null)

@@ -10,6 +10,7 @@ using Android.App;
 using System.Collections.Generic;
 using Android.Content;
 using CyvoVik.XForms.Data.Exceptions;
+using CyvoVik.XForms.Utils.Enum;
 
 namespace CyvoVik.XForms.Droid.NativeSocial
 {
@@ -55,7 +56,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
                 // si ha ido bien, hacemos login en el servidor
                 if (result == NativeLoginResult.Success)
                 {
-                    await UserService.LoginRRSSAsync(callback.Token, 2);
+                    await UserService.LoginRRSSAsync(callback.Token, (int)SocialMedia.Facebook);
                     result = NativeLoginResult.Success;
                 }
             }

@@ -13,6 +13,7 @@ using Android.Accounts;
 using Android.App;
 using static CyvoVik.XForms.Data.Services;
 using Android.Content;
+using CyvoVik.XForms.Utils.Enum;
 
 
 
@@ -84,7 +85,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
         {
             await Task.Delay(1000);
             var signInIntent = Auth.GoogleSignInApi.GetSignInIntent(mGApiClient);
-            MainActivity.CurrentActivity.StartActivityForResult(signInIntent, 9001);
+            MainActivity.CurrentActivity.StartActivityForResult(signInIntent, MainActivity.GOOGLE_SIGN_IN_REQUEST);
             mResult = NativeLoginResult.Success;
 
             mEvt = new ManualResetEventSlim(false);
@@ -93,7 +94,7 @@ namespace CyvoVik.XForms.Droid.NativeSocial
             // si ha ido bien, hacemos login en el servidor
             if (mResult == NativeLoginResult.Success)
             {
-                await UserService.LoginRRSSAsync(mToken, 1);
+                await UserService.LoginRRSSAsync(mToken, (int)SocialMedia.Google);
                 mResult = NativeLoginResult.Success;
             }
             return mResult;

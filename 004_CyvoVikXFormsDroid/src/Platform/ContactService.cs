@@ -132,10 +132,10 @@ namespace CyvoVik.XForms.Droid.Platform
             {
                 if (IsValidContactField(fax))
                 {
-                    // Faxes go in the secondary phone slot with type 4; like the other fields,
+                    // Faxes go in the secondary phone slot with the work fax type; like the other fields,
                     // later values overwrite earlier ones.
                     intent.PutExtra("secondary_phone", fax);
-                    intent.PutExtra("secondary_phone_type", 4);
+                    intent.PutExtra("secondary_phone_type", (int)PhoneDataKind.FaxWork);
                 }
             }
         }

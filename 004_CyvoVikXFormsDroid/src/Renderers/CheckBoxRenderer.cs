@@ -28,15 +28,15 @@ namespace CyvoVik.XForms.Droid.Renderers
                 Control.CheckedChange -= CheckBox_CheckedChange;
             }
 
-            Android.Widget.CheckBox newCheckedChange = new Android.Widget.CheckBox(base.Context);
-            newCheckedChange.CheckedChange += CheckBox_CheckedChange;
+            Android.Widget.CheckBox checkBox = new Android.Widget.CheckBox(base.Context);
+            checkBox.CheckedChange += CheckBox_CheckedChange;
 
 
             // With no new element the box starts unchecked.
-            newCheckedChange.Checked = e.NewElement != null ? e.NewElement.IsToggled : false;
+            checkBox.Checked = e.NewElement != null ? e.NewElement.IsToggled : false;
 
 
-            SetNativeControl(newCheckedChange);
+            SetNativeControl(checkBox);
 
         }
 

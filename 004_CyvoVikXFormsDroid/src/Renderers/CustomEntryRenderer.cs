@@ -67,7 +67,6 @@ namespace CyvoVik.XForms.Droid.Renderers
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            var customEntry = (CustomEntry)Element;
             // The sans-serif typeface is reapplied whenever IsPassword changes, so masked and
             // plain text share one font.
             if(e.PropertyName == Entry.IsPasswordProperty.PropertyName)

@@ -112,8 +112,6 @@ namespace CyvoVik.XForms.Droid.Renderers
         /// <returns></returns>
         private Android.Support.V7.Widget.Toolbar GetToolbar()
         {
-            var mainActivity = (MainActivity)Context;
-
             return FindViewById(Resource.Id.toolbar) as Android.Support.V7.Widget.Toolbar;
         }
 
