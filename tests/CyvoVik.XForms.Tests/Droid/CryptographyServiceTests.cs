@@ -10,7 +10,7 @@ namespace CyvoVik.XForms.Tests.Droid
     [Collection("App")]
     public class CryptographyServiceTests
     {
-        class CardService : BaseService
+        class Decoder : BaseService
         {
             public static string Decode(string value) => DecodeField(value);
         }
@@ -21,13 +21,13 @@ namespace CyvoVik.XForms.Tests.Droid
         [InlineData("MADRID28")]
         public void WhatTheServerEncodesIsDecoded(string field)
         {
-            Assert.Equal(field, CardService.Decode(ApiServer.Formats.Encode(field)));
+            Assert.Equal(field, Decoder.Decode(ApiServer.Formats.Encode(field)));
         }
 
         [Fact]
         public void AFieldThatIsNotEncodedIsKeptAsSent()
         {
-            Assert.Equal("B-12345678", CardService.Decode("B-12345678"));
+            Assert.Equal("B-12345678", Decoder.Decode("B-12345678"));
         }
     }
 }

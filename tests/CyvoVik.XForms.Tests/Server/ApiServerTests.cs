@@ -12,7 +12,7 @@ namespace CyvoVik.XForms.Tests.Server
     [Collection("App")]
     public class ApiServerTests
     {
-        public ApiServerTests(AppHost server)
+        public ApiServerTests(AppHost app)
         {
             Services.SessionService.LogOut();
         }

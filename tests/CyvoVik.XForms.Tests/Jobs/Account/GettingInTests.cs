@@ -45,7 +45,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
 
             ui.WaitForPage<CompanyBrowsePage>();
             var menu = ui.OnMain(Menu);
-            Assert.Equal("Invitado", ((MenuViewModel)menu.BindingContext).Nombre);
+            Assert.Equal("Invitado", menu.BindingContext.Nombre);
             Assert.All(new[] { "userInfoMenu", "bookmarkMenu", "surveillanceMenu" }, name => Assert.False(menu.FindByName<View>(name).IsVisible));
         }
 
@@ -59,7 +59,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
 
             ui.WaitForPage<CompanyBrowsePage>();
             var menu = ui.OnMain(Menu);
-            Assert.Equal("Ana García Pérez", ((MenuViewModel)menu.BindingContext).Nombre);
+            Assert.Equal("Ana García Pérez", menu.BindingContext.Nombre);
             Assert.True(menu.FindByName<View>("userInfoMenu").IsVisible);
         }
 

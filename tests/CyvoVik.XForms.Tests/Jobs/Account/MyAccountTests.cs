@@ -17,7 +17,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
     [Collection("App")]
     public class MyAccountTests
     {
-        const string PERSONAL = "Datos personales", PASSWORD = "Cambiar contraseña";
+        const string PERSONAL = "Datos personales", PASSWORD_TAB = "Cambiar contraseña";
         readonly AppHost app;
         readonly Ui ui;
 
@@ -63,7 +63,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
 
             var page = OpenMyData();
 
-            Assert.Equal(new[] { PERSONAL, PASSWORD }, ui.OnMain(() => ((ViewModels.UserProfile.UserProfileViewModel)page.BindingContext).Pages.Select(page.GetTabId).ToArray()));
+            Assert.Equal(new[] { PERSONAL, PASSWORD_TAB }, ui.OnMain(() => page.BindingContext.Pages.Select(page.GetTabId).ToArray()));
             Assert.Equal("García Pérez", Field(page, "Apellidos").Text);
             Assert.Equal("600111222", Field(page, "Teléfono").Text);
         }
@@ -82,10 +82,10 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             Assert.Equal("Datos guardados", saved.FindByName<Label>("Message").Text);
             ui.Tap(saved.FindByName<Button>("OkButton"));
 
-            ShowTab(page, PASSWORD);
+            ShowTab(page, PASSWORD_TAB);
             ui.Type(Field(page, "Contraseña actual"), user.Password);
             ui.Type(Field(page, "Nueva contraseña"), "Cambiada987");
-            Save(page, PASSWORD);
+            Save(page, PASSWORD_TAB);
             ui.Tap(ui.WaitForPopup<OkDialog>().FindByName<Button>("OkButton"));
 
             ui.WaitUntil(() => !XForms.Droid.Popups.PopupHost.Shown.Any(), "a popup stayed open");
@@ -100,7 +100,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
         [InlineData(PERSONAL, "Correo electrónico", "ana.garcia@", "Wrong_field", "Email")]
         [InlineData(PERSONAL, "Teléfono", "600", "Wrong_field", "Telefono")]
         [InlineData(PERSONAL, "NIF", "", "Required_Field", "NIF")]
-        [InlineData(PASSWORD, "Nueva contraseña", "solo-letras", "Wrong_field", "Password")]
+        [InlineData(PASSWORD_TAB, "Nueva contraseña", "solo-letras", "Wrong_field", "Password")]
         public async Task ABadFieldShowsItsMessage(string tab, string label, string value, string message, string field)
         {
             await app.StartOver(ANA, ANA_PASSWORD);
@@ -108,7 +108,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             ShowTab(page, tab);
 
             ui.Type(Field(page, label), value);
-            Save(page, tab == PERSONAL ? "Guardar cambios" : PASSWORD);
+            Save(page, tab == PERSONAL ? "Guardar cambios" : PASSWORD_TAB);
 
             var error = ui.WaitForPopup<OkDialog>();
             Assert.Equal(string.Format(Text(message), Text(field)), error.FindByName<Label>("Message").Text);

@@ -41,7 +41,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             ui.Tap(page.FindByName<Button>("LoginPartnerButton"));
 
             ui.WaitForPage<CompanyBrowsePage>();
-            Assert.Equal("Asesoría Levante", ui.OnMain(() => ((MenuViewModel)Menu().BindingContext).Subtitulo));
+            Assert.Equal("Asesoría Levante", ui.OnMain(() => Menu().BindingContext.Subtitulo));
         }
 
         [Theory]
@@ -51,7 +51,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
         {
             var welcome = Assert.IsType<WelcomePage>(await app.StartOver());
             ui.Tap(welcome.FindByName<Button>("LoginButton"));
-            var login = (LoginViewModel)ui.WaitForPage<LoginPage>().BindingContext;
+            var login = ui.WaitForPage<LoginPage>().BindingContext;
 
             Task<NativeLoginResult> signIn = null;
             ui.OnMain(() => signIn = media == SocialMedia.Google ? login.GoogleNativeLogin() : login.FacebookNativeLogin());

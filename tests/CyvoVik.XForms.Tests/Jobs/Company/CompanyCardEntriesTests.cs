@@ -20,7 +20,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Company
 {
-    /// <summary>Job 21: a company's card, from every place that leads to it.</summary>
+    /// <summary>A company's card, from every place that leads to it.</summary>
     [Collection("App")]
     public class CompanyCardEntriesTests
     {

@@ -21,7 +21,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Company
 {
-    /// <summary>Jobs 22-31: what a company's card offers, from the app's start against the API stand-in.</summary>
+    /// <summary>What a company's card offers, from the app's start against the API stand-in.</summary>
     [Collection("App")]
     public class CompanyCardJobsTests
     {

@@ -128,10 +128,10 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
             const string nif = "B62406947";
             await app.StartOver(ANA, ANA_PASSWORD);
             Func<Task> add = list == "favourites"
-                ? (Func<Task>)(() => Services.BookmarkService.AddCompanyBookmark(new CompanyListItem { NIF = nif }))
+                ? () => Services.BookmarkService.AddCompanyBookmark(new CompanyListItem { NIF = nif })
                 : () => Services.SurveillanceService.AddAsync(nif, SurveillanceTypeEnum.Company);
             Func<Task> remove = list == "favourites"
-                ? (Func<Task>)(() => Services.BookmarkService.DeleteCompanyBookmark(nif))
+                ? () => Services.BookmarkService.DeleteCompanyBookmark(nif)
                 : () => Services.SurveillanceService.DeleteAsync(nif, SurveillanceTypeEnum.Company);
             if (listedWhenOpened)
                 await add();

@@ -18,7 +18,7 @@ using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Tests.Jobs.Lists
 {
-    /// <summary>Jobs 35-37: my favourites and my watch list, from the menu.</summary>
+    /// <summary>My favourites and my watch list, from the menu.</summary>
     [Collection("App")]
     public class ListTests
     {

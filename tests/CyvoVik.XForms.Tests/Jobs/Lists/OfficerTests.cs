@@ -19,7 +19,7 @@ using static CyvoVik.XForms.Data.Services;
 
 namespace CyvoVik.XForms.Tests.Jobs.Lists
 {
-    /// <summary>Jobs 32-34: an officer's card, their report, watching them.</summary>
+    /// <summary>An officer's card, their report, watching them.</summary>
     [Collection("App")]
     public class OfficerTests
     {
@@ -127,7 +127,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
                 var item = ui.OnMain(() => (ImageSwitchToolbarItem)card.ToolbarItems.Single());
                 Assert.Equal(!watch, ui.OnMain(() => item.Checked));
                 ui.OnMain(() => ((IMenuItemController)item).Activate());
-                ui.WaitUntil(() => ((AdminViewModel)card.BindingContext).IsInSurveillance == watch, $"{name} was never (un)watched");
+                ui.WaitUntil(() => card.BindingContext.IsInSurveillance == watch, $"{name} was never (un)watched");
                 ui.OnMain(() => card.Navigation.PopAsync());
             }
 

@@ -45,7 +45,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             ui.Type(entry, name);
             ui.OnMain(() => entry.SendCompleted());
             // The rows of an earlier search stay until this one ends.
-            ui.WaitUntil(() => !((ViewModels.Base.BaseViewModel)search.BindingContext).IsBusy, "the search never ended");
+            ui.WaitUntil(() => !search.BindingContext.IsBusy, "the search never ended");
             TapRow(search.FindByName<ListViewWithEmptySupport>("Results").List, 0);
             return ui.WaitForPage<AdminPage>();
         }
@@ -79,13 +79,13 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
 
         /// <summary>The user scrolls down to the row: it appears.</summary>
         public void ScrollTo(ListView list, int index) =>
-            ui.OnMain(() => ((IListViewController)list).SendCellAppearing(Cell(list, index)));
+            ui.OnMain(() => list.SendCellAppearing(Cell(list, index)));
 
         /// <summary>Picks an action of the row's context menu (a long press on Android).</summary>
         public void RowAction(ListView list, int index, string action) =>
             ui.OnMain(() => Cell(list, index).ContextActions.OfType<IMenuItemController>().First(a => ((MenuItem)a).Text == action).Activate());
 
-        static Cell Cell(ListView list, int index) => ((ITemplatedItemsView<Cell>)list).TemplatedItems[index];
+        static Cell Cell(ListView list, int index) => list.TemplatedItems[index];
 
         /// <summary>NIFs of companies of the server's data, from the company search.</summary>
         public static async Task<List<string>> CompanyNifs(int count)

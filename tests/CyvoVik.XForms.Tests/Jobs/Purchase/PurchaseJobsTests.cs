@@ -50,7 +50,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Purchase
 
             // The NIF's card fills the billing data, province and country included.
             var billing = ui.WaitForPage<RegisteredCustomerBillingDataPage>();
-            var data = (RegisteredCustomerBillingDataViewModel)billing.BindingContext;
+            var data = billing.BindingContext;
             ui.WaitUntil(() => data.Empresa == "CALZADOS ELDA SL" && data.SelectedProvince?.Codigo == "03" && data.SelectedCountry?.Codigo == "ES",
                 "the billing data were not filled in from the NIF's card");
             ui.OnMain(() => Ui.All(billing).OfType<Controls.CheckBox>().Single().IsToggled = true);

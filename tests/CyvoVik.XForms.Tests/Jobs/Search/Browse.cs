@@ -86,7 +86,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
         }
 
         /// <summary>The NIF of the company a card shows.</summary>
-        public static string Nif(CompanyMasterPage card) => ((CompanyViewModel)card.BindingContext).NIF;
+        public static string Nif(CompanyMasterPage card) => card.BindingContext.NIF;
 
         /// <summary>Picks an item of a picker, as its native list does.</summary>
         public void Pick(Element pickerOrSkin, string item) => ui.OnMain(() =>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Search
 {
-    /// <summary>Jobs 12 and 13: searching companies by name on the browser's first tab.</summary>
+    /// <summary>Searching companies by name on the browser's first tab.</summary>
     [Collection("App")]
     public class CompanySearchTests
     {

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Search
 {
-    /// <summary>Jobs 15-20: companies on the map of the browser's third tab.</summary>
+    /// <summary>Companies on the map of the browser's third tab.</summary>
     [Collection("App")]
     public class MapSearchTests
     {
@@ -39,7 +39,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             browse.Search(tab, "Calle de Alcalá, Madrid");
             var page = ui.WaitForPage<LocationTabbedPage>();
             var mapPage = page.FindByName<MapPage>("ResultMap");
-            var map = (ExtendedMap)mapPage.FindByName("SearchResultsMap");
+            var map = mapPage.FindByName<ExtendedMap>("SearchResultsMap");
             var total = page.FindByName<Label>("LabelCompanyCount");
             ui.WaitUntil(() => map.CustomPins.Select(p => p.NIF).SequenceEqual(new[] { "A14137392" }), "the street's pin never showed");
             Assert.Equal("1 resultados", total.Text);
@@ -196,7 +196,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             ui.Tap(ui.OnMain(() => Ui.All(page.FindByName<LocationResultPage>("ResultList")).OfType<Button>().Single(b => b.Text == "Descargar base de datos")));
             var dialog = ui.WaitForPopup<OkDialog>();
             Assert.Contains("Tienes que iniciar sesión para continuar", ui.OnMain(() => Ui.All(dialog).OfType<Label>().Select(l => l.Text)));
-            ui.Tap((Button)dialog.FindByName("OkButton"));
+            ui.Tap(dialog.FindByName<Button>("OkButton"));
 
             var login = ui.WaitForPage<LoginPage>();
             ui.Type(ui.OnMain(() => Ui.All(login.FindByName<View>("userNameEntry")).OfType<Entry>().Single()), ANA);
@@ -228,7 +228,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             return page;
         }
 
-        static ExtendedMap Map(LocationTabbedPage page) => (ExtendedMap)page.FindByName<MapPage>("ResultMap").FindByName("SearchResultsMap");
+        static ExtendedMap Map(LocationTabbedPage page) => page.FindByName<MapPage>("ResultMap").FindByName<ExtendedMap>("SearchResultsMap");
 
         /// <summary>Waits until the map's total reads this many companies.</summary>
         void Total(LocationTabbedPage page, int companies)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Jobs.Search
 {
-    /// <summary>Job 14: searching officers by name on the browser's second tab.</summary>
+    /// <summary>Searching officers by name on the browser's second tab.</summary>
     [Collection("App")]
     public class OfficerSearchTests
     {
@@ -41,7 +41,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Search
             browse.TapRow(results, "ARANDA GIL FRANCISCO");
 
             var card = ui.WaitForPage<AdminPage>();
-            Assert.Equal("ARANDA GIL FRANCISCO", ((XForms.ViewModels.Admin.AdminViewModel)card.BindingContext).Name);
+            Assert.Equal("ARANDA GIL FRANCISCO", card.BindingContext.Name);
         }
     }
 }
