@@ -20,6 +20,7 @@ using CyvoVik.XForms.Data.Interfaces.Company.Model;
 using CyvoVik.XForms.Data.Interfaces.Countries.Model;
 using CyvoVik.XForms.Data.Interfaces.GenericValueStructure;
 using CyvoVik.XForms.Data.Interfaces.MicroDB.Model;
+using CyvoVik.XForms.Data.Interfaces.Payment;
 using CyvoVik.XForms.Data.Interfaces.Payment.Model;
 using CyvoVik.XForms.Data.Interfaces.Provinces.Model;
 using CyvoVik.XForms.Data.Interfaces.Register.Model;
@@ -76,7 +77,7 @@ namespace ApiServer
     /// <summary>What a purchase is about (sgc/infoconsumo, sgc/referenciapago): t=1 a company report, t=2 an officer report, t=3 a micro-database.</summary>
     class Product
     {
-        public int Type;
+        public PurchaseType Type;
         public string Key, Id, Title, Concept, Cnae;
         public double[] Box;
         public decimal Price;
@@ -156,7 +157,7 @@ namespace ApiServer
             {
                 Publi = Publi(r),
                 Favoritos = r.User?.Favoritos.Any(f => f.Value == c.NIF) == true ? "1" : "0",
-                Vigilancia = r.User?.Vigilancia[1].Any(f => f.Value == c.NIF) == true ? "1" : "0",
+                Vigilancia = r.User?.Vigilancia[(int)SurveillanceTypeEnum.Company].Any(f => f.Value == c.NIF) == true ? "1" : "0",
                 InfoExtra = new CompanyTagData.InfoExtra
                 {
                     NIF = Formats.Encode(c.NIF), Denominacion = Formats.Encode(c.Nombre), Direccion = Formats.Encode(c.Direccion),
@@ -204,7 +205,7 @@ namespace ApiServer
                     if (c != null)
                         return new Product
                         {
-                            Type = 1, Key = CompanyKey(c), Id = c.NIF, Title = $"Informe de {c.Nombre}", Concept = $"Informe de empresa {c.NIF}", Price = 9.95m,
+                            Type = PurchaseType.Company, Key = CompanyKey(c), Id = c.NIF, Title = $"Informe de {c.Nombre}", Concept = $"Informe de empresa {c.NIF}", Price = 9.95m,
                             Lines = new List<string> { "Cuentas anuales de los últimos ejercicios", "Evolución de ventas y resultados", "Cargos vigentes e históricos", "Informe en PDF" }
                         };
                     error = Error(400, "No se ha encontrado la empresa");
@@ -214,7 +215,7 @@ namespace ApiServer
                     if (positions.Count > 0)
                         return new Product
                         {
-                            Type = 2, Key = AdminKey(positions[0].Nombre), Id = positions[0].Nombre, Title = $"Informe de {positions[0].Nombre}",
+                            Type = PurchaseType.Administrator, Key = AdminKey(positions[0].Nombre), Id = positions[0].Nombre, Title = $"Informe de {positions[0].Nombre}",
                             Concept = $"Informe de directivo {positions[0].Nombre}", Price = 4.95m,
                             Lines = new List<string> { "Cargos vigentes", "Cargos históricos con sus fechas" }
                         };
@@ -231,7 +232,7 @@ namespace ApiServer
                     if (count > 0)
                         return new Product
                         {
-                            Type = 3, Key = "3|" + string.Join(",", box.Select(v => v.ToString("R", Inv))), Box = box, Cnae = r["CNAE"],
+                            Type = PurchaseType.MicroBD, Key = "3|" + string.Join(",", box.Select(v => v.ToString("R", Inv))), Box = box, Cnae = r["CNAE"],
                             Title = $"Base de datos de {count} empresas de la zona", Concept = $"Base de datos de marketing ({count} empresas)",
                             Price = Math.Max(5m, 0.25m * count), Lines = new List<string> { "Fichero CSV con datos de contacto y actividad", $"{count} empresas" }
                         };
@@ -258,7 +259,7 @@ namespace ApiServer
             if (r.Store.IsPaid(u, p.Key))
                 return new List<ModoResult> { Mode("Ya lo has comprado", "Continuar", Lint.TO_CONTINUE, null, null, "Puedes consultarlo cuando quieras.") };
             var price = p.Price.ToString("0.00", Es) + " €";
-            var modes = new List<ModoResult> { Mode("Compra directa", "Comprar", p.Type == 3 ? Lint.TO_BDD_MKT : Lint.TO_TPV, "UNIDAD", price, "Pago único con tarjeta o PayPal.") };
+            var modes = new List<ModoResult> { Mode("Compra directa", "Comprar", p.Type == PurchaseType.MicroBD ? Lint.TO_BDD_MKT : Lint.TO_TPV, "UNIDAD", price, "Pago único con tarjeta o PayPal.") };
             if (u.Tipo != "0")
                 modes.Insert(0, Mode("Hazte cliente", "Continuar", Lint.TO_CLI, "CLIENTE", price, "Completa tus datos de facturación y paga con tarjeta, PayPal o domiciliación."));
             return modes;
@@ -627,7 +628,7 @@ namespace ApiServer
                         Interno = new InterData
                         {
                             Publi = Publi(r), Favoritos = "0",
-                            Vigilancia = r.User?.Vigilancia[2].Any(w => Store.Norm(w.Value) == Store.Norm(name)) == true ? "1" : "0"
+                            Vigilancia = r.User?.Vigilancia[(int)SurveillanceTypeEnum.Administrator].Any(w => Store.Norm(w.Value) == Store.Norm(name)) == true ? "1" : "0"
                         }
                     }
                 });
@@ -694,11 +695,11 @@ namespace ApiServer
             IResult Watch(Req r, Func<List<KeyValuePair<string, string>>, IResult> act)
             {
                 var t = r.Int("t");
-                return t == 1 || t == 2 ? act(r.User.Vigilancia[t]) : Error(400, "Tipo de vigilancia no válido");
+                return t == (int)SurveillanceTypeEnum.Company || t == (int)SurveillanceTypeEnum.Administrator ? act(r.User.Vigilancia[t]) : Error(400, "Tipo de vigilancia no válido");
             }
             string Watched(Req r)
             {
-                if (r.Int("t") == 1)
+                if (r.Int("t") == (int)SurveillanceTypeEnum.Company)
                     return store.Company(r["q"])?.NIF;
                 return store.PositionsOf(r["q"]).FirstOrDefault()?.Nombre;
             }
@@ -708,7 +709,7 @@ namespace ApiServer
                 if (list.Count == 0)
                     return Results.StatusCode(204);
                 var ini = Math.Max(0, r.Int("ini"));
-                var companies = r.Int("t") == 1;
+                var companies = r.Int("t") == (int)SurveillanceTypeEnum.Company;
                 var page = PageOf(list, ini, w =>
                 {
                     var positions = companies ? store.PositionsIn(w.Value) : store.PositionsOf(w.Value);
@@ -777,7 +778,7 @@ namespace ApiServer
                 if (product == null)
                     return error;
                 var id = product.Id;
-                if (product.Type == 3)
+                if (product.Type == PurchaseType.MicroBD)
                 {
                     var md = new MicroDb { Id = store.NextId("MDB"), Listado = store.NextId("L"), Key = product.Key, Box = product.Box, Cnae = product.Cnae };
                     store.MicroDbs[md.Id] = md;

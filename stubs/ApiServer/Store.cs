@@ -12,6 +12,7 @@ using System.Text;
 using CyvoVik.XForms.Data.Interfaces.Browser.LocationBrowse.Model;
 using CyvoVik.XForms.Data.Interfaces.Countries.Model;
 using CyvoVik.XForms.Data.Interfaces.Provinces.Model;
+using CyvoVik.XForms.Data.Interfaces.Surveillance;
 using Newtonsoft.Json;
 
 namespace ApiServer
@@ -52,8 +53,8 @@ namespace ApiServer
         /// <summary>Watch lists by type (1 companies by NIF, 2 officers by name), ids with keys.</summary>
         [JsonIgnore] public Dictionary<int, List<KeyValuePair<string, string>>> Vigilancia = new Dictionary<int, List<KeyValuePair<string, string>>>
         {
-            [1] = new List<KeyValuePair<string, string>>(),
-            [2] = new List<KeyValuePair<string, string>>()
+            [(int)SurveillanceTypeEnum.Company] = new List<KeyValuePair<string, string>>(),
+            [(int)SurveillanceTypeEnum.Administrator] = new List<KeyValuePair<string, string>>()
         };
         public bool IsKnown => Tipo == "0" || Tipo == "2";
     }

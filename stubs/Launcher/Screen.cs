@@ -69,7 +69,7 @@ namespace Launcher
 
             if (element is ListView list)
             {
-                foreach (var cell in list.TemplatedItems.Cast<Cell>().Take(50))
+                foreach (var cell in list.TemplatedItems.Take(50))
                     Walk(cell, text);
                 return;
             }
