@@ -1,5 +1,5 @@
 // Stand-in for the Akavache package (not served here): BlobCache.LocalMachine and the object
-// extensions that 002 calls. Objects are kept for real under their key, in memory, for the
+// extensions that CyvoVik.XForms.Data calls. Objects are kept for real under their key, in memory, for the
 // life of the process; an absolute expiration, when given, is honoured.
 using System;
 using System.Collections.Concurrent;
@@ -69,7 +69,7 @@ namespace Akavache
 
 namespace Akavache.Sqlite3
 {
-    /// <summary>Stand-in: named by 002's LinkerPreserve only.</summary>
+    /// <summary>Stand-in: named by CyvoVik.XForms.Data's LinkerPreserve only.</summary>
     public class SQLitePersistentBlobCache : InMemoryBlobCache
     {
     }

@@ -1,5 +1,5 @@
-// Stand-in for the web API server's endpoints: the 40 paths under /api/app/v1/ that 002's services
-// call, answered from the Store with 003's own result classes,
+// Stand-in for the web API server's endpoints: the 40 paths under /api/app/v1/ that CyvoVik.XForms.Data's services
+// call, answered from the Store with CyvoVik.XForms.Data.Interfaces' own result classes,
 // serialized with Newtonsoft so their enum attributes apply; plus the files it hands out, the
 // billing stand-in's gateway page (/pasarela/) and, only when started with --test-endpoints, the
 // test-only endpoints under /test/.
@@ -60,7 +60,7 @@ namespace ApiServer
         public PartnerRec Partner => Store.Partner(this["id_p"]) ?? Store.Partner(User?.Partner);
     }
 
-    /// <summary>Serializes 003's classes as the wire shape: their computed, read-only members stay out.</summary>
+    /// <summary>Serializes CyvoVik.XForms.Data.Interfaces' classes as the wire shape: their computed, read-only members stay out.</summary>
     class WireResolver : DefaultContractResolver
     {
         static readonly HashSet<string> Computed = new HashSet<string> { "ParsedData", "IsIconControl", "IsListItemControl", "IsScrollIcon" };
@@ -128,7 +128,7 @@ namespace ApiServer
         static bool Inside(double[] b, CompanyRec c) => b == null ||
             c.Longitud >= Math.Min(b[0], b[2]) && c.Longitud <= Math.Max(b[0], b[2]) && c.Latitud >= Math.Min(b[1], b[3]) && c.Latitud <= Math.Max(b[1], b[3]);
 
-        /// <summary>Filters arrive as codes joined by '-' (001 joins the selected values so) or ','.</summary>
+        /// <summary>Filters arrive as codes joined by '-' (CyvoVik.XForms joins the selected values so) or ','.</summary>
         static bool InFilter(string filter, string code) =>
             string.IsNullOrEmpty(filter) || filter.Split(new[] { '-', ',' }, StringSplitOptions.RemoveEmptyEntries).Contains(code);
 
@@ -805,7 +805,7 @@ namespace ApiServer
                     return error;
                 var pay = new Payment { Id = store.NextId("P"), User = r.Known, Key = product.Key, Concept = product.Concept, Amount = product.Price, Method = r["tp"], Contract = r["tc"] };
                 store.Payments[pay.Id] = pay;
-                // 001 compares the gateway's return address as scheme://host/path, without the port.
+                // CyvoVik.XForms compares the gateway's return address as scheme://host/path, without the port.
                 var host = $"{r.Http.Request.Scheme}://{r.Http.Request.Host.Host}";
                 return Json(new PaymentReference
                 {
@@ -831,7 +831,7 @@ namespace ApiServer
                 return Json(new VerifyPaymentResult { Control = Ok(), VerificaPago = new VerificaPago { Banco = 1, EstadoPago = pay.State, ErrorBanco = pay.State == 2 ? 1 : 0 } });
             });
 
-            // The gateway page (ReferenciaPago.Action) that 001 auto-posts its form to. It never charges:
+            // The gateway page (ReferenciaPago.Action) that CyvoVik.XForms auto-posts its form to. It never charges:
             // "Aceptar" and "Cancelar" lead to UrlOk and UrlKo, and the payment stays unpaid.
             app.MapMethods("/pasarela/{id}", new[] { "GET", "POST" }, (string id, HttpContext http) =>
             {

@@ -1,6 +1,6 @@
-// Stand-in for the web API server's display trees: the VG groups (ValueGroup/Value, 003's own
+// Stand-in for the web API server's display trees: the VG groups (ValueGroup/Value, CyvoVik.XForms.Data.Interfaces' own
 // classes) of company and officer cards and reports and of the account page, built from the data
-// with the Tipo, Distribucion and Lint values 001's InfoBlocksBuilder renders. What needs a login
+// with the Tipo, Distribucion and Lint values CyvoVik.XForms' InfoBlocksBuilder renders. What needs a login
 // or a purchase is sent as CAPADO, linked to the login (TO_LOGIN) or to the report (TO_INF_EMP/ADM).
 using System;
 using System.Collections.Generic;
@@ -59,7 +59,7 @@ namespace ApiServer
         {
             var known = user != null;
             Value Guarded(Value v) => known ? v : Restricted(v.Literal, LOGIN_TEXT, Lint.TO_LOGIN, c.NIF, LOGIN_TOAST);
-            // No key: 001's card reads a report link without a NIF as "this card's report".
+            // No key: CyvoVik.XForms' card reads a report link without a NIF as "this card's report".
             Value Bought(Value v) => paid ? v : known ? Restricted(v.Literal, REPORT_TEXT, Lint.TO_INF_EMP, null, REPORT_TOAST) : Guarded(v);
             var last = c.Ejercicios.LastOrDefault();
             var groups = new List<ValueGroup>

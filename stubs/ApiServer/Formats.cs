@@ -1,5 +1,5 @@
 // Stand-in for the web API server's file and field encodings: the 3DES encoding of the card's
-// InfoExtra fields (as 002's BaseService.DecodeField and the client's ICryptographyService undo it),
+// InfoExtra fields (as CyvoVik.XForms.Data's BaseService.DecodeField and the client's ICryptographyService undo it),
 // and the small real files the server hands out: partner logos (PNG), report PDFs and
 // micro-database CSVs.
 using System;
@@ -14,7 +14,7 @@ namespace ApiServer
 {
     public static class Formats
     {
-        /// <summary>The same value as 002 BaseService.DECODE_KEY, which the client decodes with.</summary>
+        /// <summary>The same value as CyvoVik.XForms.Data's BaseService.DECODE_KEY, which the client decodes with.</summary>
         const string DECODE_KEY = "DECODE_KEY_PLACEHOLDER";
 
         /// <summary>3DES-ECB, zero padding, key = SHA-1(DECODE_KEY) zero-filled to 24 bytes, Base64.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the app's web API server, which can't be had here: an ASP.NET Core minimal API on the
-// SDK's own Kestrel, bound to 127.0.0.1, serving the /api/app/v1/ paths 002 calls on its own data.
+// SDK's own Kestrel, bound to 127.0.0.1, serving the /api/app/v1/ paths CyvoVik.XForms.Data calls on its own data.
 //   dotnet run --project stubs/ApiServer -- --port 5080
 //   then CYVOVIK_API_URL=http://127.0.0.1:5080/api/app/v1/
 // Options: --port N (0 picks a free port), --data FILE (default apiserver-data.json beside the

@@ -178,7 +178,7 @@ namespace ApiServer
 
         public List<PositionRec> PositionsIn(string nif) => Data.Cargos.Where(p => p.NIF == nif).ToList();
 
-        /// <summary>id_p is the partner code; after a login 002 sends the partner's Desc_Partner in it, so both match.</summary>
+        /// <summary>id_p is the partner code; after a login CyvoVik.XForms.Data sends the partner's Desc_Partner in it, so both match.</summary>
         public PartnerRec Partner(string code) =>
             string.IsNullOrEmpty(code) ? null : Data.Partners.FirstOrDefault(p => Norm(p.Cod_Partner) == Norm(code) || Norm(p.Desc_Partner) == Norm(code));
 

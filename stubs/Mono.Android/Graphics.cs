@@ -75,7 +75,7 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Graphics.Drawables.Shapes
 {
-    /// <summary>android.graphics.drawable.shapes.Shape; 004 imports its namespace and uses none of it.</summary>
+    /// <summary>android.graphics.drawable.shapes.Shape; CyvoVik.XForms.Droid imports its namespace and uses none of it.</summary>
     public abstract class Shape : Java.Lang.Object
     {
     }

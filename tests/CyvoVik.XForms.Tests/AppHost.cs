@@ -19,7 +19,7 @@ namespace CyvoVik.XForms.Tests
 
     /// <summary>
     /// The app as a user starts it, once for the test run: the API stand-in in-process on a free
-    /// loopback port (CYVOVIK_API_URL points 002 at it), a fresh Android data folder, and MainActivity
+    /// loopback port (CYVOVIK_API_URL points CyvoVik.XForms.Data at it), a fresh Android data folder, and MainActivity
     /// started through the Android stand-in's Instrumentation, which drives the main thread.
     /// </summary>
     public class AppHost : IAsyncLifetime

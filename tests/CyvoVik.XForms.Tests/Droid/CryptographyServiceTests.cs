@@ -4,8 +4,8 @@ using Xunit;
 namespace CyvoVik.XForms.Tests.Droid
 {
     /// <summary>
-    /// The company card's InfoExtra fields, as the API stand-in encodes them, are decoded by 002's
-    /// BaseService.DecodeField through 004's CryptographyService.
+    /// The company card's InfoExtra fields, as the API stand-in encodes them, are decoded by CyvoVik.XForms.Data's
+    /// BaseService.DecodeField through CyvoVik.XForms.Droid's CryptographyService.
     /// </summary>
     [Collection("App")]
     public class CryptographyServiceTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Droid
 {
-    /// <summary>004's PreferencesService keeps the session where a later start of the app finds it.</summary>
+    /// <summary>CyvoVik.XForms.Droid's PreferencesService keeps the session where a later start of the app finds it.</summary>
     [Collection("App")]
     public class PreferencesServiceTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CyvoVik.XForms.Tests.Server
 {
-    /// <summary>002's own rules on what the API stand-in answers: a card's InfoExtra is decoded.</summary>
+    /// <summary>CyvoVik.XForms.Data's own rules on what the API stand-in answers: a card's InfoExtra is decoded.</summary>
     [Collection("App")]
     public class ApiServerTests
     {

@@ -70,7 +70,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             ui.Tap(welcome.FindByName<Button>("LoginButton"));
             var login = ui.WaitForPage<LoginPage>();
 
-            // The page shows, and its renderer (004) signs in through the network's OAuth screen.
+            // The page shows, and its renderer (CyvoVik.XForms.Droid) signs in through the network's OAuth screen.
             ui.OnMain(() => login.Navigation.PushAsync((Page)Activator.CreateInstance(pageType, true, null, null)));
 
             ui.WaitForPage<CompanyBrowsePage>();

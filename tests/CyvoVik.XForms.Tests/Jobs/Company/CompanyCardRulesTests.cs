@@ -69,7 +69,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Company
                 await ui.OnMain(() => XForms.App.Current.Navigation.PopAsync());
         }
 
-        /// <summary>What 001's builder makes of the values the server sends in a company's card and report.</summary>
+        /// <summary>What CyvoVik.XForms' builder makes of the values the server sends in a company's card and report.</summary>
         [Theory]
         [InlineData(null, false, "Domicilio", "AddressInfo")]
         [InlineData(null, false, "Teléfono", "RestrictedInfo TO_LOGIN B10000008")]
