@@ -29,14 +29,14 @@ namespace CyvoVik.XForms.Controls.Admin
 
         void LoadPositions()
         {
-            var cast = this.BindingContext as AdminReportViewModel.PositionDetailGroup;
-            if (cast != null)
+            var positionGroup = this.BindingContext as AdminReportViewModel.PositionDetailGroup;
+            if (positionGroup != null)
             {
                 // Rows are added on the main thread because the click and binding callbacks may
                 // run elsewhere.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    var newPositions = cast.Positions.Skip(skip).Take(take).ToList();
+                    var newPositions = positionGroup.Positions.Skip(skip).Take(take).ToList();
 
                     foreach (var movement in newPositions)
                     {
@@ -58,7 +58,7 @@ namespace CyvoVik.XForms.Controls.Admin
                     // Hidden when the count equals exactly one page past the last shown one, or
                     // when this page came back short. Example: 30 positions give pages 0–14 and
                     // 15–29 and then hide; 31 positions keep the button until skip reaches 30.
-                    loadMoreButton.IsVisible = cast.Positions.Count != this.skip + take && newPositions.Count >= take;
+                    loadMoreButton.IsVisible = positionGroup.Positions.Count != this.skip + take && newPositions.Count >= take;
                 });
             }
         }

@@ -81,19 +81,19 @@ namespace CyvoVik.XForms.Pages.Browser
 
                 if (item.MustPerformPurchase)
                 {
-                    var it = new PurchaseItemData(item.MicroDBKey.Id, TextResources.MicroDB_ProductName, PurchaseType.MicroBD, item);
-                    var purchasePage = new PurchaseItemPage(it);
+                    var itemData = new PurchaseItemData(item.MicroDBKey.Id, TextResources.MicroDB_ProductName, PurchaseType.MicroBD, item);
+                    var purchasePage = new PurchaseItemPage(itemData);
                     // The push is deliberately not awaited: GetResult completes only when the
                     // purchase page reports an outcome, which happens after the page is shown.
                     Navigation.PushAsync(purchasePage);
-                    var p = await purchasePage.GetResult();
+                    var purchaseResult = await purchasePage.GetResult();
 
-                    if (p.Status != PurchaseResultStatus.Succeeded)
+                    if (purchaseResult.Status != PurchaseResultStatus.Succeeded)
                         return;
 
                     // After a purchase, the key comes from the purchase result rather than from
                     // the earlier purchase info.
-                    await Navigation.PushAsync(new MicroDBActionPage{BindingContext = new MicroDBActionPageViewModel(p.Item.Key)});
+                    await Navigation.PushAsync(new MicroDBActionPage{BindingContext = new MicroDBActionPageViewModel(purchaseResult.Item.Key)});
                 }
                 else
                     await Navigation.PushAsync(new MicroDBActionPage{BindingContext = new MicroDBActionPageViewModel(item.MicroDBKey.Id)});

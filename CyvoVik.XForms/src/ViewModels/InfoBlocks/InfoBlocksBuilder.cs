@@ -217,8 +217,7 @@ namespace CyvoVik.XForms.ViewModels.InfoBlocks
 
             public InfoGroup Build(ValueGroup group)
             {
-                InfoGroup infoGroup = null;
-                infoGroup = BuildInfoGroup(group);
+                InfoGroup infoGroup = BuildInfoGroup(group);
 
                 // Groups with a layout already append their own values inside
                 // BuildGroupWithLayout. Appending here too would add them twice.
