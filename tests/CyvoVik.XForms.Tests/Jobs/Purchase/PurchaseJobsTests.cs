@@ -17,7 +17,7 @@ using Xunit;
 namespace CyvoVik.XForms.Tests.Jobs.Purchase
 {
     /// <summary>
-    /// Jobs 38 and 20: paying for a company report, an officer report or a micro-database, from
+    /// Paying for a company report, an officer report or a micro-database, from
     /// the app's start against the API stand-in, whose billing leaves every payment unpaid until
     /// the test marks it paid.
     /// </summary>
