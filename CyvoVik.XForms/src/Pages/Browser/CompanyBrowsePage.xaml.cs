@@ -21,7 +21,6 @@ namespace CyvoVik.XForms.Pages.Browser
         private SemaphoreSlim mSlideAnimSemaphore;
         private bool mHeaderSlidedOut;
         private bool mIsLandscape;
-        private int mSearchGeneration;
         public SwapPageControl companyTypeFilter;
 
         public CompanyBrowsePage()
@@ -434,7 +433,6 @@ namespace CyvoVik.XForms.Pages.Browser
         #region Data Load & Process Logic
         private async Task Search()
         {
-            int generation = ++mSearchGeneration;
             CancellationToken cancellationToken = AcquireCancellationTokenForRequest();
             try
             {
@@ -450,13 +448,9 @@ namespace CyvoVik.XForms.Pages.Browser
             }
             finally
             {
+                // The busy flag is the view model's: SearchAsync clears it when it ends, even
+                // when it fails.
                 DismissCancellationTokenForRequest(cancellationToken);
-                // After the request token is dismissed, the busy flag is cleared unless a newer
-                // search has started since, even when this search failed.
-                if (generation == mSearchGeneration)
-                {
-                    ViewModel.IsBusy = false;
-                }
             }
         }
 
