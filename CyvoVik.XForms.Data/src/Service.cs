@@ -82,7 +82,7 @@ namespace CyvoVik.XForms.Data
 
         protected async Task<TResult> PostAsync<TResult>(string urlPattern, UrlParameters parameters, CancellationToken? cancellationToken = null)
         {
-            var url = PrepareUrl(urlPattern, parameters);
+            var url = PrepareUrl(urlPattern, null);
             var httpClient = Services.HttpClientFactory.Default();
             var httpContent = new FormUrlEncodedContent(parameters);
             HttpResponseMessage response = cancellationToken == null ? await httpClient.PostAsync(url, httpContent) : await httpClient.PostAsync(url, httpContent, (CancellationToken)cancellationToken);
@@ -92,7 +92,7 @@ namespace CyvoVik.XForms.Data
 
         protected async Task<TResult> PutAsync<TResult>(string urlPattern, UrlParameters parameters, CancellationToken? cancellationToken = null)
         {
-            var url = PrepareUrl(urlPattern, parameters);
+            var url = PrepareUrl(urlPattern, null);
             var httpClient = Services.HttpClientFactory.Default();
             var httpContent = new FormUrlEncodedContent(parameters);
             HttpResponseMessage response = cancellationToken == null ? await httpClient.PutAsync(url, httpContent) : await httpClient.PutAsync(url, httpContent, (CancellationToken)cancellationToken);
@@ -180,8 +180,8 @@ namespace CyvoVik.XForms.Data
                                 parameters.Remove("s");
                                 parameters.Add("s", $"{Services.SessionService.Session}");
                             }
-                        var url = PrepareUrl(urlPattern, parameters);
                         var method = response.RequestMessage?.Method ?? HttpMethod.Get;
+                        var url = PrepareUrl(urlPattern, method == HttpMethod.Post || method == HttpMethod.Put ? null : parameters);
                         var request = new HttpRequestMessage(method, url);
                         if ((method == HttpMethod.Post || method == HttpMethod.Put) && parameters != null)
                             request.Content = new FormUrlEncodedContent(parameters);

@@ -35,6 +35,9 @@ namespace CyvoVik.XForms.Tests
 
         public Instrumentation Device { get; } = new Instrumentation();
 
+        /// <summary>The method and URL (path and query) of each request the API stand-in received.</summary>
+        public System.Collections.Concurrent.ConcurrentQueue<string> Requests { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
         /// <summary>The page the first start showed.</summary>
         public Page StartPage { get; private set; }
 
@@ -42,6 +45,7 @@ namespace CyvoVik.XForms.Tests
         {
             Environment.SetEnvironmentVariable("CYVOVIK_ANDROID_DATA", DataFolder);
             server = ApiServer.Program.Build(new[] { "--port", "0", "--test-endpoints" });
+            server.Use((http, next) => { Requests.Enqueue($"{http.Request.Method} {http.Request.Path}{http.Request.QueryString}"); return next(); });
             await server.StartAsync();
             Root = server.Urls.First();
             Environment.SetEnvironmentVariable("CYVOVIK_API_URL", Root + "/api/app/v1/");

@@ -58,6 +58,7 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
 
             ui.WaitForPage<CompanyBrowsePage>();
             Assert.Equal(email, Statics.UserInfo.SessionData.EMAIL);
+            Assert.DoesNotContain(app.Requests, request => request.Contains("Nueva12345"));
             Assert.Equal(Statics.UserInfo.UserType.REGISTERED, Statics.UserInfo.Type);
         }
 
