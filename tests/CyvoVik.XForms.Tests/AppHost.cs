@@ -63,7 +63,7 @@ namespace CyvoVik.XForms.Tests
         }
 
         /// <summary>
-        /// Begins a test where a user would: no popup open, the given user logged in (none: a new
+        /// Begins a test where a user would: no popup open, no page over the first, the given user logged in (none: a new
         /// user), and the first page the app's own start shows for that user.
         /// </summary>
         public async Task<Page> StartOver(string user = null, string password = null)
@@ -73,6 +73,14 @@ namespace CyvoVik.XForms.Tests
                 foreach (var popup in CyvoVik.XForms.Droid.Popups.PopupHost.Shown.ToList())
                     popup.Close();
             });
+            // Back to the first page, as the back key takes a user there: each page popped hears it leaves.
+            for (var left = true; left;)
+                Device.RunOnMainSync(() =>
+                {
+                    var navigation = CyvoVik.XForms.App.Current.Navigation;
+                    if (left = navigation?.NavigationStack.Count > 1)
+                        navigation.PopAsync(false);
+                });
             CyvoVik.XForms.Data.Services.SessionService.LogOut();
             if (user != null)
                 await CyvoVik.XForms.Data.Services.UserService.LoginAsync(user, password);

@@ -122,7 +122,7 @@ namespace CyvoVik.XForms.Pages.Admin
                                 // receiver acts on the same link.
                                 Device.BeginInvokeOnMainThread(delegate ()
                                 {
-                                    segmentedControl.SelectedValue = SEGMENTEDCONTROL_TAB_REPORT_ID;
+                                    segmentedControl.SelectedValue = SEGMENTEDCONTROL_TAB_CARD_ID;
                                 });
                                 args.Handled = true;
                                 break;
@@ -131,7 +131,7 @@ namespace CyvoVik.XForms.Pages.Admin
                             {
                                 Device.BeginInvokeOnMainThread(delegate ()
                                 {
-                                    segmentedControl.SelectedValue = SEGMENTEDCONTROL_TAB_CARD_ID;
+                                    segmentedControl.SelectedValue = SEGMENTEDCONTROL_TAB_REPORT_ID;
                                 });
                                 args.Handled = true;
                                 break;

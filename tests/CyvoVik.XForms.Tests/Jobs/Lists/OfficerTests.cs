@@ -116,6 +116,22 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             Assert.Equal("ORTEGA RUIZ CARMEN", ui.OnMain(() => report.Title));
         }
 
+        /// <summary>A link to a report that names no officer, as a teaser without a key hands on, opens the shown card's own report tab.</summary>
+        [Fact]
+        public async Task ALinkWithoutANameSwitchesTheShownCardsTab()
+        {
+            await app.StartOver(Users.ANA, Users.ANA_PASSWORD);
+            var card = steps.OpenOfficerCard("ortega ruiz carmen");
+            var thisOfficer = new ViewModels.Browser.AdministratorBrowseResultViewModel(new Data.Interfaces.Browser.AdministratorBrowse.Model.AdministratorListItem { Nombre = "" }, "");
+
+            await ui.OnMain(() => Utils.Enum.Linker.FollowLink(Data.Interfaces.Common.Model.Lint.TO_INF_ADM, thisOfficer));
+
+            var offer = ui.WaitForPage<PurchaseItemPage>();
+            Assert.Same(card, ui.OnMain(() => offer.Navigation.NavigationStack.Reverse().Skip(1).First()));
+            ui.OnMain(() => offer.Navigation.PopAsync());
+            ui.WaitUntil(() => ((SwapPageControl)card.FindByName<StackLayout>("segmentedControlWrapper").Children[0]).SelectedValue == "CardId", "the card tab never came back");
+        }
+
         /// <summary>A customer watches two officers and unwatches them from their cards' toolbar; each next card shows its officer as he was left.</summary>
         [Fact]
         public async Task ACustomerWatchesAndUnwatchesTwoOfficersFromTheirCards()
