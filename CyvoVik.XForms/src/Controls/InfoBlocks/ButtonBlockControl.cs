@@ -32,8 +32,7 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 			Button.Style = Xamarin.Forms.Application.Current.Resources ["GreenButtonStyle"] as Style;
 			Layout.Children.Add (Button);
 
-			// Any exception from gathering data or from the service call is swallowed, so a failed
-			// request shows nothing to the user.
+			// An exception from gathering data or from the service call is shown in an error popup.
 			Button.Clicked += async (object sender, EventArgs args) => {
 				try {
 					var data = new Data.Interfaces.GenericValueStructure.ActionData {
@@ -43,7 +42,8 @@ namespace CyvoVik.XForms.Controls.InfoBlocks
 					var res = await Data.Services.UserService.EditUserData (data);
 					showPopupError(res);
 
-				} catch {
+				} catch (Exception e) {
+					Data.Services.Toast.ShowPopUp(e.Message, true);
 				}
 			};
             

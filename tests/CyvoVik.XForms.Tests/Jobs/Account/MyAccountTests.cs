@@ -83,8 +83,13 @@ namespace CyvoVik.XForms.Tests.Jobs.Account
             ui.Tap(saved.FindByName<Button>("OkButton"));
 
             ShowTab(page, PASSWORD_TAB);
-            ui.Type(Field(page, "Contraseña actual"), user.Password);
+            ui.Type(Field(page, "Contraseña actual"), "Otra12345");
             ui.Type(Field(page, "Nueva contraseña"), "Cambiada987");
+            Save(page, PASSWORD_TAB);
+            var refused = ui.WaitForPopup<OkDialog>();
+            Assert.Equal("La contraseña actual no es correcta", refused.FindByName<Label>("Message").Text);
+            ui.Tap(refused.FindByName<Button>("OkButton"));
+            ui.Type(Field(page, "Contraseña actual"), user.Password);
             Save(page, PASSWORD_TAB);
             ui.Tap(ui.WaitForPopup<OkDialog>().FindByName<Button>("OkButton"));
 
