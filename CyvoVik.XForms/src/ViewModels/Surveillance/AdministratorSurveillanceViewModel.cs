@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 
 using CyvoVik.XForms.Data.Interfaces.Admin;
+using CyvoVik.XForms.Data.Interfaces.Browser.AdministratorBrowse.Model;
 using CyvoVik.XForms.Data.Interfaces.Surveillance;
 using static CyvoVik.XForms.Data.Services;
 using CyvoVik.XForms.ViewModels.Base;
@@ -125,7 +126,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
 
                 mLoadedResults.Clear();
                 mLoadedResults.AddRange(SurveillanceResult.Lista_Entidades.Entidad.Select(
-                  x => new AdministratorSurveillanceResultViewModel(null, null)));
+                  x => new AdministratorSurveillanceResultViewModel(new AdministratorListItem { Nombre = x.NIF }, null)));
                 mLastItem = mLoadedResults.LastOrDefault();
 
                 ClearSearch();
@@ -242,7 +243,7 @@ namespace CyvoVik.XForms.ViewModels.Surveillance
 
                 newResults =
                     SurveillanceRes.Lista_Entidades.Entidad.Select(
-                        x => new AdministratorSurveillanceResultViewModel(null, null));
+                        x => new AdministratorSurveillanceResultViewModel(new AdministratorListItem { Nombre = x.NIF }, null));
                 mLoadedResults.AddRange(newResults);
                 SearchResults.AddRange(newResults.Where(x => MatchSearchTerm(x, mEffectiveSearchTerm)));
                 mLastItem = mSearchResults.LastOrDefault();

@@ -13,6 +13,7 @@ using CyvoVik.XForms.Pages.Payment;
 using CyvoVik.XForms.Pages.Welcome;
 using CyvoVik.XForms.Popups;
 using CyvoVik.XForms.ViewModels.Admin;
+using CyvoVik.XForms.ViewModels.Surveillance;
 using Xamarin.Forms;
 using Xunit;
 using static CyvoVik.XForms.Data.Services;
@@ -151,6 +152,9 @@ namespace CyvoVik.XForms.Tests.Jobs.Lists
             Watch("navarro", true);
             var watched = (await SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator)).Lista_Entidades.Entidad.Select(e => e.NIF);
             Assert.Equal(new[] { "BELTRAN MARCO JOSE", OFFICER }, watched);
+            var list = ui.OnMain(() => new AdministratorSurveillanceViewModel());
+            ui.OnMain(() => list.Load(SurveillanceTypeEnum.Administrator));
+            ui.WaitUntil(() => list.SearchResults.Select(r => r.Name).SequenceEqual(watched), "the watch list never named the two officers");
             Watch("beltran marco jose", false);
             Watch("navarro", false);
             await Assert.ThrowsAsync<ListEmptyException>(() => SurveillanceService.LoadAsync(SurveillanceTypeEnum.Administrator));
