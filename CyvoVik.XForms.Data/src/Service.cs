@@ -181,9 +181,10 @@ namespace CyvoVik.XForms.Data
                                 parameters.Add("s", $"{Services.SessionService.Session}");
                             }
                         var method = response.RequestMessage?.Method ?? HttpMethod.Get;
-                        var url = PrepareUrl(urlPattern, method == HttpMethod.Post || method == HttpMethod.Put ? null : parameters);
+                        var sendsForm = method == HttpMethod.Post || method == HttpMethod.Put;
+                        var url = PrepareUrl(urlPattern, sendsForm ? null : parameters);
                         var request = new HttpRequestMessage(method, url);
-                        if ((method == HttpMethod.Post || method == HttpMethod.Put) && parameters != null)
+                        if (sendsForm && parameters != null)
                             request.Content = new FormUrlEncodedContent(parameters);
                         response = await httpClient.SendAsync(request);
                         await Services.WebServiceExceptionFactory.CheckExceptionAndThrow(response);
